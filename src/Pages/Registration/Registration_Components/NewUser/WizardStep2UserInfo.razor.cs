@@ -1,0 +1,215 @@
+using AKSoftware.Localization.MultiLanguages;
+using AKSoftware.Localization.MultiLanguages.Blazor;
+using Application.ViewModels.RegistrationViewModel;
+using Microsoft.AspNetCore.Components;
+using MudBlazor;
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Threading.Tasks;
+using __Blazor.VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser.WizardStep2UserInfo;
+
+namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
+{
+    /// <summary>
+    /// Second wizard step: collects first name, last name, telephone, e-mail and an optional
+    /// department, and offers Next only while the form is valid.
+    /// </summary>
+    public class WizardStep2UserInfo : Microsoft.AspNetCore.Components.ComponentBase
+    {
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            __builder.OpenComponent<MudBlazor.MudItem>(0);
+            __builder.AddComponentParameter(1, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+            __builder.AddComponentParameter(2, "Class", (object)"mt-6 pt-10");
+            __builder.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder2 =>
+            {
+                __builder2.OpenComponent<MudBlazor.MudForm>(4);
+                // _success and _errors are two-way bound to the form, so MudForm writes its
+                // validity and messages back into them and the page re-renders when they change.
+                __builder2.AddComponentParameter(5, "IsValid", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(_success));
+                __builder2.AddComponentParameter(6, "IsValidChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _success = __value, _success))));
+                __builder2.AddComponentParameter(7, "Errors", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string[]>(_errors));
+                __builder2.AddComponentParameter(8, "ErrorsChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string[]>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string[]>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _errors = __value, _errors))));
+                __builder2.AddAttribute(9, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 =>
+        {
+                    __builder3.OpenComponent<MudBlazor.MudGrid>(10);
+                    __builder3.AddAttribute(11, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
+                    {
+                        __builder4.OpenComponent<MudBlazor.MudItem>(12);
+                        __builder4.AddComponentParameter(13, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(14, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(15, "Class", (object)"mt-6");
+                        __builder4.AddAttribute(16, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenElement(17, "div");
+                            __builder5.AddAttribute(18, "class", "allLabels");
+                            __builder5.AddContent(19, localizer.Keys["Wizard:FirstName"]);
+                            __builder5.AddMarkupContent(20, "*\r\n            ");
+                            __builder5.CloseElement();
+                            __builder5.AddMarkupContent(21, "\r\n            ");
+                            // The two true flags before the message are the required settings for
+                            // this field; the localized text is the error shown when it is left
+                            // empty.
+                            TypeInference.CreateMudTextField_0(__builder5, 22, 23, true, 24, true, 25, localizer.Keys["Wizard:FirstNameRequired"], 26, UserRegistrationViewModel.Firstname, 27, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Firstname = __value, UserRegistrationViewModel.Firstname)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(28, "\r\n        ");
+                        __builder4.OpenComponent<MudBlazor.MudItem>(29);
+                        __builder4.AddComponentParameter(30, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(31, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(32, "Class", (object)"mt-6");
+                        __builder4.AddAttribute(33, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenElement(34, "div");
+                            __builder5.AddAttribute(35, "class", "allLabels");
+                            __builder5.AddContent(36, localizer.Keys["Wizard:LastName"]);
+                            __builder5.AddMarkupContent(37, "*\r\n            ");
+                            __builder5.CloseElement();
+                            __builder5.AddMarkupContent(38, "\r\n            ");
+                            TypeInference.CreateMudTextField_1(__builder5, 39, 40, true, 41, true, 42, localizer.Keys["Wizard:LastNameRequired"], 43, UserRegistrationViewModel.Lastname, 44, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Lastname = __value, UserRegistrationViewModel.Lastname)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(45, "\r\n        ");
+                        __builder4.OpenComponent<MudBlazor.MudItem>(46);
+                        __builder4.AddComponentParameter(47, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(48, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(49, "Class", (object)"mt-6");
+                        __builder4.AddAttribute(50, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenElement(51, "div");
+                            __builder5.AddAttribute(52, "class", "allLabels");
+                            __builder5.AddContent(53, localizer.Keys["Wizard:Telephone"]);
+                            __builder5.AddMarkupContent(54, "*\r\n            ");
+                            __builder5.CloseElement();
+                            __builder5.AddMarkupContent(55, "\r\n            ");
+                            TypeInference.CreateMudTextField_2(__builder5, 56, 57, true, 58, true, 59, localizer.Keys["Wizard:TelephoneRequired"], 60, UserRegistrationViewModel.Telephone, 61, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Telephone = __value, UserRegistrationViewModel.Telephone)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(62, "\r\n        ");
+                        __builder4.OpenComponent<MudBlazor.MudItem>(63);
+                        __builder4.AddComponentParameter(64, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(65, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(66, "Class", (object)"mt-6");
+                        __builder4.AddAttribute(67, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenElement(68, "div");
+                            __builder5.AddAttribute(69, "class", "allLabels");
+                            __builder5.AddContent(70, localizer.Keys["Wizard:Email"]);
+                            __builder5.AddMarkupContent(71, "*\r\n            ");
+                            __builder5.CloseElement();
+                            __builder5.AddMarkupContent(72, "\r\n            ");
+                            // E-mail has two checks: required, with the EmailRequired text, and an
+                            // EmailAddressAttribute format check, which shows the
+                            // AdminEmailRequired text instead.
+                            TypeInference.CreateMudTextField_3(__builder5, 73, 74, new EmailAddressAttribute() { ErrorMessage = localizer.Keys["Wizard:AdminEmailRequired"] }, 75, true, 76, true, 77, localizer.Keys["Wizard:EmailRequired"], 78, UserRegistrationViewModel.Email, 79, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Email = __value, UserRegistrationViewModel.Email)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(80, "\r\n        ");
+                        __builder4.OpenComponent<MudBlazor.MudItem>(81);
+                        __builder4.AddComponentParameter(82, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(83, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(84, "Class", (object)"mt-6");
+                        __builder4.AddAttribute(85, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenElement(86, "div");
+                            __builder5.AddAttribute(87, "class", "allLabels");
+                            __builder5.AddContent(88, localizer.Keys["Wizard:CompanyDepartment"]);
+                            // Department has no asterisk and no required message, so an empty
+                            // value does not block Next.
+                            __builder5.CloseElement();
+                            __builder5.AddMarkupContent(89, "\r\n            ");
+                            TypeInference.CreateMudTextField_4(__builder5, 90, 91, true, 92, UserRegistrationViewModel.CompanyDepartment, 93, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.CompanyDepartment = __value, UserRegistrationViewModel.CompanyDepartment)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(94, "\r\n\r\n\r\n    ");
+                    __builder3.OpenComponent<MudBlazor.MudStack>(95);
+                    __builder3.AddComponentParameter(96, "Class", (object)"pt-10");
+                    __builder3.AddComponentParameter(97, "Row", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(98, "Justify", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify?>(MudBlazor.Justify.SpaceBetween));
+                    __builder3.AddAttribute(99, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
+                    {
+                        __builder4.OpenComponent<MudBlazor.MudItem>(100);
+                        __builder4.AddComponentParameter(101, "Style", (object)"min-width:200px;");
+                        __builder4.AddAttribute(102, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            __builder5.OpenComponent<VeldaBex.Portal.Components.Buttons.NewBackAndCancelButton>(103);
+                            __builder5.AddComponentParameter(104, "ButtonText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Back"]));
+                            __builder5.AddComponentParameter(105, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, Back)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(106, "\r\n        ");
+                        __builder4.OpenComponent<MudBlazor.MudItem>(107);
+                        __builder4.AddAttribute(108, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                        {
+                            // The Next button only exists while the form reports valid, so
+                            // NextPage is never reached with empty required fields or a malformed
+                            // e-mail; Back is always available.
+                            if (_success)
+                            {
+                                __builder5.OpenComponent<MudBlazor.MudItem>(109);
+                                __builder5.AddComponentParameter(110, "Style", (object)"min-width:200px;");
+                                __builder5.AddAttribute(111, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder6 =>
+                                {
+                                    __builder6.OpenComponent<VeldaBex.Portal.Components.Buttons.PrimaryButton>(112);
+                                    __builder6.AddComponentParameter(113, "ButtonText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Next"]));
+                                    __builder6.AddComponentParameter(114, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, NextPage)));
+                                    __builder6.CloseComponent();
+                                }));
+                                __builder5.CloseComponent();
+                            }
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                })); 
+                // Captures the MudForm instance into _form after render; it stays null until the
+                // first render completes.
+                __builder2.AddComponentReferenceCapture(115, (__value) => {
+                      _form = (MudBlazor.MudForm)__value;
+                }
+                );
+                __builder2.CloseComponent();
+            }));
+            __builder.CloseComponent();
+            __builder.AddMarkupContent(116, "\r\n<br>\r\n<br>");
+        }
+        [Inject]
+        private ILanguageContainerService localizer { set; get; }
+
+        [Parameter]
+        public UserRegistrationViewModel UserRegistrationViewModel { set; get; }
+
+        [Parameter]
+        public Microsoft.AspNetCore.Components.EventCallback ToOrgRegistration { set; get; }
+
+        bool _success { set; get; }
+        MudForm _form { set; get; }
+        /// <summary>
+        /// Starts as an empty array, not null, so the form always gets a usable Errors value before
+        /// any validation has run.
+        /// </summary>
+        string[] _errors { set; get; } = new string[0];
+         /// <summary>
+         /// Moves to step 3 and tells the parent; the entered values already live on the shared
+         /// view model through the bindings.
+         /// </summary>
+         private async Task NextPage()
+        {
+            UserRegistrationViewModel.WizardStep = 3;
+            await ToOrgRegistration.InvokeAsync();
+        }
+
+        /// <summary>
+        /// Returns to step 1 without clearing the fields, so they keep their values on the shared
+        /// view model if the user comes back.
+        /// </summary>
+        private async Task Back()
+        {
+            UserRegistrationViewModel.WizardStep = 1;
+            await ToOrgRegistration.InvokeAsync();
+        }
+    }
+}
