@@ -1,4 +1,18 @@
+using Application.Helpers;
+using Application.Interfaces.Helpers;
+using Application.Services.Common;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using SDK.Clients.Attachment;
+using SDK.Clients.Customer;
+using SDK.Clients.Language;
+using SDK.Clients.Settings;
+using SDK.Clients.User;
+using SDK.Interfaces.Attachment;
+using SDK.Interfaces.Customer;
+using SDK.Interfaces.Language;
+using SDK.Interfaces.Settings;
+using SDK.Interfaces.User;
 
 namespace VeldaBex.Portal;
 
@@ -10,7 +24,14 @@ public static class ConfigureServices
     /// </summary>
     public static IServiceCollection AddClientServices(this IServiceCollection services)
     {
-
+        services.AddSingleton(sp => sp.GetRequiredService<IOptions<ApiOptions>>().Value);
+        services.AddScoped<ISettingsService, SettingsService>();
+        services.AddScoped<ICustomerService, CustomerService>();
+        services.AddScoped<IAttachmentService, AttachmentService>();
+        services.AddScoped<IUserService, UserService>();
+        services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
+        services.AddScoped<ILocalStorageService, LocalStorageService>();
+        services.AddScoped<IMySessionStorageService, MySessionStorageService>();
         return services;
     }
 }

@@ -1,9 +1,7 @@
 using Application.Services.Common;
 using Application.ViewModels.LayoutViewModel;
-using Application.ViewModels.MainDashboadrd;
 using AutoMapper.Configuration.Annotations;
 using VeldaBex.Portal.Pages;
-using VeldaBex.PortalService.Dtos.LayoutDto;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -18,7 +16,6 @@ using AKSoftware.Localization.MultiLanguages.Blazor;
 using Application.Interfaces.Helpers;
 using Microsoft.JSInterop;
 using System.Net.Http.Json;
-using VeldaBex.PortalService.Dtos.Common;
 
 namespace VeldaBex.Portal.Shared
 {

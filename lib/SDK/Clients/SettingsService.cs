@@ -1,0 +1,18 @@
+using SDK.Interfaces.Settings;
+using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
+
+namespace SDK.Clients.Settings;
+
+public class SettingsService : ISettingsService
+{
+    private readonly HttpClient _http;
+
+    public SettingsService(HttpClient http) => _http = http;
+
+    public async Task<InfoNewAdminDto?> GetAncoredTitleText(CancellationToken cancellationToken)
+        => await _http.GetOrDefaultAsync<InfoNewAdminDto>("public/infonews/anchored", cancellationToken);
+
+    public async Task<List<InfoNewAdminDto>> GetInfoPublicNewsAsync(CancellationToken cancellationToken, int section = 0)
+        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>($"public/infonews?section={section}", cancellationToken) ?? new();
+}

@@ -1,0 +1,5 @@
+namespace SDK.Interfaces.User;
+
+public interface IUserService
+{
+}

@@ -1,0 +1,25 @@
+using System.Net;
+using System.Net.Http.Json;
+
+namespace SDK.Utils;
+
+public static class HttpClientExtensions
+{
+    /// <summary>GETs JSON; an empty answer (204 or 404) gives default.</summary>
+    public static async Task<T?> GetOrDefaultAsync<T>(this HttpClient http, string uri, CancellationToken cancellationToken = default)
+    {
+        using var response = await http.GetAsync(uri, cancellationToken);
+        if (response.StatusCode is HttpStatusCode.NoContent or HttpStatusCode.NotFound) return default;
+        response.EnsureSuccessStatusCode();
+        return await response.Content.ReadFromJsonAsync<T>(cancellationToken);
+    }
+
+    /// <summary>GETs a file; an empty answer gives null.</summary>
+    public static async Task<Stream?> GetStreamOrDefaultAsync(this HttpClient http, string uri, CancellationToken cancellationToken = default)
+    {
+        var response = await http.GetAsync(uri, cancellationToken);
+        if (response.StatusCode is HttpStatusCode.NoContent or HttpStatusCode.NotFound) return null;
+        response.EnsureSuccessStatusCode();
+        return await response.Content.ReadAsStreamAsync(cancellationToken);
+    }
+}
