@@ -4,13 +4,21 @@ using Application.Services.Common;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using SDK.Clients.Attachment;
+using SDK.Clients.Billing;
+using SDK.Clients.CompanyProfiles;
 using SDK.Clients.Customer;
 using SDK.Clients.Language;
+using SDK.Clients.Messages;
+using SDK.Clients.Organization;
 using SDK.Clients.Settings;
 using SDK.Clients.User;
 using SDK.Interfaces.Attachment;
+using SDK.Interfaces.Billing;
+using SDK.Interfaces.CompanyProfiles;
 using SDK.Interfaces.Customer;
 using SDK.Interfaces.Language;
+using SDK.Interfaces.Messages;
+using SDK.Interfaces.Organization;
 using SDK.Interfaces.Settings;
 using SDK.Interfaces.User;
 
@@ -29,9 +37,14 @@ public static class ConfigureServices
         services.AddScoped<ICustomerService, CustomerService>();
         services.AddScoped<IAttachmentService, AttachmentService>();
         services.AddScoped<IUserService, UserService>();
+        services.AddScoped<IOrganizationService, OrganizationService>();
+        services.AddScoped<IMessagesService, MessagesService>();
+        services.AddScoped<IBillingService, BillingService>();
+        services.AddScoped<ICompanyProfilesService, CompanyProfilesService>();
         services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
         services.AddScoped<ILocalStorageService, LocalStorageService>();
         services.AddScoped<IMySessionStorageService, MySessionStorageService>();
+        services.AddBlazoredSessionStorage();
         return services;
     }
 }

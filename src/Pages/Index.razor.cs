@@ -1,7 +1,6 @@
 using AKSoftware.Localization.MultiLanguages;
 using Application.Interfaces.Helpers;
 using Application.Services.Common;
-using Billing.API.DTOs.Models.Payments;
 using VeldaBex.Portal.Shared;
 using VeldaBex.PortalService.Dtos;
 using Microsoft.AspNetCore.Authorization;

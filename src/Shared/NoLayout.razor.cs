@@ -51,6 +51,8 @@ namespace VeldaBex.Portal.Shared
         {
             builder.OpenComponent<MudThemeProvider>(0);
             builder.CloseComponent();
+            builder.OpenComponent<MudPopoverProvider>(81);
+            builder.CloseComponent();
             builder.AddMarkupContent(1, "\r\n");
             builder.OpenComponent<MudDialogProvider>(2);
             builder.CloseComponent();
@@ -143,6 +145,12 @@ namespace VeldaBex.Portal.Shared
                 builder.CloseComponent();
             }
 
+            BuildThemeStyle(builder, NoLayoutViewModel);
+        }
+
+        /// <summary>Also used by MainLayout, whose view model extends NoLayoutViewModel.</summary>
+        internal static void BuildThemeStyle(RenderTreeBuilder builder, NoLayoutViewModel NoLayoutViewModel)
+        {
             // Writes the customer's colours into CSS custom properties on :root. This overrides
             // the MudBlazor palette variables and the portal's own button variables for the whole
             // page.

@@ -15,6 +15,8 @@ public class NoLayoutAuthentication : LayoutComponentBase
     {
         builder.OpenComponent<MudThemeProvider>(0);
         builder.CloseComponent();
+        builder.OpenComponent<MudPopoverProvider>(16);
+        builder.CloseComponent();
         builder.AddMarkupContent(1, "\r\n");
         builder.OpenComponent<MudDialogProvider>(2);
         builder.CloseComponent();

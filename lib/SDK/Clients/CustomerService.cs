@@ -12,4 +12,7 @@ public class CustomerService : ICustomerService
 
     public Task<CustomersThemeDto?> GetCustomerThemeAsync(string tenant)
         => _http.GetOrDefaultAsync<CustomersThemeDto>($"public/customers/{tenant}/theme");
+
+    public Task<CustomerDto?> GetCustomerAsync(string tenant)
+        => _http.GetOrDefaultAsync<CustomerDto>($"public/customers/{tenant}");
 }

@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using SDK.Interfaces.Settings;
 using SDK.Utils;
 using VeldaBex.PortalService.Dtos;
@@ -15,4 +16,10 @@ public class SettingsService : ISettingsService
 
     public async Task<List<InfoNewAdminDto>> GetInfoPublicNewsAsync(CancellationToken cancellationToken, int section = 0)
         => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>($"public/infonews?section={section}", cancellationToken) ?? new();
+
+    public async Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null)
+        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>($"public/terms?section={section}", cancellationToken) ?? new();
+
+    public async Task SaveConsent(string consentCode, bool value)
+        => (await _http.PostAsJsonAsync("api/users/me/consents", new ConsentDto { ConsentCode = consentCode, Value = value })).EnsureSuccessStatusCode();
 }

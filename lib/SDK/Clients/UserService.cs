@@ -1,4 +1,6 @@
 using SDK.Interfaces.User;
+using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
 
 namespace SDK.Clients.User;
 
@@ -7,4 +9,11 @@ public class UserService : IUserService
     private readonly HttpClient _http;
 
     public UserService(HttpClient http) => _http = http;
+
+    public Task<UserDto?> GetCurrentUserAsync() => _http.GetOrDefaultAsync<UserDto>("api/users/me");
+
+    public async Task<int> CountUsersAsync(int? createdWithinDays = null)
+        => await _http.GetOrDefaultAsync<int>($"api/users/count?createdWithinDays={createdWithinDays}");
+
+    public async Task<int> CountPendingUsersAsync() => await _http.GetOrDefaultAsync<int>("api/users/pending/count");
 }

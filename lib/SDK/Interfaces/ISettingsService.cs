@@ -8,4 +8,8 @@ public interface ISettingsService
     Task<InfoNewAdminDto?> GetAncoredTitleText(CancellationToken cancellationToken);
     /// <summary>The public announcements of a section.</summary>
     Task<List<InfoNewAdminDto>> GetInfoPublicNewsAsync(CancellationToken cancellationToken, int section = 0);
+    /// <summary>Terms and policy texts of a section, or of every section when none is given.</summary>
+    Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null);
+    /// <summary>Keeps a consent of the signed-in user.</summary>
+    Task SaveConsent(string consentCode, bool value);
 }

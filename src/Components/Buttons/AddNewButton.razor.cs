@@ -32,7 +32,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // style string.
             builder.AddComponentParameter(3, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(4, "Variant", Variant.Filled);
-            builder.AddComponentParameter(5, "DisableElevation", true);
+            builder.AddComponentParameter(5, "DropShadow", false);
             builder.AddComponentParameter(6, "Color", Color.Primary);
             builder.AddComponentParameter(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(contentBuilder => contentBuilder.AddContent(9, ButtonText)));

@@ -21,7 +21,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // stays fixed at 290px.
             builder.AddComponentParameter(1, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none;  width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(2, "Variant", Variant.Filled);
-            builder.AddComponentParameter(3, "DisableElevation", true);
+            builder.AddComponentParameter(3, "DropShadow", false);
             builder.AddComponentParameter(4, "Class", "backandcancelbutton");
             // The click handler goes in as a lowercase "onclick" parameter, not MudButton's
             // OnClick as in the sibling buttons.

@@ -22,7 +22,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // fixed width.
             builder.AddComponentParameter(2, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(3, "Variant", Variant.Filled);
-            builder.AddComponentParameter(4, "DisableElevation", true);
+            builder.AddComponentParameter(4, "DropShadow", false);
             builder.AddComponentParameter(5, "Color", Color.Error);
             builder.AddComponentParameter(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             // While disabled, MudButton does not raise OnClick, so Click never runs.

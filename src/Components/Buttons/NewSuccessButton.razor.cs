@@ -18,7 +18,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // The fixed 290px width follows the fill-available value and overrides it.
             builder.AddComponentParameter(1, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(2, "Variant", Variant.Filled);
-            builder.AddComponentParameter(3, "DisableElevation", true);
+            builder.AddComponentParameter(3, "DropShadow", false);
             builder.AddComponentParameter(4, "Color", Color.Success);
             builder.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             // Disabled follows IsDisabled on each render, so the host can toggle it without

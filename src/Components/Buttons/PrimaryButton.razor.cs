@@ -21,7 +21,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // the caption vertically centred at 48.5px.
             builder.AddComponentParameter(1, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(2, "Variant", Variant.Filled);
-            builder.AddComponentParameter(3, "DisableElevation", true);
+            builder.AddComponentParameter(3, "DropShadow", false);
             builder.AddComponentParameter(4, "Color", Color.Primary);
             builder.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             // While IsDisabled is true, MudButton swallows clicks, so the host handler does not

@@ -18,7 +18,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // Has only a fixed 290px width and no fill-available value.
             builder.AddComponentParameter(1, "Style", "padding: 12px 16px 12px 16px; text-transform: none; width:290px;");
             builder.AddComponentParameter(2, "Variant", Variant.Outlined);
-            builder.AddComponentParameter(3, "DisableElevation", true);
+            builder.AddComponentParameter(3, "DropShadow", false);
             builder.AddComponentParameter(4, "Color", Color.Primary);
             builder.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             // When IsDisabled is true, clicks are ignored by MudButton before reaching Click.

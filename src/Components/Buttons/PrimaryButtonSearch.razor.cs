@@ -24,7 +24,7 @@ namespace VeldaBex.Portal.Components.Buttons
             // variants together to keep the buttons the same size.
             builder.AddComponentParameter(2, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             builder.AddComponentParameter(3, "Variant", Variant.Filled);
-            builder.AddComponentParameter(4, "DisableElevation", true);
+            builder.AddComponentParameter(4, "DropShadow", false);
             builder.AddComponentParameter(5, "Color", Color.Primary);
             builder.AddComponentParameter(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
             // MudButton raises no OnClick while Disabled is true, so a disabled search button

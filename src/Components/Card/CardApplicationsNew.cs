@@ -45,10 +45,10 @@ namespace VeldaBex.Portal.Components.Card
             // Users lacking the BUTTON_OPEN_APPLICATION consent code must confirm a dialog first;
             // cancelling aborts the navigation. User comes from a cascading value and must be set,
             // or this throws.
-            if(!User.Consents.Contains(Enums.ConsentCode.BUTTON_OPEN_APPLICATION.ToString()))
+            if(!User.Consents.Contains(Enums.ConsentCode.ShowOpenApplictionPopup.ToString()))
             {
                 DialogOptions dialogOptions = new DialogOptions()
-                { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true };
+                { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false };
 
                 var result = DialogService.Show<PopUp.OpenApplicationComponent>($"{selectedService.Description}", dialogOptions);
                 var confirmres = await result.Result;
@@ -170,7 +170,7 @@ namespace VeldaBex.Portal.Components.Card
                     // on selectedService.
                     contentBuilder.OpenComponent<MudButton>(37);
                     contentBuilder.AddComponentParameter(38, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => NavigateToSelectedApplication(item)));
-                    contentBuilder.AddComponentParameter(39, "DisableElevation", true);
+                    contentBuilder.AddComponentParameter(39, "DropShadow", false);
                     contentBuilder.AddComponentParameter(40, "Class", "normalButtonSmall");
                     contentBuilder.AddComponentParameter(41, "Variant", Variant.Filled);
                     contentBuilder.AddComponentParameter(42, "Color", Color.Primary);

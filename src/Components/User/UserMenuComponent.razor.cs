@@ -3,6 +3,7 @@ using AKSoftware.Localization.MultiLanguages.Blazor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using MudBlazor;
 
 namespace VeldaBex.Portal.Components.User;
@@ -114,5 +115,6 @@ public class UserMenuComponent : ComponentBase
 
     private async Task LogOut()
     {
+        NavigationManager.NavigateToLogout("authentication/logout");
     }
 }

@@ -1,0 +1,14 @@
+using SDK.Interfaces.Organization;
+using SDK.Utils;
+
+namespace SDK.Clients.Organization;
+
+public class OrganizationService : IOrganizationService
+{
+    private readonly HttpClient _http;
+
+    public OrganizationService(HttpClient http) => _http = http;
+
+    public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
+        => await _http.GetOrDefaultAsync<int>($"api/organizations/suppliers/count?createdWithinDays={createdWithinDays}");
+}

@@ -1,0 +1,7 @@
+namespace SDK.Interfaces.Organization;
+
+public interface IOrganizationService
+{
+    /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
+    Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+}
