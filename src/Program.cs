@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.Reflection;
+using AKSoftware.Localization.MultiLanguages;
+using Application.Interfaces.Helpers;
 using Application.Services.Common;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
@@ -30,4 +32,12 @@ builder.Services.AddScoped(sp => sp.GetRequiredService<IHttpClientFactory>().Cre
 builder.Services.AddAutoMapper(typeof(Program).Assembly);
 builder.Services.AddClientServices();
 
-await builder.Build().RunAsync();
+var host = builder.Build();
+// The language picked last time applies from the first page on.
+var lang = await host.Services.GetRequiredService<ILocalStorageService>().GetItemAsync("lang");
+if (!string.IsNullOrEmpty(lang))
+{
+    CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.GetCultureInfo(lang);
+    host.Services.GetRequiredService<ILanguageContainerService>().SetLanguage(CultureInfo.GetCultureInfo(lang));
+}
+await host.RunAsync();

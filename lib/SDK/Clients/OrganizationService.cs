@@ -10,5 +10,5 @@ public class OrganizationService : IOrganizationService
     public OrganizationService(HttpClient http) => _http = http;
 
     public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
-        => await _http.GetOrDefaultAsync<int>($"api/organizations/suppliers/count?createdWithinDays={createdWithinDays}");
+        => await _http.GetOrDefaultAsync<int>("api/organizations/suppliers/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
 }

@@ -18,7 +18,7 @@ public class SettingsService : ISettingsService
         => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>($"public/infonews?section={section}", cancellationToken) ?? new();
 
     public async Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null)
-        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>($"public/terms?section={section}", cancellationToken) ?? new();
+        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>("public/terms" + (section is null ? "" : $"?section={section}"), cancellationToken) ?? new();
 
     public async Task SaveConsent(string consentCode, bool value)
         => (await _http.PostAsJsonAsync("api/users/me/consents", new ConsentDto { ConsentCode = consentCode, Value = value })).EnsureSuccessStatusCode();

@@ -13,7 +13,7 @@ public class UserService : IUserService
     public Task<UserDto?> GetCurrentUserAsync() => _http.GetOrDefaultAsync<UserDto>("api/users/me");
 
     public async Task<int> CountUsersAsync(int? createdWithinDays = null)
-        => await _http.GetOrDefaultAsync<int>($"api/users/count?createdWithinDays={createdWithinDays}");
+        => await _http.GetOrDefaultAsync<int>("api/users/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
 
     public async Task<int> CountPendingUsersAsync() => await _http.GetOrDefaultAsync<int>("api/users/pending/count");
 }
