@@ -1,0 +1,75 @@
+using System.Globalization;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using Application.Services.Common;
+using Bunit;
+using Bunit.TestDoubles;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor.Services;
+using VeldaBex.PortalService;
+using Xunit;
+
+namespace VeldaBex.Portal.Tests;
+
+/// <summary>
+/// A bUnit context over the portal's own services (AddClientServices), talking to the back-end
+/// stand-in run in-process, signed in as one of its seed users with a token it issued.
+/// </summary>
+public class PortalTestContext : BunitContext, IAsyncLifetime
+{
+    protected readonly WebApplicationFactory<Program> Backend = new();
+
+    protected Store Store => Backend.Services.GetRequiredService<Store>();
+
+    /// <summary>The portal's HttpClient for the back-end.</summary>
+    protected readonly HttpClient Api;
+
+    private BunitAuthorizationContext _authorization;
+
+    protected PortalTestContext()
+    {
+        DefaultWaitTimeout = TimeSpan.FromSeconds(5);
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddMudServices();
+        Services.AddLanguageContainer(typeof(App).Assembly, CultureInfo.GetCultureInfo("en-US"), "Resources");
+        Services.Configure<ApiOptions>(o => { o.xTenant = "veldabex"; o.xTarget = "veldabex"; o.FallBackLang = "en"; });
+        Api = Backend.CreateClient();
+        Services.AddSingleton(Api);
+        Services.AddClientServices();
+    }
+
+    /// <summary>Signs in as a seed user through the stand-in's code flow; its token goes on every call.</summary>
+    protected void SignIn(int userId, string name)
+    {
+        var http = Backend.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        var verifier = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+        var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(verifier))).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+        const string redirect = "http://localhost/authentication/login-callback";
+        var authorize = http.GetAsync($"/connect/authorize?client_id=veldabex-portal&response_type=code&scope=openid&redirect_uri={Uri.EscapeDataString(redirect)}&code_challenge={challenge}&code_challenge_method=S256&state=s&nonce=n&user={userId}").Result;
+        Assert.Equal(HttpStatusCode.Redirect, authorize.StatusCode);
+        var code = System.Web.HttpUtility.ParseQueryString(authorize.Headers.Location!.Query)["code"];
+        var token = http.PostAsync("/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["grant_type"] = "authorization_code", ["code"] = code!, ["code_verifier"] = verifier,
+            ["redirect_uri"] = redirect, ["client_id"] = "veldabex-portal",
+        })).Result.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("access_token").GetString();
+        Api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        (_authorization ??= AddAuthorization()).SetAuthorized(name);
+    }
+
+    Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
+
+    // MudBlazor's services can only be disposed asynchronously.
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await base.DisposeAsync();
+        await Backend.DisposeAsync();
+    }
+
+    protected override void Dispose(bool disposing) { }
+}
