@@ -1,5 +1,7 @@
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using VeldaBex.Portal.Components.Buttons;
 using VeldaBex.Portal.Components.Card;
 using VeldaBex.Portal.Pages;
 using VeldaBex.Portal.Shared;
@@ -19,6 +21,21 @@ public class LandingPageTests : PortalTestContext
         Assert.Equal(2, card.Instance.AnnoucementCount);
         Assert.Single(card.Instance.OrgNews);
         Assert.Contains("New packaging suppliers registry", card.Markup);
+    }
+
+    [Fact]
+    public void The_buttons_lead_to_registration_and_to_sign_in()
+    {
+        AddAuthorization();
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        var page = Render<Login>();
+        page.WaitForAssertion(() => page.FindComponent<NewBackAndCancelButton>());
+
+        page.FindComponent<NewBackAndCancelButton>().Find("button").Click();
+        Assert.Equal("http://localhost/registration", navigation.Uri);
+
+        page.FindComponent<PrimaryButton>().Find("button").Click();
+        Assert.Equal("http://localhost/authentication/login", navigation.Uri);
     }
 
     [Fact]
