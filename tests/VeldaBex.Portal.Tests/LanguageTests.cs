@@ -11,7 +11,7 @@ namespace VeldaBex.Portal.Tests;
 public class LanguageTests : PortalTestContext
 {
     [Fact]
-    public void The_stored_language_applies_and_a_new_choice_is_stored()
+    public async Task The_stored_language_applies_and_a_new_choice_is_stored()
     {
         JSInterop.Setup<string>("localStorage.getItem", "lang").SetResult("el-GR");
         var localizer = Services.GetRequiredService<ILanguageContainerService>();
@@ -28,7 +28,7 @@ public class LanguageTests : PortalTestContext
         selector.WaitForAssertion(() => Assert.Equal("el-GR", localizer.CurrentCulture.Name));
         Assert.Equal("Αρχική", localizer.Keys["NavMenu:Home"]);
 
-        selector.InvokeAsync(() => selector.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("en-US"));
+        await selector.InvokeAsync(() => selector.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("en-US"));
 
         Assert.Equal("Home", localizer.Keys["NavMenu:Home"]);
         Assert.Contains(JSInterop.Invocations["localStorage.setItem"], i => i.Arguments.SequenceEqual(new object[] { "lang", "en-US" }));

@@ -13,13 +13,4 @@ public static class HttpClientExtensions
         response.EnsureSuccessStatusCode();
         return await response.Content.ReadFromJsonAsync<T>(cancellationToken);
     }
-
-    /// <summary>GETs a file; an empty answer gives null.</summary>
-    public static async Task<Stream?> GetStreamOrDefaultAsync(this HttpClient http, string uri, CancellationToken cancellationToken = default)
-    {
-        var response = await http.GetAsync(uri, cancellationToken);
-        if (response.StatusCode is HttpStatusCode.NoContent or HttpStatusCode.NotFound) return null;
-        response.EnsureSuccessStatusCode();
-        return await response.Content.ReadAsStreamAsync(cancellationToken);
-    }
 }
