@@ -23,7 +23,7 @@ public class LayoutViewModel : NoLayoutViewModel
 
     public UserDto? User { get; set; }
     public int UnreadMessages { get; set; }
-    /// <summary>Users waiting for activation; counted for profile admins only.</summary>
+    /// <summary>Users waiting for activation that the signed-in user may activate.</summary>
     public int PendingUserCount { get; set; }
 
     public async Task InitializeLayout()
@@ -32,7 +32,7 @@ public class LayoutViewModel : NoLayoutViewModel
         User = await _userService.GetCurrentUserAsync();
         if (User is null) return;
         UnreadMessages = await _messagesService.CountUnreadMessagesAsync();
-        PendingUserCount = User.IsProfileAdmin ? await _userService.CountPendingUsersAsync() : 0;
+        PendingUserCount = await _userService.CountPendingUsersAsync();
     }
 
     /// <summary>The browser window's size, from the JS function getWindowDimensions.</summary>
