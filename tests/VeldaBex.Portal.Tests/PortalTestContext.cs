@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using Application.Services.Common;
 using Bunit;
@@ -12,6 +11,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor.Services;
 using VeldaBex.PortalService;
+using VeldaBex.PortalService.Auth;
 using Xunit;
 
 namespace VeldaBex.Portal.Tests;
@@ -48,7 +48,7 @@ public class PortalTestContext : BunitContext, IAsyncLifetime
     {
         var http = Backend.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
         var verifier = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
-        var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(verifier))).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+        var challenge = Tokens.S256(verifier);
         const string redirect = "http://localhost/authentication/login-callback";
         var authorize = http.GetAsync($"/connect/authorize?client_id=veldabex-portal&response_type=code&scope=openid&redirect_uri={Uri.EscapeDataString(redirect)}&code_challenge={challenge}&code_challenge_method=S256&state=s&nonce=n&user={userId}").Result;
         Assert.Equal(HttpStatusCode.Redirect, authorize.StatusCode);
