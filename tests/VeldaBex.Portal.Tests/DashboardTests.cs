@@ -32,10 +32,13 @@ public class DashboardTests : PortalTestContext
 
         var layout = RenderDashboard();
 
-        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindComponent<AdminDashboardComponent>().Instance.HomepageViewModel.AllSupplierCount));
-        var model = layout.FindComponent<AdminDashboardComponent>().Instance.HomepageViewModel;
-        Assert.Equal(2, model.Last30DaysSuppliers);
-        Assert.Equal(2, model.Last30DaysUsers);
+        layout.WaitForAssertion(() =>
+        {
+            var model = layout.FindComponent<AdminDashboardComponent>().Instance.HomepageViewModel;
+            Assert.Equal(3, model.AllSupplierCount);
+            Assert.Equal(2, model.Last30DaysSuppliers);
+            Assert.Equal(2, model.Last30DaysUsers);
+        });
         Assert.Single(layout.FindComponents<NavigationMenu>());
         Assert.Empty(layout.FindComponents<SupplierDashboardComponent>());
     }
