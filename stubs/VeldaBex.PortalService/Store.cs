@@ -89,11 +89,9 @@ public class StoredUser : UserDto
     public string Status { get; set; } = "Active";
 }
 
-/// <summary>An organisation: the buyer itself or a supplier.</summary>
-public class Organization
+/// <summary>An organisation (the buyer itself or a supplier) with what only the back-end keeps.</summary>
+public class Organization : OrganizationDto
 {
-    public int Id { get; set; }
-    public string Name { get; set; }
     public bool IsSupplier { get; set; }
     public string ProfileCode { get; set; }
     public int DaysAgo { get; set; }

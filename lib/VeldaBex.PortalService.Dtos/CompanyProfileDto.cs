@@ -1,0 +1,8 @@
+namespace VeldaBex.PortalService.Dtos;
+
+/// <summary>A company profile (legal entity type); ProfileCode is empty until saved.</summary>
+public class CompanyProfileDto
+{
+    public List<CompanyProfileLocalizationDto> CompanyProfileLocalizations { get; set; } = new();
+    public string? ProfileCode { get; set; }
+}

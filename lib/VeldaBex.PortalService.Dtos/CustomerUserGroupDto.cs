@@ -1,0 +1,7 @@
+namespace VeldaBex.PortalService.Dtos;
+
+public class CustomerUserGroupDto
+{
+    public string SystemCode { get; set; } = string.Empty;
+    public Guid CustomerUserGroupCode { get; set; }
+}

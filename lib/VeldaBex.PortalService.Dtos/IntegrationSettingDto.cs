@@ -1,0 +1,9 @@
+namespace VeldaBex.PortalService.Dtos;
+
+public class IntegrationSettingDto
+{
+    public IntegratedServiceDto IntegratedService { get; set; } = new();
+    public ActionEventDto ActionEvent { get; set; } = new();
+    public string ActionUrl { get; set; } = string.Empty;
+    public bool Enabled { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VeldaBex.PortalService.Dtos;
+
+public class MinimalUserDto
+{
+}

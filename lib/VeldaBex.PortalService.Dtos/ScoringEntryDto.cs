@@ -1,0 +1,8 @@
+namespace VeldaBex.PortalService.Dtos;
+
+/// <summary>The rating of an organisation in one scoring category.</summary>
+public class ScoringEntryDto
+{
+    public List<ScoringCategoryLocalizationDto> ScoringCategoryLocalizations { get; set; } = new();
+    public int Rating { get; set; }
+}
