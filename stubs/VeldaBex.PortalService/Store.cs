@@ -5,7 +5,7 @@ using VeldaBex.PortalService.Dtos;
 
 namespace VeldaBex.PortalService;
 
-public class Store
+public partial class Store
 {
     public List<CustomerDto> Customers { get; } = new();
     public List<CustomerTheme> Themes { get; } = new();
@@ -63,7 +63,7 @@ public class Store
 }
 
 /// <summary>The shape of seed.json: one property per section.</summary>
-public class Seed
+public partial class Seed
 {
     public List<CustomerDto> Customers { get; set; } = new();
     public List<CustomerTheme> Themes { get; set; } = new();
