@@ -102,17 +102,12 @@ namespace VeldaBex.Portal.Components
                     {
                         stack.OpenComponent<MudFileUpload<IBrowserFile>>(36);
                         stack.AddComponentParameter(37, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, UploadFiles));
-                        stack.AddAttribute(38, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(context => button =>
+                        stack.AddAttribute(38, "ActivatorContent", (RenderFragment)(button =>
                         {
                             button.OpenComponent<MudButton>(39);
-                            button.AddComponentParameter(40, "HtmlTag", "label");
                             button.AddComponentParameter(41, "Variant", Variant.Filled);
                             button.AddComponentParameter(42, "Color", Color.Primary);
                             button.AddComponentParameter(43, "StartIcon", Icons.Material.Filled.CloudUpload);
-                            // The upload context goes into the button's "for" parameter, which
-                            // ties the label-tagged button to the hidden file input so a click
-                            // opens the file dialog.
-                            button.AddComponentParameter(44, "for", context);
                             button.AddAttribute(45, "ChildContent", (RenderFragment)(label =>
                             {
                                 label.AddContent(46, localizer.Keys["Attachments:UploadFiles"]);
@@ -135,7 +130,7 @@ namespace VeldaBex.Portal.Components
                     // re-renders without it.
                     if (File != null)
                     {
-                        fileItem.OpenComponent<MudListItem>(53);
+                        fileItem.OpenComponent<MudListItem<string>>(53);
                         fileItem.AddComponentParameter(54, "Style", "padding-left: 0px !important; padding-right: 0px !important;");
                         fileItem.AddComponentParameter(55, "Icon", Icons.Material.Filled.AttachFile);
                         fileItem.AddAttribute(56, "ChildContent", (RenderFragment)(listItem =>

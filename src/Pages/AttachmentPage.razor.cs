@@ -5,7 +5,6 @@ using AKSoftware.Localization.MultiLanguages.Blazor;
 using Blazored.SessionStorage;
 using Billing.API.DTOs;
 using VeldaBex.PortalService.Dtos;
-using VeldaBex.Portal.Components.Files;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
@@ -104,7 +103,7 @@ namespace VeldaBex.Portal.Pages
 
         private async Task Edit(AttachmentCategoryDTO toEdit, bool toCreate)
         {
-            DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, DisableBackdropClick = true };
+            DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, BackdropClick = false };
             var parameters = new DialogParameters();
             parameters.Add("CustomerCategoryViewModel", toEdit);
             parameters.Add("ToCreate", toCreate);
@@ -126,7 +125,7 @@ namespace VeldaBex.Portal.Pages
         {
             var category = new CustomerCategoryViewModel(AttachmentService, OrganizationService, Configuration, User, ApiOptions);
             category.CategoryDto = toUpload;
-            DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, FullWidth = true, DisableBackdropClick = true };
+            DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, FullWidth = true, BackdropClick = false };
             var parameters = new DialogParameters();
             parameters.Add("CustomerCategoryViewModel", category);
             var generatedDialog = DialogService.Show<Components.PopUp.CustomerAttachmentUploadComponent>(localizer.Keys["Attachments:UploadFile"], parameters, options);
@@ -134,14 +133,14 @@ namespace VeldaBex.Portal.Pages
             if (result.Canceled)
                 return;
 
-            // Only suppliers see file counts as badges. An existing entry is bumped by one
-            // locally, which saves a round trip. A folder with no entry yet is refetched, because
+            // Only suppliers see file counts as badges. An existing entry is bumped by the
+            // number of files uploaded locally, which saves a round trip. A folder with no entry yet is refetched, because
             // there is nothing to increment.
             if (User.IsSupplier)
             {
                 var folder = _attachmentPageViewModel.CategoryFileCounts.Where(cfc => cfc.CategoryCode == toUpload.AttachmentCategoryCode.ToString()).ToList().FirstOrDefault();
                 if (folder != null)
-                    folder.FileCount = folder.FileCount + 1;
+                    folder.FileCount = folder.FileCount + category.Files.Count;
                 else
                     await _attachmentPageViewModel.FillCategoryFileCounts();
             }

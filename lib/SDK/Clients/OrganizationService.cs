@@ -1,5 +1,6 @@
 using SDK.Interfaces.Organization;
 using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
 
 namespace SDK.Clients.Organization;
 
@@ -11,4 +12,7 @@ public class OrganizationService : IOrganizationService
 
     public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
         => await _http.GetOrDefaultAsync<int>("api/organizations/suppliers/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
+
+    public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
+        => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
 }

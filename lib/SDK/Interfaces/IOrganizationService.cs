@@ -1,7 +1,11 @@
+using VeldaBex.PortalService.Dtos;
+
 namespace SDK.Interfaces.Organization;
 
 public interface IOrganizationService
 {
     /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
     Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+    /// <summary>The supplier organisations, by name.</summary>
+    Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
 }

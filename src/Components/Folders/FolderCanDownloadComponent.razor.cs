@@ -1,10 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using VeldaBex.Portal.Components.DragAndDrop;
-using VeldaBex.Portal.Models.Dtos;
-using VeldaBex.Portal.Services.ApiComm;
-using VeldaBex.PortalService.Dtos.Enums;
 
 namespace VeldaBex.Portal.Components.Folders;
 /// <summary>

@@ -138,7 +138,7 @@ public class CustomerAttachmentUploadComponent : ComponentBase
         MudDialog.Close();
     }
 
-    private async Task<IEnumerable<ViewOrganizationDto>> SearchO(string value)
+    private async Task<IEnumerable<ViewOrganizationDto>> SearchO(string value, CancellationToken cancellationToken)
     {
         // An empty or null search term returns the whole list, so opening the dropdown without
         // typing shows every organisation.
@@ -288,7 +288,7 @@ public class CustomerAttachmentUploadComponent : ComponentBase
         // This required message is a fixed string and is not run through the localizer like the
         // other labels.
         builder.AddComponentParameter(42, "RequiredError", "Select an organization");
-        builder.AddComponentParameter(43, "SearchFunc", new Func<string, Task<IEnumerable<ViewOrganizationDto>>>(SearchO));
+        builder.AddComponentParameter(43, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ViewOrganizationDto>>>(SearchO));
         // These three flags are passed as stored and start out false, so the autocomplete keeps
         // whatever value and text the user left.
         builder.AddComponentParameter(44, "ResetValueOnEmptyText", resetValueOnEmptyTextO);
@@ -344,18 +344,14 @@ public class CustomerAttachmentUploadComponent : ComponentBase
     {
         builder.OpenComponent<MudFileUpload<IBrowserFile>>(87);
         builder.AddComponentParameter(88, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, CustomerCategoryViewModel.UploadFiles));
-        builder.AddAttribute(89, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(context => buttonBuilder =>
+        builder.AddAttribute(89, "ActivatorContent", (RenderFragment)(buttonBuilder =>
         {
             buttonBuilder.OpenComponent<MudButton>(90);
-            buttonBuilder.AddComponentParameter(91, "HtmlTag", "label");
             buttonBuilder.AddComponentParameter(92, "Variant", Variant.Filled);
-            buttonBuilder.AddComponentParameter(93, "DisableElevation", true);
+            buttonBuilder.AddComponentParameter(93, "DropShadow", false);
             buttonBuilder.AddComponentParameter(94, "Color", Color.Primary);
             buttonBuilder.AddComponentParameter(95, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
             buttonBuilder.AddComponentParameter(96, "StartIcon", CloudUploadIcon);
-            // The button renders as a label whose "for" is the upload context, so clicking it
-            // opens the file input's picker.
-            buttonBuilder.AddComponentParameter(97, "for", context);
             buttonBuilder.AddAttribute(98, "ChildContent", (RenderFragment)(textBuilder =>
             {
                 textBuilder.AddContent(99, localizer.Keys["Attachments:UploadFiles"]);
@@ -372,13 +368,13 @@ public class CustomerAttachmentUploadComponent : ComponentBase
         if (CustomerCategoryViewModel.Files == null)
             return;
 
-        builder.OpenComponent<MudList>(106);
+        builder.OpenComponent<MudList<string>>(106);
         builder.AddComponentParameter(107, "Style", "overflow:hidden");
         builder.AddAttribute(108, "ChildContent", (RenderFragment)(listBuilder =>
         {
             foreach (var file in CustomerCategoryViewModel.Files)
             {
-                listBuilder.OpenComponent<MudListItem>(109);
+                listBuilder.OpenComponent<MudListItem<string>>(109);
                 listBuilder.AddComponentParameter(110, "Style", "padding-left: 0px !important; padding-right: 0px !important;");
                 listBuilder.AddComponentParameter(111, "Icon", AttachFileIcon);
                 listBuilder.AddAttribute(112, "ChildContent", (RenderFragment)(itemBuilder =>

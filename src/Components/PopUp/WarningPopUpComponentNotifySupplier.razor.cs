@@ -56,8 +56,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 content.OpenComponent<MudItem>(11);
                 content.AddAttribute(12, "ChildContent", (RenderFragment)(item =>
                 {
-                    item.OpenComponent<MudList>(13);
-                    item.AddComponentParameter(14, "T", "string");
+                    item.OpenComponent<MudList<string>>(13);
                     item.AddComponentParameter(15, "Style", "font-weight:600;");
                     item.AddAttribute(16, "ChildContent", (RenderFragment)(list =>
                     {
@@ -67,7 +66,7 @@ namespace VeldaBex.Portal.Components.PopUp
                         // by position between renders.
                         foreach (string email in Emails)
                         {
-                            list.OpenComponent<MudListItem>(17);
+                            list.OpenComponent<MudListItem<string>>(17);
                             list.AddComponentParameter(18, "Dense", (bool?)true);
                             list.AddComponentParameter(19, "Style", "font-weight:600;");
                             list.AddComponentParameter(20, "Text", email);
