@@ -43,7 +43,7 @@ namespace VeldaBex.Portal.Components.Folders
         /// matches, the empty localization created at field initialisation stays in place, so the
         /// title renders blank.
         /// </summary>
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
             localizer.InitLocalizedComponent(this);
          
@@ -69,8 +69,8 @@ namespace VeldaBex.Portal.Components.Folders
                     _currentCustomerCategoriesLocalizationViewModel = CustomerCategoryViewModel.Localizations.Where(c => c.LanguageCode.ToString().Trim() == langCode.Trim()).FirstOrDefault();
                 }
             }
-            // Initialization runs once, so a new CustomerCategoryViewModel passed later does not
-            // refresh the chosen localization.
+            // Runs on every parameter change, so an edited category passed later shows its new
+            // texts.
             StateHasChanged();
         }
 
