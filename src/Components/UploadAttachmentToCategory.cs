@@ -20,7 +20,7 @@ namespace VeldaBex.Portal.Components
     [Authorize]
     [Layout(typeof(MainLayout))]
     [Route("/attachement-upload")]
-    [Route("/attachement-upload/{AttachmentCategoryCode}")]
+    [Route("/attachement-upload/{AttachmentCategoryCode:guid}")]
     public class UploadAttachmentToCategory : ComponentBase
     {
         [Parameter] public Guid AttachmentCategoryCode { get; set; } = Guid.Empty;

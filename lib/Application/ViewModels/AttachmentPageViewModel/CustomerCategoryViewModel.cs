@@ -16,6 +16,11 @@ public class CustomerCategoryViewModel
     private readonly IAttachmentService _attachmentService;
     private readonly IOrganizationService _organizationService;
     private readonly IConfiguration _configuration;
+    /// <summary>
+    /// Each file's content, read when it is picked: the browser forgets a picked file once the
+    /// same input picks another, so it can't be read later at upload.
+    /// </summary>
+    private readonly Dictionary<IBrowserFile, byte[]> _contents = new();
 
     public CustomerCategoryViewModel(IAttachmentService attachmentService, IOrganizationService organizationService,
         IConfiguration configuration, UserDto user, ApiOptions apiOptions)
@@ -56,13 +61,23 @@ public class CustomerCategoryViewModel
             AllOrganizations = await _organizationService.GetSupplierOrganizationsAsync();
     }
 
-    public Task UploadFiles(IBrowserFile file)
+    /// <summary>Adds the picked file, read up to the size limit ("MaxFileSize" in the configuration); a larger file is left out.</summary>
+    public async Task UploadFiles(IBrowserFile file)
     {
+        var maxFileSize = long.TryParse(_configuration["MaxFileSize"], out var configured) ? configured : DefaultMaxFileSize;
+        if (file.Size > maxFileSize) return;
+        using var content = new MemoryStream();
+        await using (var stream = file.OpenReadStream(maxFileSize))
+            await stream.CopyToAsync(content);
+        _contents[file] = content.ToArray();
         Files.Add(file);
-        return Task.CompletedTask;
     }
 
-    public void RemoveAttachment(IBrowserFile file) => Files.Remove(file);
+    public void RemoveAttachment(IBrowserFile file)
+    {
+        Files.Remove(file);
+        _contents.Remove(file);
+    }
 
     /// <summary>
     /// Uploads every file to this folder for the supplier's own organisation, or for the one staff
@@ -71,20 +86,12 @@ public class CustomerCategoryViewModel
     public async Task<bool> PostFileToWebAPI()
     {
         var organizationId = User.IsSupplier ? User.OrganizationId : SelectedOrganization.Id;
-        var maxFileSize = long.TryParse(_configuration["MaxFileSize"], out var configured) ? configured : DefaultMaxFileSize;
         var allUploaded = true;
         foreach (var file in Files)
         {
-            try
-            {
-                await using var content = file.OpenReadStream(maxFileSize);
-                allUploaded &= await _attachmentService.UploadCustomerAttachmentAsync(CategoryDto.AttachmentCategoryCode, organizationId,
-                    file.Name, file.ContentType, content, FileExpirationDate);
-            }
-            catch (IOException)
-            {
-                allUploaded = false;
-            }
+            using var content = new MemoryStream(_contents[file]);
+            allUploaded &= await _attachmentService.UploadCustomerAttachmentAsync(CategoryDto.AttachmentCategoryCode, organizationId,
+                file.Name, file.ContentType, content, FileExpirationDate);
         }
         return allUploaded;
     }
