@@ -15,4 +15,6 @@ public class MiniViewUserDto
     public string OrganizationName { get; set; } = string.Empty;
     public AddressDto Address { get; set; } = new();
     public CustomerUserGroupDto? UserGroup { get; set; }
+    /// <summary>"Active", "Inactive" or "Pending" (waiting for an administrator).</summary>
+    public string Status { get; set; } = string.Empty;
 }

@@ -26,6 +26,7 @@ var api = app.MapGroup("/api").RequireAuthorization();
 OidcEndpoints.Map(app);
 PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
+UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
 
 app.Run();

@@ -51,6 +51,7 @@ public partial class Store
         Questionnaires.AddRange(seed.Questionnaires);
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
+        LoadUserManagement(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
@@ -81,11 +82,11 @@ public partial class Seed
 }
 
 /// <summary>A user with what only the back-end keeps: when it registered and whether it is active.</summary>
-public class StoredUser : UserDto
+public partial class StoredUser : UserDto
 {
     public int DaysAgo { get; set; }
     public DateTime CreatedAt { get; set; }
-    /// <summary>"Active", or "Pending" until an administrator activates the user.</summary>
+    /// <summary>"Active", "Inactive", or "Pending" until an administrator activates the user.</summary>
     public string Status { get; set; } = "Active";
 }
 

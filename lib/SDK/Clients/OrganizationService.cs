@@ -1,5 +1,6 @@
 using SDK.Interfaces.Organization;
 using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
 
 namespace SDK.Clients.Organization;
 
@@ -11,4 +12,7 @@ public class OrganizationService : IOrganizationService
 
     public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
         => await _http.GetOrDefaultAsync<int>("api/organizations/suppliers/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
+
+    public Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken)
+        => _http.GetOrDefaultAsync<ViewOrganizationDto>($"api/organizations/{id}/view", cancellationToken);
 }

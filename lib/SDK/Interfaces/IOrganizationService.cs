@@ -1,7 +1,11 @@
+using VeldaBex.PortalService.Dtos;
+
 namespace SDK.Interfaces.Organization;
 
 public interface IOrganizationService
 {
     /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
     Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+    /// <summary>The organisation as listed; null when there is none with that id.</summary>
+    Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
 }

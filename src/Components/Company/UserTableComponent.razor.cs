@@ -18,7 +18,6 @@ namespace VeldaBex.Portal.Components.Company
     using MudBlazor.Extensions;
     using SDK.Interfaces.Language;
     using SDK.Interfaces.Organization;
-    using SDK.Interfaces.Plan;
     using SDK.Interfaces.Settings;
     using SDK.Interfaces.User;
     using System.Security.Authentication;
@@ -72,7 +71,7 @@ namespace VeldaBex.Portal.Components.Company
         {
             if (loading)
             {
-                builder.OpenComponent<LoadingSpinner.LoadingSpinner>(0);
+                builder.OpenComponent<global::VeldaBex.Portal.Components.LoadingSpinner.LoadingSpinner>(0);
                 builder.CloseComponent();
                 return;
             }

@@ -412,7 +412,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 itemBuilder.AddAttribute(3, "Class", "defaultButtonsCss");
                 itemBuilder.AddAttribute(4, "StartIcon", SaveIcon);
                 itemBuilder.AddAttribute(5, "Variant", Variant.Filled);
-                itemBuilder.AddAttribute(6, "DisableElevation", true);
+                itemBuilder.AddAttribute(6, "DropShadow", false);
                 itemBuilder.AddAttribute(7, "Color", Color.Primary);
                 itemBuilder.AddAttribute(8, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Edit));
                 itemBuilder.AddAttribute(9, "ChildContent", (RenderFragment)RenderUpdateButtonContent);
