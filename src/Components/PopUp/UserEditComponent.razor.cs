@@ -119,8 +119,8 @@ namespace VeldaBex.Portal.Components.PopUp
             }
             // A user who already holds one of the two admin groups cannot be moved to any other
             // group from here. The save is refused before anything is sent.
-            if (userBackUp.UserGroup.SystemCode == nameof(CustomerUserGroup.AccessAdmin)
-                || userBackUp.UserGroup.SystemCode == nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
+            if (userBackUp.UserGroup?.SystemCode == nameof(CustomerUserGroup.AccessAdmin)
+                || userBackUp.UserGroup?.SystemCode == nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
             {
                 if (selectedUser.UserGroup.SystemCode != userBackUp.UserGroup.SystemCode)
                 {
@@ -130,11 +130,11 @@ namespace VeldaBex.Portal.Components.PopUp
             }
             // Moving a non-admin into an admin group needs explicit confirmation. Dismissing the
             // warning aborts the whole save, including the name and e-mail edits.
-            if (userBackUp.UserGroup.SystemCode != nameof(CustomerUserGroup.AccessAdmin)
-                && userBackUp.UserGroup.SystemCode != nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
+            if (userBackUp.UserGroup?.SystemCode != nameof(CustomerUserGroup.AccessAdmin)
+                && userBackUp.UserGroup?.SystemCode != nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
             {
-                if (selectedUser.UserGroup.SystemCode == nameof(CustomerUserGroup.AccessAdmin)
-                    || selectedUser.UserGroup.SystemCode == nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
+                if (selectedUser.UserGroup?.SystemCode == nameof(CustomerUserGroup.AccessAdmin)
+                    || selectedUser.UserGroup?.SystemCode == nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
                 {
                     //Open a confirmation pop up to check
                     var parameters = new DialogParameters();
@@ -162,7 +162,7 @@ namespace VeldaBex.Portal.Components.PopUp
 
             // The role code travels with the profile update. The separate group save below runs
             // only after this call reports success.
-            bool response = await UserService.UpdateUserNewAsync(selectedUser.Id, selectedUser.UserGroup.SystemCode, _userUpdate);
+            bool response = await UserService.UpdateUserNewAsync(selectedUser.Id, selectedUser.UserGroup?.SystemCode, _userUpdate);
 
             _processing = false;
             StateHasChanged();
