@@ -81,7 +81,7 @@ public partial class EmailTemplates
         {
             MaxWidth = MaxWidth.Large,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             CloseOnEscapeKey = true,
         };
 

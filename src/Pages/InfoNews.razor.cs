@@ -79,7 +79,7 @@ namespace VeldaBex.Portal.Pages
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = true,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 CloseOnEscapeKey = true,
                 CloseButton = true
             };
@@ -118,7 +118,7 @@ namespace VeldaBex.Portal.Pages
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = true,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 CloseOnEscapeKey = true,
                 CloseButton = true
             };

@@ -52,7 +52,7 @@ public partial class IntegrationSetting : ComponentBase
 
         // Backdrop clicks are disabled, so the dialog closes only through its own controls and an
         // edit cannot be dropped by a stray click.
-        var opt = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true };
+        var opt = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false };
         var parameters = new DialogParameters();
         parameters.Add("SelectedIntegrationSetting", selectedIntegrationSetting);
 

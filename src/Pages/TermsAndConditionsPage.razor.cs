@@ -1,6 +1,5 @@
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
-using VeldaBex.Common.Utilities.Constants;
 
 using static VeldaBex.Common.Utilities.Enums.Enums;
 using VeldaBex.PortalService.Dtos;

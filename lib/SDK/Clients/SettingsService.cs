@@ -22,4 +22,19 @@ public class SettingsService : ISettingsService
 
     public async Task SaveConsent(string consentCode, bool value)
         => (await _http.PostAsJsonAsync("api/users/me/consents", new ConsentDto { ConsentCode = consentCode, Value = value })).EnsureSuccessStatusCode();
+
+    public async Task<List<InfoNewAdminDto>> GetInfoNewsAsync()
+        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>("api/infonews") ?? new();
+
+    public async Task<bool> UpdateInfoNew(InfoNewAdminDto infoNew, CancellationToken cancellationToken = default)
+        => (await _http.PutAsJsonAsync($"api/infonews/{infoNew.Id}", infoNew, cancellationToken)).IsSuccessStatusCode;
+
+    public async Task<int> CreateInfoNew(InfoNewAdminDto infoNew)
+    {
+        var response = await _http.PostAsJsonAsync("api/infonews", infoNew);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<int>() : 0;
+    }
+
+    public async Task<bool> DeleteInfoNew(int id)
+        => (await _http.DeleteAsync($"api/infonews/{id}")).IsSuccessStatusCode;
 }

@@ -12,4 +12,12 @@ public interface ISettingsService
     Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null);
     /// <summary>Keeps a consent of the signed-in user.</summary>
     Task SaveConsent(string consentCode, bool value);
+    /// <summary>Every announcement and text of the customer, for the staff.</summary>
+    Task<List<InfoNewAdminDto>> GetInfoNewsAsync();
+    /// <summary>Saves an existing announcement or text with all its localizations; false when it failed.</summary>
+    Task<bool> UpdateInfoNew(InfoNewAdminDto infoNew, CancellationToken cancellationToken = default);
+    /// <summary>Creates an announcement or text; its new Id, or 0 when it failed. A new anchored one replaces the anchored one before it.</summary>
+    Task<int> CreateInfoNew(InfoNewAdminDto infoNew);
+    /// <summary>False when it was not deleted.</summary>
+    Task<bool> DeleteInfoNew(int id);
 }

@@ -159,8 +159,8 @@ public class InfoNewsEditComponent : ComponentBase
         builder.CloseElement();
         builder.OpenComponent<MudSwitch<bool>>(43);
         builder.AddComponentParameter(44, "Class", "mt-3");
-        builder.AddComponentParameter(45, "Checked", SelectedInfoNews.AnchoredHomePage);
-        builder.AddComponentParameter(46, "CheckedChanged", EventCallback.Factory.Create<bool>(this, OnChangeAncorCheck));
+        builder.AddComponentParameter(45, "Value", SelectedInfoNews.AnchoredHomePage);
+        builder.AddComponentParameter(46, "ValueChanged", EventCallback.Factory.Create<bool>(this, OnChangeAncorCheck));
         builder.AddComponentParameter(47, "Color", Color.Primary);
         builder.CloseComponent();
         builder.CloseElement();

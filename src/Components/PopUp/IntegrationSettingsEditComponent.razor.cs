@@ -3,6 +3,7 @@ using AKSoftware.Localization.MultiLanguages.Blazor;
 using VeldaBex.PortalService.Dtos;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
+using SDK.Interfaces.Integration;
 
 namespace VeldaBex.Portal.Components.PopUp
 {
@@ -11,6 +12,8 @@ namespace VeldaBex.Portal.Components.PopUp
         #region Inject
         [Inject]
         private ILanguageContainerService localizer { get; set; }
+        [Inject]
+        private IIntegrationService IntegrationService { get; set; }
         #endregion
 
         #region Cascading Parameters
@@ -43,10 +46,15 @@ namespace VeldaBex.Portal.Components.PopUp
         #region Buttons   
         public void Cancel()
         {
+            MudDialog.Cancel();
         }
-        public void Edit()
+        /// <summary>Saves the setting; the dialog stays open when the save fails.</summary>
+        public async Task Edit()
         {
-
+            if (await IntegrationService.UpdateIntegrationSettingAsync(SelectedIntegrationSetting, CancellationToken.None))
+            {
+                MudDialog.Close(DialogResult.Ok(SelectedIntegrationSetting));
+            }
         }
         #endregion
         #endregion

@@ -6,7 +6,6 @@ using MudBlazor;
 using VeldaBex.Portal.Components.RichTextEditor;
 using SDK.Interfaces.Language;
 using SDK.Interfaces.Settings;
-using SDK.Types;
 using Microsoft.AspNetCore.Components;
 using VeldaBex.Common.Utilities.Enums;
 

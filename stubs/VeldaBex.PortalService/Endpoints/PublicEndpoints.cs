@@ -6,8 +6,9 @@ public static class PublicEndpoints
 {
     public static void Map(RouteGroupBuilder api, RouteGroupBuilder pub)
     {
+        // The anchored announcement is the landing page's title whatever its access level.
         pub.MapGet("/infonews/anchored", (Store store) =>
-            store.InfoNews.FirstOrDefault(n => n.AnchoredHomePage && n.IsPublic) is { } news ? Results.Ok(news) : Results.NoContent());
+            store.InfoNews.FirstOrDefault(n => n.AnchoredHomePage) is { } news ? Results.Ok(news) : Results.NoContent());
 
         pub.MapGet("/infonews", (Store store, int section = 0) =>
             store.InfoNews.Where(n => n.IsPublic && n.Section == section).OrderByDescending(n => n.CreatedAt).ToList());
