@@ -97,7 +97,7 @@ public class TermOfUse : ComponentBase
                         // with an empty Localizations list throws from First() rather than being
                         // skipped.
                         var infoNewAdminDto = RegistrationAcceptTermsViewModel.Terms
-                            .Where(x => x.Localizations.First().Subject == TermType.PRIVACY_POLICY.ToString())
+                            .Where(x => x.Localizations.First().Subject == TermType.PrivacyPolicy.ToString())
                             .FirstOrDefault() ?? new InfoNewAdminDto();
 
                         // When no matching term exists, the empty fallback has no localizations,
@@ -152,10 +152,10 @@ public class TermOfUse : ComponentBase
                     {
                         // Εδώ βάζουμε το HTML content του TOU
                         var language_code = localizer.CurrentCulture.Name.Split('-')[0];
-                        // Same lookup as the privacy policy panel, keyed on TERMS_OF_USE instead;
+                        // Same lookup as the privacy policy panel, keyed on TermsAndConditions instead;
                         // both must change together.
                         var infoNewAdminDto = RegistrationAcceptTermsViewModel.Terms
-                            .Where(x => x.Localizations.First().Subject == TermType.TERMS_OF_USE.ToString())
+                            .Where(x => x.Localizations.First().Subject == TermType.TermsAndConditions.ToString())
                             .FirstOrDefault() ?? new InfoNewAdminDto();
 
                         var localizationTOU = infoNewAdminDto.Localizations.Count() > 0
