@@ -76,7 +76,7 @@ namespace AKSoftware.Localization.MultiLanguages
             lock (_components)
             {
                 _components.RemoveAll(c => !c.TryGetTarget(out _));
-                foreach (var reference in _components)
+                foreach (var reference in _components.ToList())
                     if (reference.TryGetTarget(out var component)) Rerender(component);
             }
         }

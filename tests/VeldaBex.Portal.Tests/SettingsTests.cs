@@ -1,0 +1,233 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using SDK.Interfaces.Language;
+using SDK.Interfaces.Settings;
+using VeldaBex.Portal.Components.Buttons;
+using VeldaBex.Portal.Components.PopUp;
+using VeldaBex.Portal.Components.TermsAndConditions;
+using VeldaBex.Portal.Pages;
+using VeldaBex.Portal.Shared;
+using VeldaBex.PortalService.Dtos;
+using Xunit;
+
+namespace VeldaBex.Portal.Tests;
+
+/// <summary>The staff's announcements, terms, e-mail templates and integration settings.</summary>
+public class SettingsTests : PortalTestContext
+{
+    /// <summary>What the browser's text editor hands back; the tests set it as if typed.</summary>
+    private readonly JSRuntimeInvocationHandler<string> _editor;
+
+    public SettingsTests()
+    {
+        _editor = JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true);
+        // The browser host provides IConfiguration to the portal.
+        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+        SignIn(1, "Anna Papadopoulou");
+    }
+
+    private IRenderedComponent<MainLayout> RenderPage<TPage>() where TPage : IComponent =>
+        Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b => { b.OpenComponent<TPage>(0); b.CloseComponent(); })));
+
+    private static T Wait<T>(IRenderedComponent<MainLayout> layout, Func<T> find)
+    {
+        T found = default;
+        layout.WaitForAssertion(() => found = find());
+        return found;
+    }
+
+    /// <summary>Clicks a row's button once the layout has loaded the languages the dialogs offer.</summary>
+    private void ClickRow(IRenderedComponent<MainLayout> layout, string text, int button) =>
+        layout.WaitForAssertion(() =>
+        {
+            Assert.NotEmpty(Services.GetRequiredService<ILanguageService>().CustomerLanguages);
+            layout.FindAll("tbody tr").First(r => r.TextContent.Contains(text)).QuerySelectorAll("button")[button].Click();
+        });
+
+    private string Loaded() => (string)JSInterop.Invocations["BlazoredTextEditor.loadHTML"].Last().Arguments[1];
+
+    [Fact]
+    public void A_new_anchored_announcement_in_Greek_and_English_replaces_the_landing_title()
+    {
+        var layout = RenderPage<InfoNews>();
+        layout.WaitForAssertion(() => layout.FindComponent<PrimaryButtonAddNew>().Find("button").Click());
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<InfoNewsEditComponent>(); d.FindComponent<Components.RichTextEditor.RichTextEditor>(); return d; });
+
+        dialog.FindComponent<MudTextField<string>>().Find("input").Input("Supplier day 2027");
+        _editor.SetResult("<p>Join us in March.</p>");
+        var language = dialog.FindComponents<MudSelect<string>>().Single(s => s.Instance.Value == "en-US");
+        dialog.InvokeAsync(() => language.Instance.ValueChanged.InvokeAsync("el-GR"));
+        dialog.FindComponent<MudTextField<string>>().Find("input").Input("Ημέρα προμηθευτών 2027");
+        _editor.SetResult("<p>Ελάτε τον Μάρτιο.</p>");
+        dialog.FindComponent<MudSwitch<bool>>().Find("input").Change(true);
+        dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Contains("Supplier day 2027", layout.Find("tbody").TextContent));
+        var anchored = Assert.Single(Store.InfoNews, n => n.AnchoredHomePage);
+        Assert.Equal(["el:Ημέρα προμηθευτών 2027:<p>Ελάτε τον Μάρτιο.</p>", "en:Supplier day 2027:<p>Join us in March.</p>"],
+            anchored.Localizations.Select(l => $"{l.Language.Code}:{l.Subject}:{l.Body}").Order());
+        Assert.DoesNotContain("Welcome to the VeldaBex supplier portal", layout.Find("tbody").TextContent);
+
+        var landing = Render<Login>();
+        landing.WaitForAssertion(() => Assert.Contains("Supplier day 2027", landing.Markup));
+    }
+
+    [Fact]
+    public void Staff_edit_one_announcement_and_delete_another_once_confirmed()
+    {
+        var layout = RenderPage<InfoNews>();
+        ClickRow(layout, "Scheduled maintenance", 0);
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<InfoNewsEditComponent>(); d.FindComponent<Components.RichTextEditor.RichTextEditor>(); return d; });
+        dialog.FindComponent<MudTextField<string>>().Find("input").Input("Maintenance moved to Sunday");
+        _editor.SetResult("<p>Sunday 02:00–04:00.</p>");
+        dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Contains("Maintenance moved to Sunday", layout.Find("tbody").TextContent));
+        var edited = Store.InfoNews.Single(n => n.Id == 3);
+        Assert.Equal("<p>Sunday 02:00–04:00.</p>", edited.Localizations.Single(l => l.Language.Code == "en").Body);
+        Assert.Equal("Προγραμματισμένη συντήρηση", edited.Localizations.Single(l => l.Language.Code == "el").Subject);
+
+        ClickRow(layout, "Updated terms of use", 1);
+        layout.WaitForAssertion(() => layout.FindComponent<DeletePopUpComponent>().FindComponent<NewBackAndCancelButton>().Find("button").Click());
+        layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<DeletePopUpComponent>()));
+        Assert.Contains(Store.InfoNews, n => n.Id == 4);
+
+        ClickRow(layout, "Updated terms of use", 1);
+        layout.WaitForAssertion(() => layout.FindComponent<DeletePopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
+        layout.WaitForAssertion(() => Assert.DoesNotContain("Updated terms of use", layout.Find("tbody").TextContent));
+        Assert.DoesNotContain(Store.InfoNews, n => n.Id == 4);
+    }
+
+    [Fact]
+    public async Task Terms_are_saved_per_language_where_the_registration_reads_them()
+    {
+        var layout = RenderPage<TermsAndConditionsPage>();
+        var privacy = Wait(layout, () => { var t = layout.FindComponents<TermsAndConditionsComponent>()[0]; t.FindComponent<Components.RichTextEditor.RichTextEditor>(); return t; });
+
+        _editor.SetResult("<p>Supplier data is kept five years.</p>");
+        privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
+        await privacy.InvokeAsync(() => privacy.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("el-GR"));
+        _editor.SetResult("<p>Τα στοιχεία κρατούνται πέντε χρόνια.</p>");
+        privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Equal("<p>Τα στοιχεία κρατούνται πέντε χρόνια.</p>", Store.InfoNews.Single(n => n.Id == 11).Localizations.Single(l => l.Language.Code == "el").Body));
+        var terms = await Services.GetRequiredService<ISettingsService>().GetTermsAndConditionsAsync();
+        var policy = terms.First(t => t.Localizations.First().Subject == "PrivacyPolicy");
+        Assert.Equal("<p>Supplier data is kept five years.</p>", policy.Localizations.Single(l => l.Language.Code == "en").Body);
+    }
+
+    [Fact]
+    public void A_terms_text_without_a_record_is_created_once_then_updated()
+    {
+        var layout = RenderPage<TermsAndConditionsPage>();
+        var invitation = Wait(layout, () => { var t = layout.FindComponents<TermsAndConditionsComponent>()[2]; t.FindComponent<Components.RichTextEditor.RichTextEditor>(); return t; });
+
+        _editor.SetResult("<p>Invited companies accept these terms.</p>");
+        invitation.FindComponent<PrimaryButtonSave>().Find("button").Click();
+        layout.WaitForAssertion(() => Assert.Single(Store.InfoNews, n => n.Category == "InvitationTerm"));
+        _editor.SetResult("<p>Invited companies accept the new terms.</p>");
+        invitation.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Equal("<p>Invited companies accept the new terms.</p>", Store.InfoNews.Single(n => n.Category == "InvitationTerm").Localizations.Single().Body));
+        Assert.Equal(1, Store.InfoNews.Single(n => n.Category == "InvitationTerm").Section);
+    }
+
+    [Fact]
+    public async Task Templates_are_found_by_type_language_and_subject()
+    {
+        var layout = RenderPage<EmailTemplates>();
+        string[] Rows() => layout.FindAll("tbody tr").Select(r => r.Children[0].TextContent).ToArray();
+        var languages = Services.GetRequiredService<ILanguageService>();
+        layout.WaitForAssertion(() => { Assert.Equal(4, Rows().Length); Assert.NotEmpty(languages.CustomerLanguages); });
+        var greek = languages.CustomerLanguages.Single(l => l.Code == "el");
+        void Search() => layout.FindComponent<PrimaryButtonSearch>().Find("button").Click();
+
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<int>>().Instance.SelectedValuesChanged.InvokeAsync([1]));
+        Search();
+        layout.WaitForAssertion(() => Assert.Equal(["Company invitation"], Rows()));
+
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<int>>().Instance.SelectedValuesChanged.InvokeAsync([]));
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<LanguageDto>>().Instance.SelectedValuesChanged.InvokeAsync([greek]));
+        Search();
+        layout.WaitForAssertion(() => Assert.Equal(["Company invitation", "Company registration", "New message"], Rows()));
+
+        layout.FindComponents<MudTextField<string>>().Last().Find("input").Change("registration");
+        Search();
+        layout.WaitForAssertion(() => Assert.Equal(["Company registration"], Rows()));
+    }
+
+    [Fact]
+    public void A_template_body_is_saved_with_a_keyword_inserted()
+    {
+        var layout = RenderPage<EmailTemplates>();
+        ClickRow(layout, "Company invitation", 0);
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<EmailTemplateEditComponent>(); Assert.Equal(2, d.FindComponents<MudChip<string>>().Count); return d; });
+
+        _editor.SetResult("<p>Please register:</p>");
+        var link = dialog.FindComponents<MudChip<string>>().Single(c => c.Markup.Contains("InvitationLink"));
+        dialog.InvokeAsync(() => link.Instance.OnClick.InvokeAsync(new MouseEventArgs()));
+        dialog.WaitForAssertion(() => Assert.Equal("<p>Please register:</p> %InvitationLink%", Loaded()));
+        _editor.SetResult(Loaded());
+        dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<EmailTemplateEditComponent>()));
+        Assert.Equal("<p>Please register:</p> %InvitationLink%", Store.EmailTemplates.Single(t => t.TemplateType == 1 && t.LanguageCode == "en").Body);
+    }
+
+    [Fact]
+    public void A_template_without_its_mandatory_keyword_is_refused_with_the_warning()
+    {
+        var layout = RenderPage<EmailTemplates>();
+        ClickRow(layout, "Company invitation", 0);
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<EmailTemplateEditComponent>(); Assert.Equal(2, d.FindComponents<MudChip<string>>().Count); return d; });
+        var before = Store.EmailTemplates.Single(t => t.TemplateType == 1 && t.LanguageCode == "en").Body;
+
+        _editor.SetResult("<p>Please register.</p>");
+        dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
+        var warning = Wait(layout, () => layout.FindComponent<WarningPopUpComponent>());
+        Assert.Contains("does not contain all the mandatory keywords", warning.Markup);
+        warning.FindComponent<NewBackAndCancelButton>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<WarningPopUpComponent>()));
+        Assert.Single(layout.FindComponents<EmailTemplateEditComponent>());
+        Assert.Equal(before, Store.EmailTemplates.Single(t => t.TemplateType == 1 && t.LanguageCode == "en").Body);
+    }
+
+    [Fact]
+    public void A_template_in_a_language_it_lacks_is_created()
+    {
+        var layout = RenderPage<EmailTemplates>();
+        ClickRow(layout, "User activation", 0);
+        var dialog = Wait(layout, () => layout.FindComponent<EmailTemplateEditComponent>());
+        dialog.InvokeAsync(() => dialog.FindComponent<MudSelect<int>>().Instance.ValueChanged.InvokeAsync(1));
+        layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
+
+        layout.WaitForAssertion(() => dialog.FindComponents<MudTextField<string>>().Last().Find("input").Input("Ο λογαριασμός σας ενεργοποιήθηκε"));
+        _editor.SetResult("<p>Αγαπητέ/ή %UserName%, ο λογαριασμός σας είναι ενεργός.</p>");
+        dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Contains(Store.EmailTemplates, t => t.TemplateType == 4 && t.LanguageCode == "el" && t.Subject == "Ο λογαριασμός σας ενεργοποιήθηκε"));
+        Assert.Single(Store.EmailTemplates, t => t.TemplateType == 4 && t.LanguageCode == "en");
+    }
+
+    [Fact]
+    public void An_integration_setting_switched_on_is_kept()
+    {
+        var layout = RenderPage<IntegrationSetting>();
+        ClickRow(layout, "QuestionnaireApproved", 0);
+        var dialog = Wait(layout, () => layout.FindComponent<IntegrationSettingsEditComponent>());
+        dialog.FindComponents<MudTextField<string>>()[2].Find("input").Input("https://erp.veldabex.example/hooks/questionnaires");
+        dialog.FindComponent<MudSwitch<bool>>().Find("input").Change(true);
+        dialog.Find("div.normalButton").Click();
+
+        layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<IntegrationSettingsEditComponent>()));
+        var again = RenderPage<IntegrationSetting>();
+        again.WaitForAssertion(() => Assert.Contains("https://erp.veldabex.example/hooks/questionnaires",
+            again.FindAll("tbody tr").Single(r => r.TextContent.Contains("QuestionnaireApproved")).TextContent));
+        Assert.True(Store.IntegrationSettings.Single(s => s.Id == 2).Enabled);
+    }
+}
