@@ -28,6 +28,7 @@ PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
 UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
+SettingsEndpoints.Map(api, pub);
 
 app.Run();
 

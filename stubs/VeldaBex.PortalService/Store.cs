@@ -52,6 +52,7 @@ public partial class Store
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
         LoadUserManagement(seed);
+        LoadSettings(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
