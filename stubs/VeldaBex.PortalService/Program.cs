@@ -26,7 +26,9 @@ var api = app.MapGroup("/api").RequireAuthorization();
 OidcEndpoints.Map(app);
 PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
+UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
+SettingsEndpoints.Map(api, pub);
 AttachmentEndpoints.Map(api, pub);
 
 app.Run();

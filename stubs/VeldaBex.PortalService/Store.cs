@@ -51,6 +51,8 @@ public partial class Store
         Questionnaires.AddRange(seed.Questionnaires);
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
+        LoadUserManagement(seed);
+        LoadSettings(seed);
         LoadAttachments(seed);
     }
 
@@ -82,11 +84,11 @@ public partial class Seed
 }
 
 /// <summary>A user with what only the back-end keeps: when it registered and whether it is active.</summary>
-public class StoredUser : UserDto
+public partial class StoredUser : UserDto
 {
     public int DaysAgo { get; set; }
     public DateTime CreatedAt { get; set; }
-    /// <summary>"Active", or "Pending" until an administrator activates the user.</summary>
+    /// <summary>"Active", "Inactive", or "Pending" until an administrator activates the user.</summary>
     public string Status { get; set; } = "Active";
 }
 

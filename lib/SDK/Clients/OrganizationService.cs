@@ -13,6 +13,9 @@ public class OrganizationService : IOrganizationService
     public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
         => await _http.GetOrDefaultAsync<int>("api/organizations/suppliers/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
 
+    public Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken)
+        => _http.GetOrDefaultAsync<ViewOrganizationDto>($"api/organizations/{id}/view", cancellationToken);
+
     public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
 }

@@ -6,6 +6,8 @@ public interface IOrganizationService
 {
     /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
     Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+    /// <summary>The organisation as listed; null when there is none with that id.</summary>
+    Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
     /// <summary>The supplier organisations, by name.</summary>
     Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
 }
