@@ -41,6 +41,9 @@ public static class ConfigureServices
         services.AddScoped<IMessagesService, MessagesService>();
         services.AddScoped<IBillingService, BillingService>();
         services.AddScoped<ICompanyProfilesService, CompanyProfilesService>();
+        services.AddScoped<SDK.Interfaces.Aade.IAadeService, SDK.Clients.Aade.AadeService>();
+        services.AddScoped<SDK.Interfaces.Registration.IRegistrationService, SDK.Clients.Registration.RegistrationService>();
+        services.AddScoped<SDK.Interfaces.Cpv.ICpvService, SDK.Clients.Cpv.CpvService>();
         services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
         services.AddScoped<ILocalStorageService, LocalStorageService>();
         services.AddScoped<IMySessionStorageService, MySessionStorageService>();

@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using SDK.Interfaces.CompanyProfiles;
 using SDK.Utils;
 using VeldaBex.PortalService.Dtos;
@@ -12,4 +13,10 @@ public class CompanyProfilesService : ICompanyProfilesService
 
     public async Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode)
         => await _http.GetOrDefaultAsync<List<OrganizationsRequirementDto>>($"api/organizations/{organizationId}/requirements?languageCode={languageCode}") ?? new();
+
+    public async Task<List<CompanyProfileDto>> GetCompanyProfilesAsync()
+        => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("public/company-profiles") ?? new();
+
+    public async Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile)
+        => (await _http.PostAsJsonAsync($"public/registration/organizations/{assignProfile.OrganizationId}/profile", assignProfile)).IsSuccessStatusCode;
 }

@@ -6,4 +6,8 @@ public interface ICompanyProfilesService
 {
     /// <summary>The questionnaires an organisation must answer for its company profile, in a language.</summary>
     Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode);
+    /// <summary>Every company profile with its texts in each language.</summary>
+    Task<List<CompanyProfileDto>> GetCompanyProfilesAsync();
+    /// <summary>Gives an organisation that has just registered its company profile.</summary>
+    Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile);
 }

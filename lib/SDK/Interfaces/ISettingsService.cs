@@ -12,4 +12,10 @@ public interface ISettingsService
     Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null);
     /// <summary>Keeps a consent of the signed-in user.</summary>
     Task SaveConsent(string consentCode, bool value);
+    /// <summary>The countries whose VAT numbers the portal accepts.</summary>
+    Task<List<VatCountryDto>> GetVatCountriesAsync();
+    Task<List<CountryDto>> GetCountriesAsync();
+    Task<List<LanguageDto>> GetLanguagesAsync();
+    Task<List<TimezoneDto>> GetTimezonesAsync();
+    Task<List<CurrencyDto>> GetCurrenciesAsync();
 }

@@ -59,13 +59,14 @@ public static class Enums
         LegalEntity,
         PhysicalPerson,
         Merchant,
-        PhysicalEntity,
-        Freelancer,
-        Supplier,
-        ServiceProvider,
-        Provider,
-        ServiceRenderer,
-        OResponsible
+        // The wizard's steps ask for a legal entity or a physical person under these other names.
+        PhysicalEntity = PhysicalPerson,
+        Freelancer = 4,
+        Supplier = LegalEntity,
+        ServiceProvider = PhysicalPerson,
+        Provider = LegalEntity,
+        ServiceRenderer = PhysicalPerson,
+        OResponsible = 5
     }
 
     public enum QuestionnaireQuestionType
@@ -112,7 +113,8 @@ public static class Enums
         ChangeService,
         CancellationPolicies,
         TermsAndCondition,
-        PRIVACY_POLICY,
-        TERMS_OF_USE
+        // The registration's terms page names the same texts this way.
+        PRIVACY_POLICY = PrivacyPolicy,
+        TERMS_OF_USE = TermsAndConditions
     }
 }

@@ -215,7 +215,7 @@ public class CpvCategoriesComponent : ComponentBase
     {
         // Backdrop clicks are disabled, so the dialog closes only through its own actions and
         // always produces a deliberate result.
-        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true };
+        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false };
         var parameters = new DialogParameters();
         parameters.Add("SelectedCpvCategories", _cpvNewViewModel.SelectedCpvCategories);
         parameters.Add("SelectedOrganizationId", SelectedOrganizationId);

@@ -2,7 +2,6 @@ using VeldaBex.Portal.Shared;
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
 using MudBlazor;
-using VeldaBex.Portal.Common;
 using Microsoft.AspNetCore.Components;
 using Application.ViewModels.RegistrationViewModel;
 

@@ -2,20 +2,15 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Application.ViewModels.RegistrationViewModel;
-using VeldaBex.Portal.Services;
 using MudBlazor;
-using VeldaBex.Portal.Pages.BasicData.Wizzard.Common;
 using VeldaBex.PortalService.Dtos;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
-using VeldaBex.Portal.Services.Dto;
-using VeldaBex.Portal.Services.Proxy;
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
 using System.ComponentModel;
-using Application.DTOs.Common;
 
 namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewOrganization
 {

@@ -79,7 +79,7 @@ public class WizardStep2InfoLegalEntity : ComponentBase
     /// Removes by the chip's displayed text, which is the e-mail itself. Duplicate addresses would
     /// therefore be matched by value.
     /// </summary>
-    public void RemoveFromList(MudChip chip)
+    public void RemoveFromList(MudChip<string> chip)
     {
         RegistrationViewModel.RemoveFromList(chip.Text);
     }
@@ -235,11 +235,11 @@ public class WizardStep2InfoLegalEntity : ComponentBase
             item.AddAttribute(6, "ChildContent", (RenderFragment)BuildEmailInput);
             item.CloseComponent();
 
-            item.OpenComponent<MudChipSet>(7);
+            item.OpenComponent<MudChipSet<string>>(7);
             item.AddAttribute(8, "Style", "text-align: left;");
             item.AddAttribute(9, "Class", "mt-6");
             item.AddAttribute(10, "AllClosable", true);
-            item.AddAttribute(11, "OnClose", EventCallback.Factory.Create<MudChip>(this, RemoveFromList));
+            item.AddAttribute(11, "OnClose", EventCallback.Factory.Create<MudChip<string>>(this, RemoveFromList));
             item.AddAttribute(12, "ChildContent", (RenderFragment)BuildInvitationEmails);
             item.CloseComponent();
         });
@@ -305,7 +305,7 @@ public class WizardStep2InfoLegalEntity : ComponentBase
         builder.AddAttribute(2, "StartIcon", AddIcon);
         builder.AddAttribute(3, "Style", "height: 47px; text-transform:none; margin-top: 6px;");
         builder.AddAttribute(4, "Variant", Variant.Outlined);
-        builder.AddAttribute(5, "DisableElevation", true);
+        builder.AddAttribute(5, "DropShadow", false);
         builder.AddAttribute(6, "Color", Color.Primary);
         // The lambda reads textValue when clicked, so it picks up the latest typed text, not the
         // text at render time.
@@ -326,7 +326,7 @@ public class WizardStep2InfoLegalEntity : ComponentBase
             {
                 // Every chip reuses sequence 0 inside the loop. Blazor matches them by position,
                 // so removing a chip re-renders the ones after it.
-                builder.OpenComponent<MudChip>(0);
+                builder.OpenComponent<MudChip<string>>(0);
                 builder.AddAttribute(1, "Text", email);
                 builder.CloseComponent();
             }

@@ -124,7 +124,7 @@ public partial class WizardStep3Address
             StateHasChanged();
         }
     }
-    private async Task<IEnumerable<CountryDto>> SearchC(string value)
+    private async Task<IEnumerable<CountryDto>> SearchC(string value, CancellationToken token)
     {
         await Task.Delay(5);
         if (string.IsNullOrEmpty(value))
@@ -133,7 +133,7 @@ public partial class WizardStep3Address
             x => x.Name.Contains(value, StringComparison.InvariantCultureIgnoreCase));
     }
 
-    private async Task<IEnumerable<LanguageDto>> SearchL(string value)
+    private async Task<IEnumerable<LanguageDto>> SearchL(string value, CancellationToken token)
     {
         await Task.Delay(5);
         if (string.IsNullOrEmpty(value))
@@ -142,7 +142,7 @@ public partial class WizardStep3Address
             x => x.Name.Contains(value, StringComparison.InvariantCultureIgnoreCase));
     }
 
-    private async Task<IEnumerable<TimezoneDto>> SearchT(string value)
+    private async Task<IEnumerable<TimezoneDto>> SearchT(string value, CancellationToken token)
     {
         await Task.Delay(5);
         if (string.IsNullOrEmpty(value))
@@ -151,7 +151,7 @@ public partial class WizardStep3Address
             x => x.Name.Contains(value, StringComparison.InvariantCultureIgnoreCase));
     }
 
-    private async Task<IEnumerable<CurrencyDto>> SearchA(string value)
+    private async Task<IEnumerable<CurrencyDto>> SearchA(string value, CancellationToken token)
     {
         await Task.Delay(5);
         if (string.IsNullOrEmpty(value))

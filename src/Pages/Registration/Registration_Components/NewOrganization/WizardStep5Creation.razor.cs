@@ -1,6 +1,5 @@
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
-using Application.ViewModels.QueryStringViewModel;
 using Application.ViewModels.RegistrationViewModel;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;

@@ -1,0 +1,13 @@
+using VeldaBex.PortalService.Dtos;
+
+namespace SDK.Interfaces.Registration;
+
+public interface IRegistrationService
+{
+    /// <summary>The kinds of registration number a company may give besides its VAT number.</summary>
+    Task<List<RegistrationNumberTypeDto>> GetRegistrationNumberTypesAsync();
+    /// <summary>Whether an organisation with this VAT country and number is already registered.</summary>
+    Task<bool> CheckIfVatExistsAsync(int vatCountryId, string vatNumber);
+    /// <summary>Registers a company with its administrator; success is false when it could not be registered.</summary>
+    Task<OrganizationCreationResponseDto> RegisterOrganizationAsync(OrganizationRegistrationDto registration);
+}
