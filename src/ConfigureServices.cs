@@ -47,6 +47,9 @@ public static class ConfigureServices
         services.AddScoped<ICompanyProfilesService, CompanyProfilesService>();
         services.AddScoped<IEmailService, EmailService>();
         services.AddScoped<IIntegrationService, IntegrationService>();
+        services.AddScoped<SDK.Interfaces.Aade.IAadeService, SDK.Clients.Aade.AadeService>();
+        services.AddScoped<SDK.Interfaces.Registration.IRegistrationService, SDK.Clients.Registration.RegistrationService>();
+        services.AddScoped<SDK.Interfaces.Cpv.ICpvService, SDK.Clients.Cpv.CpvService>();
         services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
         services.AddScoped<ILocalStorageService, LocalStorageService>();
         services.AddScoped<IMySessionStorageService, MySessionStorageService>();

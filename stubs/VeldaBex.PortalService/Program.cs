@@ -30,6 +30,8 @@ UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
 SettingsEndpoints.Map(api, pub);
 AttachmentEndpoints.Map(api, pub);
+RegistrationEndpoints.Map(api, pub);
+CpvEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -54,6 +54,7 @@ public partial class Store
         LoadUserManagement(seed);
         LoadSettings(seed);
         LoadAttachments(seed);
+        LoadRegistration(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));

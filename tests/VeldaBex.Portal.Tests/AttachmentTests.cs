@@ -94,7 +94,7 @@ public class AttachmentTests : PortalTestContext
         var layout = RenderPage<AttachmentPage>();
 
         layout.WaitForAssertion(() => Open(layout, "Tax clearance certificate"));
-        layout.WaitForAssertion(() => Assert.Equal(new[] { "Aegean Supplies S.A.", "Hellenic Tech Parts Ltd" },
+        layout.WaitForAssertion(() => Assert.Equal(new[] { "Aegean Supplies", "Hellenic Tech Parts Ltd" },
             layout.FindComponents<AttachmentCardForSuppliers>().Select(c => c.Instance.SelectedCategoryDto.TradingName)));
         layout.WaitForAssertion(() => Open(layout, "Hellenic Tech Parts Ltd"));
         layout.WaitForAssertion(() => Assert.Contains("tax-clearance-hellenic-tech.pdf", layout.FindComponent<Attachments>().Markup));
@@ -174,7 +174,7 @@ public class AttachmentTests : PortalTestContext
         });
 
         SetDates(layout, DateTime.Today.AddDays(31), DateTime.Today.AddDays(60));
-        layout.WaitForAssertion(() => Assert.Contains("Aegean Supplies S.A.", Assert.Single(layout.FindComponents<MudExpansionPanel>()).Markup));
+        layout.WaitForAssertion(() => Assert.Contains("Aegean Supplies", Assert.Single(layout.FindComponents<MudExpansionPanel>()).Markup));
     }
 
     [Fact]

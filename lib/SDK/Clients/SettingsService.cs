@@ -37,4 +37,18 @@ public class SettingsService : ISettingsService
 
     public async Task<bool> DeleteInfoNew(int id)
         => (await _http.DeleteAsync($"api/infonews/{id}")).IsSuccessStatusCode;
+    public async Task<List<VatCountryDto>> GetVatCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<VatCountryDto>>("public/vat-countries") ?? new();
+
+    public async Task<List<CountryDto>> GetCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<CountryDto>>("public/countries") ?? new();
+
+    public async Task<List<LanguageDto>> GetLanguagesAsync()
+        => await _http.GetOrDefaultAsync<List<LanguageDto>>("public/languages") ?? new();
+
+    public async Task<List<TimezoneDto>> GetTimezonesAsync()
+        => await _http.GetOrDefaultAsync<List<TimezoneDto>>("public/timezones") ?? new();
+
+    public async Task<List<CurrencyDto>> GetCurrenciesAsync()
+        => await _http.GetOrDefaultAsync<List<CurrencyDto>>("public/currencies") ?? new();
 }

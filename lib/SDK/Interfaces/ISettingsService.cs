@@ -20,4 +20,10 @@ public interface ISettingsService
     Task<int> CreateInfoNew(InfoNewAdminDto infoNew);
     /// <summary>False when it was not deleted.</summary>
     Task<bool> DeleteInfoNew(int id);
+    /// <summary>The countries whose VAT numbers the portal accepts.</summary>
+    Task<List<VatCountryDto>> GetVatCountriesAsync();
+    Task<List<CountryDto>> GetCountriesAsync();
+    Task<List<LanguageDto>> GetLanguagesAsync();
+    Task<List<TimezoneDto>> GetTimezonesAsync();
+    Task<List<CurrencyDto>> GetCurrenciesAsync();
 }
