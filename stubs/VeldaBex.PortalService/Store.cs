@@ -99,7 +99,7 @@ public class Organization : OrganizationDto
 }
 
 /// <summary>A message between organisations, with the organisations that have read it.</summary>
-public class Message
+public partial class Message
 {
     public Guid MessageCode { get; set; }
     public int SenderPartyId { get; set; }

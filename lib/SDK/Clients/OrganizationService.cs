@@ -1,5 +1,6 @@
 using SDK.Interfaces.Organization;
 using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
 
 namespace SDK.Clients.Organization;
 
@@ -11,4 +12,10 @@ public class OrganizationService : IOrganizationService
 
     public async Task<int> CountSuppliersAsync(int? createdWithinDays = null)
         => await _http.GetOrDefaultAsync<int>("api/organizations/suppliers/count" + (createdWithinDays is null ? "" : $"?createdWithinDays={createdWithinDays}"));
+
+    public Task<ViewOrganizationDto?> GetViewOrganizationById(int organizationId, CancellationToken cancellationToken)
+        => _http.GetOrDefaultAsync<ViewOrganizationDto>($"api/organizations/{organizationId}", cancellationToken);
+
+    public async Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers)
+        => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>($"api/organizations/names?suppliers={suppliers}") ?? new();
 }

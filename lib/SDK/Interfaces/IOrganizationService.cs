@@ -1,7 +1,13 @@
+using VeldaBex.PortalService.Dtos;
+
 namespace SDK.Interfaces.Organization;
 
 public interface IOrganizationService
 {
     /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
     Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+    /// <summary>An organisation; null when there is none with that id.</summary>
+    Task<ViewOrganizationDto?> GetViewOrganizationById(int organizationId, CancellationToken cancellationToken);
+    /// <summary>The supplier organisations, or (suppliers false) the buyer's own.</summary>
+    Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers);
 }

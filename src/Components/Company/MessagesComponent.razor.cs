@@ -280,7 +280,7 @@ namespace VeldaBex.Portal.Components.Company
                     filterItem.AddAttribute(2, "Size", Size.Small);
                     filterItem.AddAttribute(3, "Variant", Variant.Outlined);
                     filterItem.AddAttribute(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleMoreFilters));
-                    filterItem.AddAttribute(5, "DisableElevation", true);
+                    filterItem.AddAttribute(5, "DropShadow", false);
                     filterItem.AddAttribute(6, "Style", "text-transform:none");
                     filterItem.AddAttribute(7, "ChildContent", TextContent(moreFiltersButtonText));
                     filterItem.CloseComponent();
@@ -335,7 +335,7 @@ namespace VeldaBex.Portal.Components.Company
                             actions.CloseComponent();
 
                             actions.OpenComponent<MudButton>(4);
-                            actions.AddAttribute(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => _picker.Close(false)));
+                            actions.AddAttribute(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => _picker.CloseAsync(false)));
                             actions.AddAttribute(6, "ChildContent", TextContent(localizer.Keys["Common:Cancel"]));
                             actions.CloseComponent();
 
@@ -712,7 +712,7 @@ namespace VeldaBex.Portal.Components.Company
                     {
                         tooltip.OpenComponent<MudButton>(0);
                         tooltip.AddAttribute(1, "Style", "border-color: lightgrey; font-size:12px");
-                        tooltip.AddAttribute(2, "DisableElevation", true);
+                        tooltip.AddAttribute(2, "DropShadow", false);
                         tooltip.AddAttribute(3, "Class", "mx-2 mb-2 pa-2 rounded-0");
                         tooltip.AddAttribute(4, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DownloadAttachment(file)));
                         tooltip.AddAttribute(5, "Variant", Variant.Outlined);
@@ -802,7 +802,7 @@ namespace VeldaBex.Portal.Components.Company
 
         public void DateRangeClear()
         {
-            _picker.Clear();
+            _picker.ClearAsync();
             _selectedDateRange = new();
             SearchOrgMessages();
         }
@@ -832,7 +832,7 @@ namespace VeldaBex.Portal.Components.Company
 
         private async Task<List<MessageHeaderDto>> SearchOrgMessages()
         {
-            _picker.Close(true);
+            await _picker.CloseAsync(true);
 
 
             if (_selectedDateRange.Start == null && _selectedDateRange.End == null)
@@ -936,7 +936,7 @@ namespace VeldaBex.Portal.Components.Company
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = true,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 CloseOnEscapeKey = true
             };
 
