@@ -10,4 +10,6 @@ public interface IOrganizationService
     Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
     /// <summary>The supplier organisations, by name.</summary>
     Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
+    /// <summary>The supplier organisations, or (suppliers false) the buyer's own.</summary>
+    Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers);
 }
