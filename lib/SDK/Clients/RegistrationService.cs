@@ -22,4 +22,13 @@ public class RegistrationService : IRegistrationService
         var response = await _http.PostAsJsonAsync("public/registration/organizations", registration);
         return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<OrganizationCreationResponseDto>() : new();
     }
+
+    public async Task<List<OrganizationDto>> GetOrganizationsByVatAsync(int vatCountryId, string vatNumber)
+        => await _http.GetOrDefaultAsync<List<OrganizationDto>>($"public/registration/organizations?vatCountryId={vatCountryId}&vatNumber={Uri.EscapeDataString(vatNumber)}") ?? new();
+
+    public async Task<MiniViewUserDto?> RegisterUserAsync(MiniViewUserDto user)
+    {
+        var response = await _http.PostAsJsonAsync("public/registration/users", user);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<MiniViewUserDto>() : null;
+    }
 }

@@ -10,4 +10,8 @@ public interface IRegistrationService
     Task<bool> CheckIfVatExistsAsync(int vatCountryId, string vatNumber);
     /// <summary>Registers a company with its administrator; success is false when it could not be registered.</summary>
     Task<OrganizationCreationResponseDto> RegisterOrganizationAsync(OrganizationRegistrationDto registration);
+    /// <summary>The organisations registered under this VAT country and number.</summary>
+    Task<List<OrganizationDto>> GetOrganizationsByVatAsync(int vatCountryId, string vatNumber);
+    /// <summary>Registers a user of an organisation, pending until its administrator activates it; null when it could not be registered.</summary>
+    Task<MiniViewUserDto?> RegisterUserAsync(MiniViewUserDto user);
 }

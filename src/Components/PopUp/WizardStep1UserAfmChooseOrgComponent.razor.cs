@@ -148,12 +148,12 @@ public class WizardStep1UserAfmChooseOrgComponent : ComponentBase
                     // groups then receive the new value, so only the radio whose Option equals it
                     // shows as selected. Duplicate Ids would show several selected.
                     cell.OpenComponent<MudRadioGroup<int>>(33);
-                    cell.AddComponentParameter(34, "SelectedOption", _selectedOption);
-                    cell.AddComponentParameter(35, "SelectedOptionChanged", EventCallback.Factory.Create<int>(this, value => _selectedOption = value));
+                    cell.AddComponentParameter(34, "Value", _selectedOption);
+                    cell.AddComponentParameter(35, "ValueChanged", EventCallback.Factory.Create<int>(this, value => _selectedOption = value));
                     cell.AddAttribute(36, "ChildContent", (RenderFragment)(radios =>
                     {
                         radios.OpenComponent<MudRadio<int>>(37);
-                        radios.AddComponentParameter(38, "Option", context.Id);
+                        radios.AddComponentParameter(38, "Value", context.Id);
                         radios.CloseComponent();
                     }));
                     cell.CloseComponent();

@@ -9,7 +9,6 @@ using VeldaBex.PortalService.Dtos;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using System.Linq;
-using __Blazor.VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser.WizardStep1UserAfm;
 
 namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
 {
@@ -55,10 +54,13 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                         // select.
                         foreach (var item in _vatCountryDtoList.OrderBy(c => c.Name))
                         {
-                            TypeInference.CreateMudSelectItem_0(__builder4, 18, 19, item, 20, (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
+                            __builder4.OpenComponent<MudBlazor.MudSelectItem<VatCountryDto>>(18);
+                            __builder4.AddComponentParameter(19, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VatCountryDto>(item));
+                            __builder4.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                             {
                                 __builder5.AddContent(21, item.Name);
                             }));
+                            __builder4.CloseComponent();
                         }
                     }));
                     __builder3.CloseComponent();
@@ -79,7 +81,13 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                     // The selected country's Code is shown as a start adornment of the VAT field,
                     // so SelectedVatCountry is read on every render and must not be null, even
                     // before any choice is made.
-                    TypeInference.CreateMudTextField_1(__builder3, 32, 33, MudBlazor.Adornment.Start, 34, UserRegistrationViewModel.SelectedVatCountry.Code, 35, true, 36, UserRegistrationViewModel.OrgVATNumber, 37, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.OrgVATNumber = __value, UserRegistrationViewModel.OrgVATNumber)));
+                    __builder3.OpenComponent<MudBlazor.MudTextField<string>>(32);
+                    __builder3.AddComponentParameter(33, "Adornment", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Adornment>(MudBlazor.Adornment.Start));
+                    __builder3.AddComponentParameter(34, "AdornmentText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.SelectedVatCountry.Code));
+                    __builder3.AddComponentParameter(35, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(36, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.OrgVATNumber));
+                    __builder3.AddComponentParameter(37, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.OrgVATNumber = __value, UserRegistrationViewModel.OrgVATNumber))));
+                    __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();
                 // Next appears only once a VAT number is typed and a country with a non-zero Id is

@@ -6,7 +6,6 @@ using MudBlazor;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
-using __Blazor.VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser.WizardStep2UserInfo;
 
 namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
 {
@@ -50,7 +49,13 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             // The two true flags before the message are the required settings for
                             // this field; the localized text is the error shown when it is left
                             // empty.
-                            TypeInference.CreateMudTextField_0(__builder5, 22, 23, true, 24, true, 25, localizer.Keys["Wizard:FirstNameRequired"], 26, UserRegistrationViewModel.Firstname, 27, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Firstname = __value, UserRegistrationViewModel.Firstname)));
+                            __builder5.OpenComponent<MudBlazor.MudTextField<string>>(22);
+                            __builder5.AddComponentParameter(23, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(24, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(25, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:FirstNameRequired"]));
+                            __builder5.AddComponentParameter(26, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Firstname));
+                            __builder5.AddComponentParameter(27, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Firstname = __value, UserRegistrationViewModel.Firstname))));
+                            __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(28, "\r\n        ");
@@ -66,7 +71,13 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.AddMarkupContent(37, "*\r\n            ");
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(38, "\r\n            ");
-                            TypeInference.CreateMudTextField_1(__builder5, 39, 40, true, 41, true, 42, localizer.Keys["Wizard:LastNameRequired"], 43, UserRegistrationViewModel.Lastname, 44, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Lastname = __value, UserRegistrationViewModel.Lastname)));
+                            __builder5.OpenComponent<MudBlazor.MudTextField<string>>(39);
+                            __builder5.AddComponentParameter(40, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(41, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(42, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:LastNameRequired"]));
+                            __builder5.AddComponentParameter(43, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Lastname));
+                            __builder5.AddComponentParameter(44, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Lastname = __value, UserRegistrationViewModel.Lastname))));
+                            __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(45, "\r\n        ");
@@ -82,7 +93,13 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.AddMarkupContent(54, "*\r\n            ");
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(55, "\r\n            ");
-                            TypeInference.CreateMudTextField_2(__builder5, 56, 57, true, 58, true, 59, localizer.Keys["Wizard:TelephoneRequired"], 60, UserRegistrationViewModel.Telephone, 61, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Telephone = __value, UserRegistrationViewModel.Telephone)));
+                            __builder5.OpenComponent<MudBlazor.MudTextField<string>>(56);
+                            __builder5.AddComponentParameter(57, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(58, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(59, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:TelephoneRequired"]));
+                            __builder5.AddComponentParameter(60, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Telephone));
+                            __builder5.AddComponentParameter(61, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Telephone = __value, UserRegistrationViewModel.Telephone))));
+                            __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(62, "\r\n        ");
@@ -101,7 +118,14 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             // E-mail has two checks: required, with the EmailRequired text, and an
                             // EmailAddressAttribute format check, which shows the
                             // AdminEmailRequired text instead.
-                            TypeInference.CreateMudTextField_3(__builder5, 73, 74, new EmailAddressAttribute() { ErrorMessage = localizer.Keys["Wizard:AdminEmailRequired"] }, 75, true, 76, true, 77, localizer.Keys["Wizard:EmailRequired"], 78, UserRegistrationViewModel.Email, 79, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Email = __value, UserRegistrationViewModel.Email)));
+                            __builder5.OpenComponent<MudBlazor.MudTextField<string>>(73);
+                            __builder5.AddComponentParameter(74, "Validation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(new EmailAddressAttribute() { ErrorMessage = localizer.Keys["Wizard:AdminEmailRequired"] }));
+                            __builder5.AddComponentParameter(75, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(76, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(77, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:EmailRequired"]));
+                            __builder5.AddComponentParameter(78, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Email));
+                            __builder5.AddComponentParameter(79, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Email = __value, UserRegistrationViewModel.Email))));
+                            __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(80, "\r\n        ");
@@ -118,7 +142,11 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             // value does not block Next.
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(89, "\r\n            ");
-                            TypeInference.CreateMudTextField_4(__builder5, 90, 91, true, 92, UserRegistrationViewModel.CompanyDepartment, 93, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.CompanyDepartment = __value, UserRegistrationViewModel.CompanyDepartment)));
+                            __builder5.OpenComponent<MudBlazor.MudTextField<string>>(90);
+                            __builder5.AddComponentParameter(91, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(92, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.CompanyDepartment));
+                            __builder5.AddComponentParameter(93, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.CompanyDepartment = __value, UserRegistrationViewModel.CompanyDepartment))));
+                            __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                     }));

@@ -1,6 +1,4 @@
 using Application.ViewModels.RegistrationViewModel;
-using VeldaBex.Portal.Common;
-using VeldaBex.Portal.Locales.Resources;
 using AKSoftware.Localization.MultiLanguages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
