@@ -15,12 +15,13 @@ public static class UserRegistrationEndpoints
                 .Select(o => new OrganizationDto { Id = o.Id, Name = o.Name, TradingName = o.TradingName, RegistrationNumber = o.RegistrationNumber, VatCountry = o.VatCountry })
                 .ToList());
 
-        // The user name is the e-mail address; the user waits, without a role, until the organisation's administrator activates it.
+        // The user name is the e-mail address, which no other user may have; the user waits, without a role, until the organisation's administrator activates it.
         pub.MapPost("/registration/users", (Store store, MiniViewUserDto user) =>
         {
             var organization = store.Organization(user.OrganizationId);
             if (organization is null || !organization.IsSupplier) return Results.NotFound();
-            if (store.Users.Any(u => string.Equals(u.UserName, user.Email, StringComparison.OrdinalIgnoreCase))) return Results.Conflict();
+            if (store.Users.Any(u => string.Equals(u.UserName, user.Email, StringComparison.OrdinalIgnoreCase) || string.Equals(u.Email, user.Email, StringComparison.OrdinalIgnoreCase)))
+                return Results.Conflict();
             var stored = new StoredUser
             {
                 Id = store.Users.Max(u => u.Id) + 1,

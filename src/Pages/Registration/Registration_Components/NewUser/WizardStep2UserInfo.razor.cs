@@ -46,9 +46,8 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.AddMarkupContent(20, "*\r\n            ");
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(21, "\r\n            ");
-                            // The two true flags before the message are the required settings for
-                            // this field; the localized text is the error shown when it is left
-                            // empty.
+                            // The field validates as it is typed and is required; the localized text is
+                            // the error shown when it is left empty.
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(22);
                             __builder5.AddComponentParameter(23, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                             __builder5.AddComponentParameter(24, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
