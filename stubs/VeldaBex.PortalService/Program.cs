@@ -33,6 +33,7 @@ AttachmentEndpoints.Map(api, pub);
 RegistrationEndpoints.Map(api, pub);
 CpvEndpoints.Map(api, pub);
 MessagesEndpoints.Map(api, pub);
+UserRegistrationEndpoints.Map(api, pub);
 
 app.Run();
 
