@@ -32,6 +32,7 @@ SettingsEndpoints.Map(api, pub);
 AttachmentEndpoints.Map(api, pub);
 RegistrationEndpoints.Map(api, pub);
 CpvEndpoints.Map(api, pub);
+InvitationEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -28,4 +28,7 @@ public class CpvService : ICpvService
 
     public async Task SaveRegistrationCpvCategoriesAsync(int organizationId, List<string> cpvCodes)
         => (await _http.PutAsJsonAsync($"public/registration/organizations/{organizationId}/cpv", cpvCodes)).EnsureSuccessStatusCode();
+
+    public async Task<List<CustomerCPVCategoryDto>> GetInvitationCpvCategoriesAsync(string referenceCode, string languageCode)
+        => await _http.GetOrDefaultAsync<List<CustomerCPVCategoryDto>>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/cpv?languageCode={languageCode}") ?? new();
 }

@@ -18,4 +18,7 @@ public class OrganizationService : IOrganizationService
 
     public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
+
+    public Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode)
+        => _http.GetOrDefaultAsync<OrganizationDto>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/organization");
 }

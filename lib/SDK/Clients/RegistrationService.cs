@@ -22,4 +22,13 @@ public class RegistrationService : IRegistrationService
         var response = await _http.PostAsJsonAsync("public/registration/organizations", registration);
         return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<OrganizationCreationResponseDto>() : new();
     }
+
+    public async Task<bool> IsInvitationRegisteredAsync(string referenceCode)
+        => await _http.GetOrDefaultAsync<bool>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/registered");
+
+    public async Task<OrganizationCreationResponseDto> RegisterInvitedOrganizationAsync(string referenceCode, OrganizationRegistrationDto registration)
+    {
+        var response = await _http.PostAsJsonAsync($"public/invitations/{Uri.EscapeDataString(referenceCode)}/registration", registration);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<OrganizationCreationResponseDto>() : new();
+    }
 }

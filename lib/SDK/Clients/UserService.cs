@@ -34,4 +34,7 @@ public class UserService : IUserService
 
     public async Task<bool> SaveCustomerUserGroup(int userId, string userGroupSystemCode)
         => (await _http.PutAsJsonAsync($"api/users/{userId}/usergroup", new CustomerUserGroupDto { SystemCode = userGroupSystemCode })).IsSuccessStatusCode;
+
+    public Task<InvitationAdminDto?> GetInvitationAdminAsync(string referenceCode)
+        => _http.GetOrDefaultAsync<InvitationAdminDto>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/admin");
 }

@@ -15,4 +15,6 @@ public interface ICpvService
     Task SaveCpvCategoriesAsync(int organizationId, List<string> cpvCodes);
     /// <summary>Gives an organisation that has just registered its CPV codes.</summary>
     Task SaveRegistrationCpvCategoriesAsync(int organizationId, List<string> cpvCodes);
+    /// <summary>The CPV codes the invitation with the reference code names for the company, in a language.</summary>
+    Task<List<CustomerCPVCategoryDto>> GetInvitationCpvCategoriesAsync(string referenceCode, string languageCode);
 }

@@ -10,4 +10,6 @@ public interface IOrganizationService
     Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
     /// <summary>The supplier organisations, by name.</summary>
     Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
+    /// <summary>The data of the company invited with the reference code; null when no invitation has that code.</summary>
+    Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode);
 }

@@ -10,4 +10,8 @@ public interface IRegistrationService
     Task<bool> CheckIfVatExistsAsync(int vatCountryId, string vatNumber);
     /// <summary>Registers a company with its administrator; success is false when it could not be registered.</summary>
     Task<OrganizationCreationResponseDto> RegisterOrganizationAsync(OrganizationRegistrationDto registration);
+    /// <summary>Whether the company invited with the reference code has registered with it.</summary>
+    Task<bool> IsInvitationRegisteredAsync(string referenceCode);
+    /// <summary>Registers the invited company with its administrator; success is false when it could not be registered.</summary>
+    Task<OrganizationCreationResponseDto> RegisterInvitedOrganizationAsync(string referenceCode, OrganizationRegistrationDto registration);
 }

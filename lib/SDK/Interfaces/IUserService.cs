@@ -18,4 +18,6 @@ public interface IUserService
     Task<bool> UpdateUserNewAsync(int userId, string userGroupSystemCode, PatchUserDto patch);
     /// <summary>Gives the user the role; a pending user becomes active.</summary>
     Task<bool> SaveCustomerUserGroup(int userId, string userGroupSystemCode);
+    /// <summary>The administrator named in the invitation with the reference code; null when no invitation has that code.</summary>
+    Task<InvitationAdminDto?> GetInvitationAdminAsync(string referenceCode);
 }

@@ -25,49 +25,8 @@ public static class RegistrationEndpoints
 
         pub.MapGet("/registration/vat-exists", (Store store, int vatCountryId, string vatNumber) => VatExists(store, vatCountryId, vatNumber));
 
-        // The organisation is stored with its administrator, whose user name is the e-mail address.
         pub.MapPost("/registration/organizations", (Store store, OrganizationRegistrationDto registration) =>
-        {
-            var organization = registration.Organization;
-            var admin = registration.Admin;
-            if (VatExists(store, organization.VatCountry.Id, organization.RegistrationNumber)
-                || store.Users.Any(u => string.Equals(u.UserName, admin.Email, StringComparison.OrdinalIgnoreCase)))
-                return Results.Conflict();
-            var stored = new Organization
-            {
-                Id = store.Organizations.Max(o => o.Id) + 1,
-                Name = organization.Name,
-                TradingName = organization.TradingName,
-                RegistrationNumber = organization.RegistrationNumber,
-                Description = organization.Description,
-                VatCountry = organization.VatCountry,
-                Country = organization.Country,
-                Address = organization.Address,
-                Language = organization.Language,
-                Timezone = organization.Timezone,
-                Currency = organization.Currency,
-                Rfxs = organization.Rfxs,
-                IsSupplier = true,
-                CreatedAt = DateTime.UtcNow,
-            };
-            store.Organizations.Add(stored);
-            store.Users.Add(new StoredUser
-            {
-                Id = store.Users.Max(u => u.Id) + 1,
-                UserName = admin.Email,
-                FirstName = admin.FirstName,
-                LastName = admin.LastName,
-                Email = admin.Email,
-                OrganizationId = stored.Id,
-                OrganizationName = stored.Name,
-                IsSupplier = true,
-                IsProfileAdmin = true,
-                CreatedAt = DateTime.UtcNow,
-            });
-            registration.Organization = stored;
-            store.Registrations.Add(registration);
-            return Results.Ok(new OrganizationCreationResponseDto { success = true, id = stored.Id, username = admin.Email });
-        });
+            Register(store, registration) is { } created ? Results.Ok(created) : Results.Conflict());
 
         // Right after its registration, before anyone can sign in for it, an organisation is given its CPV codes and its profile once.
         pub.MapPut("/registration/organizations/{id:int}/cpv", (Store store, int id, List<string> cpvCodes) =>
@@ -86,6 +45,50 @@ public static class RegistrationEndpoints
             organization.ProfileCode = assignProfile.ProfileCode;
             return Results.NoContent();
         });
+    }
+
+    /// <summary>Stores the organisation with its administrator, whose user name is the e-mail address; null when its VAT number or that user name is taken.</summary>
+    internal static OrganizationCreationResponseDto? Register(Store store, OrganizationRegistrationDto registration)
+    {
+        var organization = registration.Organization;
+        var admin = registration.Admin;
+        if (VatExists(store, organization.VatCountry.Id, organization.RegistrationNumber)
+            || store.Users.Any(u => string.Equals(u.UserName, admin.Email, StringComparison.OrdinalIgnoreCase)))
+            return null;
+        var stored = new Organization
+        {
+            Id = store.Organizations.Max(o => o.Id) + 1,
+            Name = organization.Name,
+            TradingName = organization.TradingName,
+            RegistrationNumber = organization.RegistrationNumber,
+            Description = organization.Description,
+            VatCountry = organization.VatCountry,
+            Country = organization.Country,
+            Address = organization.Address,
+            Language = organization.Language,
+            Timezone = organization.Timezone,
+            Currency = organization.Currency,
+            Rfxs = organization.Rfxs,
+            IsSupplier = true,
+            CreatedAt = DateTime.UtcNow,
+        };
+        store.Organizations.Add(stored);
+        store.Users.Add(new StoredUser
+        {
+            Id = store.Users.Max(u => u.Id) + 1,
+            UserName = admin.Email,
+            FirstName = admin.FirstName,
+            LastName = admin.LastName,
+            Email = admin.Email,
+            OrganizationId = stored.Id,
+            OrganizationName = stored.Name,
+            IsSupplier = true,
+            IsProfileAdmin = true,
+            CreatedAt = DateTime.UtcNow,
+        });
+        registration.Organization = stored;
+        store.Registrations.Add(registration);
+        return new OrganizationCreationResponseDto { success = true, id = stored.Id, username = admin.Email };
     }
 
     private static bool VatExists(Store store, int vatCountryId, string vatNumber) =>

@@ -1,14 +1,10 @@
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
-using Application.Modules.Registration.UI;
 using Application.Services.Common;
-using Application.Services.CompanyProfiles.Responses;
-using Application.Services.User.Requests;
 using Application.ViewModels.InvitationViewModel;
 using AutoMapper;
 using VeldaBex.Portal.Components.LoadingSpinner;
 using VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation;
-using VeldaBex.Portal.Pages.Registration.RegistrationOfCompany;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
@@ -22,7 +18,6 @@ using SDK.Interfaces.Organization;
 using SDK.Interfaces.Registration;
 using SDK.Interfaces.Settings;
 using SDK.Interfaces.User;
-using SDK.Services.Cpv.Responses;
 using System.Net.Http.Json;
 using System.Web;
 

@@ -1,12 +1,10 @@
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
 using Application.Services.Common;
-using Application.Services.User.Requests;
 using Application.ViewModels.InvitationViewModel;
 using AutoMapper;
 using VeldaBex.Portal.Components.LoadingSpinner;
 using VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation;
-using VeldaBex.Portal.Pages.Registration.RegistrationOfCompany;
 using Microsoft.AspNetCore.Components;
 using SDK.Interfaces.User;
 using MudBlazor;
@@ -15,30 +13,17 @@ using Microsoft.Extensions.Configuration;
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Forms;
-using Application.Services.CompanyProfiles.Responses;
 using SDK.Interfaces.Settings;
-using SDK.Services.Cpv.Responses;
 using SDK.Interfaces.Cpv;
-using Application.DataAccess.Repositories.CompanyProfiles.Responses;
 using SDK.Interfaces.Organization;
 using System.Web;
 using System.Text.Json.Nodes;
-using SDK.Repositories.Organization.Requests;
-using VeldaBex.Portal.Pages.Registration.ExtraCostDialog;
 using SDK.Interfaces.CompanyProfiles;
 using MudBlazor.Services;
 using IOrganizationService = SDK.Interfaces.Organization.IOrganizationService;
 using Microsoft.AspNetCore.Components.WebAssembly.Http;
-using Application.Pages.WorkWizard;
-using Application.Modules.Registration.UI;
-using VeldaBex.Portal.Pages.Registration.Registration_Components.Registration_Components.Signup;
 using Microsoft.JSInterop;
 using Microsoft.Extensions.Options;
-using SDK.Services.User.Responses;
-using Application.Services.PerformanceReview.Responses;
-using Application.Services.PerformanceReview.Requests;
-using SDK.Interfaces.PerformanceReview;
-using VeldaBex.Common.Utilities.Helpers;
 
 
 

@@ -1,10 +1,9 @@
 using Application.ViewModels.InvitationViewModel;
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
-using VeldaBex.Common.Utilities.HttpParameterObjects;
 using VeldaBex.PortalService.Dtos;
+using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using SDK.Dtos;
 using System.ComponentModel.DataAnnotations;
 
 namespace VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation
@@ -72,7 +71,7 @@ ci =>
             _loading = false;
             StateHasChanged();
         }
-        public  void RemoveFromList(MudChip chip)
+        public  void RemoveFromList(MudChip<string> chip)
         {
            InvitationViewModel.RemoveFromList(chip.Text);
         }
