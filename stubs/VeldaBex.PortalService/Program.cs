@@ -34,6 +34,7 @@ RegistrationEndpoints.Map(api, pub);
 CpvEndpoints.Map(api, pub);
 MessagesEndpoints.Map(api, pub);
 UserRegistrationEndpoints.Map(api, pub);
+InvitationEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -61,6 +61,7 @@ public class SettingsTests : PortalTestContext
         _editor.SetResult("<p>Join us in March.</p>");
         var language = dialog.FindComponents<MudSelect<string>>().Single(s => s.Instance.Value == "en-US");
         dialog.InvokeAsync(() => language.Instance.ValueChanged.InvokeAsync("el-GR"));
+        dialog.WaitForAssertion(() => Assert.True(string.IsNullOrEmpty(dialog.FindComponent<MudTextField<string>>().Instance.Value)));
         dialog.FindComponent<MudTextField<string>>().Find("input").Input("Ημέρα προμηθευτών 2027");
         _editor.SetResult("<p>Ελάτε τον Μάρτιο.</p>");
         dialog.FindComponent<MudSwitch<bool>>().Find("input").Change(true);
@@ -206,7 +207,8 @@ public class SettingsTests : PortalTestContext
         dialog.InvokeAsync(() => dialog.FindComponent<MudSelect<int>>().Instance.ValueChanged.InvokeAsync(1));
         layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
 
-        layout.WaitForAssertion(() => dialog.FindComponents<MudTextField<string>>().Last().Find("input").Input("Ο λογαριασμός σας ενεργοποιήθηκε"));
+        layout.WaitForAssertion(() => Assert.True(string.IsNullOrEmpty(dialog.FindComponents<MudTextField<string>>().Last().Instance.Value)));
+        dialog.FindComponents<MudTextField<string>>().Last().Find("input").Input("Ο λογαριασμός σας ενεργοποιήθηκε");
         _editor.SetResult("<p>Αγαπητέ/ή %UserName%, ο λογαριασμός σας είναι ενεργός.</p>");
         dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
 

@@ -14,4 +14,8 @@ public interface IRegistrationService
     Task<List<OrganizationDto>> GetOrganizationsByVatAsync(int vatCountryId, string vatNumber);
     /// <summary>Registers a user of an organisation, pending until its administrator activates it; null when it could not be registered.</summary>
     Task<MiniViewUserDto?> RegisterUserAsync(MiniViewUserDto user);
+    /// <summary>Whether the company invited with the reference code has registered with it.</summary>
+    Task<bool> IsInvitationRegisteredAsync(string referenceCode);
+    /// <summary>Registers the invited company with its administrator; success is false when it could not be registered.</summary>
+    Task<OrganizationCreationResponseDto> RegisterInvitedOrganizationAsync(string referenceCode, OrganizationRegistrationDto registration);
 }
