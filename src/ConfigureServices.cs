@@ -50,6 +50,8 @@ public static class ConfigureServices
         services.AddScoped<SDK.Interfaces.Aade.IAadeService, SDK.Clients.Aade.AadeService>();
         services.AddScoped<SDK.Interfaces.Registration.IRegistrationService, SDK.Clients.Registration.RegistrationService>();
         services.AddScoped<SDK.Interfaces.Cpv.ICpvService, SDK.Clients.Cpv.CpvService>();
+        services.AddScoped<SDK.Interfaces.Scoring.IScoringCategoryService, SDK.Clients.Scoring.ScoringCategoryService>();
+        services.AddScoped<SDK.Interfaces.Category.ISupplierCategoriesService, SDK.Clients.Category.SupplierCategoriesService>();
         services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
         services.AddScoped<ILocalStorageService, LocalStorageService>();
         services.AddScoped<IMySessionStorageService, MySessionStorageService>();

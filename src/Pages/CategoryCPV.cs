@@ -1,12 +1,10 @@
 using Application;
-using Application.Services.Buyer.Tenders;
 using Application.ViewModels.CategoryViewModel;
 using AutoMapper;
 using Blazored.SessionStorage;
 using VeldaBex.PortalService.Dtos;
 using VeldaBex.Portal.Components.Cpv;
 using VeldaBex.Portal.Components.LoadingSpinner;
-using VeldaBex.Portal.Pages.Settings;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;

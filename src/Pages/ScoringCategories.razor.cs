@@ -138,7 +138,7 @@ namespace VeldaBex.Portal.Pages
         /// <param name="toCreate">true if its about creating a new entry, false if its about editing an existing entry.</param>
         private async Task Edit(ScoringCategoryDto toEdit, bool toCreate)
         {
-            var options = new DialogOptions() { MaxWidth = MaxWidth.Medium,FullWidth = true, DisableBackdropClick = true };
+            var options = new DialogOptions() { MaxWidth = MaxWidth.Medium,FullWidth = true, BackdropClick = false };
 
             var parameters = new DialogParameters { { "CustomerCategoryViewModel", toEdit }, { "ToCreate", toCreate } };
 

@@ -14,7 +14,6 @@ using SDK.Interfaces.User;
 using VeldaBex.PortalService.Dtos;
 using System.Globalization;
 using System.Text.Json;
-using Application.Interfaces.Services;
 using VeldaBex.Portal.Shared;
 using VeldaBex.Portal.Components.Buttons;
 using VeldaBex.Portal.Components.LoadingSpinner;
@@ -269,7 +268,7 @@ namespace VeldaBex.Portal.Pages
                 stack.AddAttribute(7, "ChildContent", (RenderFragment)(paper =>
                 {
                     paper.OpenComponent<MudExpansionPanels>(0);
-                    paper.AddAttribute(1, "DisableBorders", false);
+                    paper.AddAttribute(1, "Outlined", true);
                     paper.AddAttribute(2, "Elevation", 0);
                     paper.AddAttribute(3, "ChildContent", (RenderFragment)(panels =>
                     {

@@ -32,6 +32,7 @@ SettingsEndpoints.Map(api, pub);
 AttachmentEndpoints.Map(api, pub);
 RegistrationEndpoints.Map(api, pub);
 CpvEndpoints.Map(api, pub);
+CategoryEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -55,6 +55,7 @@ public partial class Store
         LoadSettings(seed);
         LoadAttachments(seed);
         LoadRegistration(seed);
+        LoadCategories(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));

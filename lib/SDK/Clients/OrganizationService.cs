@@ -18,4 +18,7 @@ public class OrganizationService : IOrganizationService
 
     public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
+
+    public async Task<List<OrganizationCpvCategoryDto>> GetCpvCategoriesAsync(int organizationId)
+        => await _http.GetOrDefaultAsync<List<OrganizationCpvCategoryDto>>($"api/organizations/{organizationId}/cpv-categories") ?? new();
 }

@@ -51,4 +51,7 @@ public class SettingsService : ISettingsService
 
     public async Task<List<CurrencyDto>> GetCurrenciesAsync()
         => await _http.GetOrDefaultAsync<List<CurrencyDto>>("public/currencies") ?? new();
+
+    public async Task<List<CpvCategoryGroupDto>> GetAllCpvGategoriesGroupsAsync()
+        => await _http.GetOrDefaultAsync<List<CpvCategoryGroupDto>>("api/cpv-category-groups") ?? new();
 }

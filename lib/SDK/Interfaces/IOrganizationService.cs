@@ -10,4 +10,6 @@ public interface IOrganizationService
     Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
     /// <summary>The supplier organisations, by name.</summary>
     Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
+    /// <summary>The CPV catalogue as a tree, each division filed under its group, with the organisation's codes checked.</summary>
+    Task<List<OrganizationCpvCategoryDto>> GetCpvCategoriesAsync(int organizationId);
 }

@@ -26,4 +26,6 @@ public interface ISettingsService
     Task<List<LanguageDto>> GetLanguagesAsync();
     Task<List<TimezoneDto>> GetTimezonesAsync();
     Task<List<CurrencyDto>> GetCurrenciesAsync();
+    /// <summary>The groups the CPV categories are filed under.</summary>
+    Task<List<CpvCategoryGroupDto>> GetAllCpvGategoriesGroupsAsync();
 }

@@ -30,20 +30,17 @@ public class Tree : ComponentBase
         if (treeNodes != null)
         {
             builder.OpenComponent<MudTreeView<CategoryViewModel>>(3);
-            builder.AddComponentParameter(4, "MultiSelection", true);
-            builder.AddComponentParameter(5, "ServerData", new Func<CategoryViewModel, Task<HashSet<CategoryViewModel>>>(LoadServerData));
+            builder.AddComponentParameter(4, "SelectionMode", SelectionMode.MultiSelection);
+            builder.AddComponentParameter(5, "ServerData", new Func<CategoryViewModel, Task<IReadOnlyCollection<TreeItemData<CategoryViewModel>>>>(async node => Items(await LoadServerData(node))));
             builder.AddComponentParameter(6, "SelectedValues", SelectedValues);
-            builder.AddComponentParameter(7, "ItemTemplate", (RenderFragment<CategoryViewModel>)(context => item =>
+            builder.AddComponentParameter(7, "ItemTemplate", (RenderFragment<TreeItemData<CategoryViewModel>>)(data => item =>
             {
+                var context = data.Value;
                 item.OpenComponent<MudTreeViewItem<CategoryViewModel>>(8);
                 // An item counts as selected when it is checked itself or some of its children
-                // are. The partial case also switches to the minus icon.
+                // are.
                 item.AddComponentParameter(9, "Selected", context.Checked || context.HasPartialChildSelection());
-                item.AddComponentParameter(10, "CheckedIcon", context.HasPartialChildSelection()
-                    ? "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><g><path d=\"M19,3H5C3.9,3,3,3.9,3,5v14c0,1.1,0.9,2,2,2h14c1.1,0,2-0.9,2-2V5C21,3.9,20.1,3,19,3z M17,13H7v-2h10V13z\"/></g></g></g>"
-                    : "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.11 0 2-.9 2-2V5c0-1.1-.89-2-2-2zm-9 14l-5-5 1.41-1.41L10 14.17l7.59-7.59L19 8l-9 9z\"/>");
                 item.AddComponentParameter(11, "Value", context);
-                item.AddComponentParameter(12, "Color", Color.Info);
                 // Children must not be null, because Count() would throw. Items with no children
                 // get no expand arrow.
                 item.AddComponentParameter(13, "CanExpand", context.Children.Count() > 0);
@@ -56,9 +53,18 @@ public class Tree : ComponentBase
                 item.AddComponentParameter(17, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.IsExpanded = value; }));
                 item.CloseComponent();
             }));
+            // The minus icon shows a partly checked item, the tick a checked one (MudBlazor 7 sets
+            // the icons and colour on the tree, not per item).
+            builder.AddComponentParameter(18, "IndeterminateIcon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><g><path d=\"M19,3H5C3.9,3,3,3.9,3,5v14c0,1.1,0.9,2,2,2h14c1.1,0,2-0.9,2-2V5C21,3.9,20.1,3,19,3z M17,13H7v-2h10V13z\"/></g></g></g>");
+            builder.AddComponentParameter(19, "CheckedIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.11 0 2-.9 2-2V5c0-1.1-.89-2-2-2zm-9 14l-5-5 1.41-1.41L10 14.17l7.59-7.59L19 8l-9 9z\"/>");
+            builder.AddComponentParameter(20, "Color", Color.Info);
+            builder.AddComponentParameter(21, "Items", Items(treeNodes));
             builder.CloseComponent();
         }
     }
+
+    private static IReadOnlyCollection<TreeItemData<CategoryViewModel>> Items(IEnumerable<CategoryViewModel> nodes)
+        => nodes.Select(n => new TreeItemData<CategoryViewModel> { Value = n }).ToList();
 
     /// <summary>
     /// Called when a node expands. Children of a checked parent are marked Checked before they are
