@@ -65,6 +65,7 @@ public class CpvFirstComponent : ComponentBase
                     {
                         gridItem.OpenComponent<Card.Card>(21);
                         gridItem.AddComponentParameter(22, "ContentText", item.Description);
+                        gridItem.AddComponentParameter(23, "Count", CountsPerCategoryGroup.GetValueOrDefault(item.Id));
                         gridItem.CloseComponent();
                     }));
                     grid.CloseComponent();

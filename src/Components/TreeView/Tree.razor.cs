@@ -8,8 +8,8 @@ namespace VeldaBex.Portal.Components.TreeView;
 
 /// <summary>
 /// Multi-select category tree. Toggling an item adds it to
-/// RegistrationViewModel.SelectedCpvCategories or removes it. RegistrationViewModel must be set
-/// before the first toggle.
+/// RegistrationViewModel.SelectedCpvCategories or removes it, when there is a RegistrationViewModel
+/// (CategoryCPV hands none on).
 /// </summary>
 public class Tree : ComponentBase
 {
@@ -45,9 +45,9 @@ public class Tree : ComponentBase
                 // get no expand arrow.
                 item.AddComponentParameter(13, "CanExpand", context.Children.Count() > 0);
                 item.AddComponentParameter(14, "Text", context.Description);
-                // The bool from MudBlazor is ignored. CheckSelected flips Checked itself, so
-                // Checked and the selected set change together.
-                item.AddComponentParameter(15, "SelectedChanged", EventCallback.Factory.Create<bool>(this, () => CheckSelected(context)));
+                // CheckSelected flips Checked itself, so Checked and the selected set change
+                // together; MudBlazor 7 also reports the state it already shows, which changes nothing.
+                item.AddComponentParameter(15, "SelectedChanged", EventCallback.Factory.Create<bool>(this, (bool selected) => { if (selected != (context.Checked || context.HasPartialChildSelection())) CheckSelected(context); }));
                 item.AddComponentParameter(16, "Expanded", context.IsExpanded);
                 // Expansion is kept on the view model, so it survives re-renders of the tree.
                 item.AddComponentParameter(17, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { context.IsExpanded = value; }));
@@ -91,11 +91,11 @@ public class Tree : ComponentBase
 
         if (item.Checked)
         {
-            RegistrationViewModel.SelectedCpvCategories.Add(item);
+            RegistrationViewModel?.SelectedCpvCategories.Add(item);
         }
         else
         {
-            RegistrationViewModel.SelectedCpvCategories.Remove(item);
+            RegistrationViewModel?.SelectedCpvCategories.Remove(item);
         }
     }
 
