@@ -33,6 +33,8 @@ AttachmentEndpoints.Map(api, pub);
 RegistrationEndpoints.Map(api, pub);
 CpvEndpoints.Map(api, pub);
 CategoryEndpoints.Map(api, pub);
+MessagesEndpoints.Map(api, pub);
+UserRegistrationEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -13,6 +13,8 @@ public partial class Store
     public List<ScoringCategoryDto> ScoringCategories { get; } = new();
     public List<CustomersCategoryDto> SupplierCategories { get; } = new();
     public List<CpvCategoryGroup> CpvCategoryGroups { get; } = new();
+    /// <summary>Organisations outside the buyer's and suppliers' lists, kept for the CPV tree page (organisation 68).</summary>
+    public List<Organization> CpvOrganizations { get; } = new();
 
     private void LoadCategories(Seed seed)
     {
@@ -22,7 +24,7 @@ public partial class Store
         foreach (var item in seed.CpvOrganizations)
         {
             item.Organization.CreatedAt = DateTime.UtcNow.AddDays(-item.Organization.DaysAgo);
-            Organizations.Add(item.Organization);
+            CpvOrganizations.Add(item.Organization);
             OrganizationCpvs.AddRange(item.CpvCodes.Select(code => new OrganizationCpv(item.Organization.Id, code)));
         }
     }

@@ -19,6 +19,9 @@ public class OrganizationService : IOrganizationService
     public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
 
+    public async Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers)
+        => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>($"api/organizations/names?suppliers={suppliers}") ?? new();
+
     public async Task<List<OrganizationCpvCategoryDto>> GetCpvCategoriesAsync(int organizationId)
         => await _http.GetOrDefaultAsync<List<OrganizationCpvCategoryDto>>($"api/organizations/{organizationId}/cpv-categories") ?? new();
 }
