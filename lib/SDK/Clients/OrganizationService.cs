@@ -18,9 +18,12 @@ public class OrganizationService : IOrganizationService
 
     public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
+
     public async Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers)
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>($"api/organizations/names?suppliers={suppliers}") ?? new();
 
     public Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode)
         => _http.GetOrDefaultAsync<OrganizationDto>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/organization");
+    public async Task<List<OrganizationCpvCategoryDto>> GetCpvCategoriesAsync(int organizationId)
+        => await _http.GetOrDefaultAsync<List<OrganizationCpvCategoryDto>>($"api/organizations/{organizationId}/cpv-categories") ?? new();
 }

@@ -14,4 +14,6 @@ public interface IOrganizationService
     Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers);
     /// <summary>The data of the company invited with the reference code; null when no invitation has that code.</summary>
     Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode);
+    /// <summary>The CPV catalogue as a tree, each division filed under its group, with the organisation's codes checked.</summary>
+    Task<List<OrganizationCpvCategoryDto>> GetCpvCategoriesAsync(int organizationId);
 }
