@@ -17,6 +17,8 @@ public class OrganizationDto
     public CurrencyDto Currency { get; set; } = new();
     /// <summary>Contact / RFx e-mail addresses.</summary>
     public List<string> Rfxs { get; set; } = new();
+    /// <summary>CustomersCategoryDto.CustomerCategoryCode of each of its supplier categories.</summary>
+    public List<string> CustomerCategoriesPartyCodes { get; set; } = new();
     public IEnumerable<CompanyProfileLocalizationDto>? ProfileLocList { get; set; }
     public OrganizationStatusDto Status { get; set; } = new();
     public bool IsFromGlobalDirectory { get; set; }

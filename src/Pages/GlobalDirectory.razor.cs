@@ -1,6 +1,5 @@
 using AKSoftware.Localization.MultiLanguages;
 using Application.ViewModels.CompanyPageViewModel;
-using VeldaBex.Portal.Components.ApplicationHeader;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using SDK.Interfaces.Attachment;

@@ -12,4 +12,7 @@ public class CompanyProfilesService : ICompanyProfilesService
 
     public async Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode)
         => await _http.GetOrDefaultAsync<List<OrganizationsRequirementDto>>($"api/organizations/{organizationId}/requirements?languageCode={languageCode}") ?? new();
+
+    public async Task<List<CompanyProfileDto>> GetCompanyProfilesAsync()
+        => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("public/company-profiles") ?? new();
 }

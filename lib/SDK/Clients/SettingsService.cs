@@ -22,4 +22,19 @@ public class SettingsService : ISettingsService
 
     public async Task SaveConsent(string consentCode, bool value)
         => (await _http.PostAsJsonAsync("api/users/me/consents", new ConsentDto { ConsentCode = consentCode, Value = value })).EnsureSuccessStatusCode();
+
+    public async Task<List<LanguageDto>> GetLanguagesAsync()
+        => await _http.GetOrDefaultAsync<List<LanguageDto>>("public/languages") ?? new();
+
+    public async Task<List<CurrencyDto>> GetCurrenciesAsync()
+        => await _http.GetOrDefaultAsync<List<CurrencyDto>>("public/currencies") ?? new();
+
+    public async Task<List<CountryDto>> GetCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<CountryDto>>("public/countries") ?? new();
+
+    public async Task<List<TimezoneDto>> GetTimezonesAsync()
+        => await _http.GetOrDefaultAsync<List<TimezoneDto>>("public/timezones") ?? new();
+
+    public async Task<List<VatCountryDto>> GetVatCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<VatCountryDto>>("public/vat-countries") ?? new();
 }

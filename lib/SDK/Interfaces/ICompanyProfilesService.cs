@@ -6,4 +6,6 @@ public interface ICompanyProfilesService
 {
     /// <summary>The questionnaires an organisation must answer for its company profile, in a language.</summary>
     Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode);
+    /// <summary>The customer's company profiles with their titles per language.</summary>
+    Task<List<CompanyProfileDto>> GetCompanyProfilesAsync();
 }

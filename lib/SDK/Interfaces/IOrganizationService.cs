@@ -1,7 +1,22 @@
+using VeldaBex.Common.Utilities.Enums;
+using VeldaBex.PortalService.Dtos;
+
 namespace SDK.Interfaces.Organization;
 
 public interface IOrganizationService
 {
     /// <summary>Supplier organisations registered within the given number of days (all when null).</summary>
     Task<int> CountSuppliersAsync(int? createdWithinDays = null);
+    /// <summary>The registered suppliers, or the companies of the global directory, that match the filter.</summary>
+    Task<List<ViewOrganizationDto>> SearchOrganizationsAsync(OrganizationSearchDto filter);
+    /// <summary>An organisation by its identifier (VAT country code and VAT number); null when there is none.</summary>
+    Task<OrganizationDto?> GetOrganizationAsync(string identifier);
+    Task<OrganizationDto?> GetOrganizationByIdAsync(int organizationId);
+    Task<bool> UpdateOrganizationAsync(OrganizationDto organization);
+    Task<bool> SetOrganizationStatusAsync(int organizationId, Enums.Status status);
+    Task<bool> DeleteOrganizationAsync(int organizationId);
+    /// <summary>Sends the invitation e-mail to the contacts of each company; each invitation gets its own reference code.</summary>
+    Task<bool> InviteOrganizationsAsync(InviteOrganizationsDto invitation);
+    /// <summary>The organisations as an .xlsx workbook; null when there is nothing to download.</summary>
+    Task<Stream?> ExportOrganizationsAsync(ExportOrganizationsDtoCriteria criteria);
 }

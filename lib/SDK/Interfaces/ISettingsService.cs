@@ -12,4 +12,10 @@ public interface ISettingsService
     Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken = default, int? section = null);
     /// <summary>Keeps a consent of the signed-in user.</summary>
     Task SaveConsent(string consentCode, bool value);
+    /// <summary>The lookup lists of an organisation's data.</summary>
+    Task<List<LanguageDto>> GetLanguagesAsync();
+    Task<List<CurrencyDto>> GetCurrenciesAsync();
+    Task<List<CountryDto>> GetCountriesAsync();
+    Task<List<TimezoneDto>> GetTimezonesAsync();
+    Task<List<VatCountryDto>> GetVatCountriesAsync();
 }

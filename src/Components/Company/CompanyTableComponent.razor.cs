@@ -15,7 +15,6 @@ using AKSoftware.Localization.MultiLanguages.Blazor;
 using VeldaBex.Portal.Components.PopUp;
 
 using VeldaBex.Portal.Components.Buttons;
-using VeldaBex.PortalService.Dtos.Filter;
 using System.Linq;
 
 namespace VeldaBex.Portal.Components.Company
@@ -186,7 +185,7 @@ namespace VeldaBex.Portal.Components.Company
                     item.AddAttribute(1, "Color", Color.Primary);
                     item.AddAttribute(2, "Variant", Variant.Text);
                     item.AddAttribute(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(TogleMoreFilters)));
-                    item.AddAttribute(4, "DisableElevation", true);
+                    item.AddAttribute(4, "DropShadow", false);
                     item.AddAttribute(5, "Style", "text-transform:none");
                     item.AddAttribute(6, "ChildContent", (RenderFragment)(text => text.AddContent(0, moreFiltersButtonText)));
                     item.CloseComponent();
@@ -345,7 +344,7 @@ namespace VeldaBex.Portal.Components.Company
                 {
                     foreach (var name in categoryNames)
                     {
-                        cell.OpenComponent<MudChip>(0);
+                        cell.OpenComponent<MudChip<string>>(0);
                         cell.AddAttribute(1, "ChildContent", (RenderFragment)(chip => chip.AddContent(0, name)));
                         cell.CloseComponent();
                     }

@@ -413,7 +413,7 @@ namespace VeldaBex.Portal.Components.Company
 
             // Backdrop clicks do not close the editor, so a stray click cannot discard an edited
             // email. Escape still closes it.
-            options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, CloseOnEscapeKey = true };
+            options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
             dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
         }
 
@@ -443,7 +443,7 @@ namespace VeldaBex.Portal.Components.Company
 
             // Same dialog options as Invite. The await holds the temporary selection until the
             // dialog returns.
-            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, CloseOnEscapeKey = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
             var dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
             // This runs once the dialog closes, whether it was sent or cancelled, so the row does
             // not stay selected afterwards. It is skipped if the dialog call throws, which leaves

@@ -84,7 +84,7 @@ namespace VeldaBex.Portal.Components.Company
             StateHasChanged();
         }
 
-        public void RemoveFromList(MudChip chip)
+        public void RemoveFromList(MudChip<string> chip)
         {
             OrganizationEditComponentViewModel.RemoveFromList(chip.Text);
         }

@@ -34,7 +34,7 @@ namespace VeldaBex.Portal.Components.Company
             // that reads it may render before this returns.
             if (_loading)
             {
-                builder.OpenComponent<LoadingSpinner.LoadingSpinner>(0);
+                builder.OpenComponent<global::VeldaBex.Portal.Components.LoadingSpinner.LoadingSpinner>(0);
                 builder.CloseComponent();
                 return;
             }
@@ -137,7 +137,7 @@ namespace VeldaBex.Portal.Components.Company
         /// </summary>
         private void RenderRatings(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<MudList>(0);
+            builder.OpenComponent<MudList<string>>(0);
             builder.AddComponentParameter(1, "Class", "mt-4");
             builder.AddComponentParameter(2, "Style", "width:100%;");
             builder.AddAttribute(3, "ChildContent", new RenderFragment(list =>
@@ -146,7 +146,7 @@ namespace VeldaBex.Portal.Components.Company
                 // rating controls when entries are reordered or removed between renders.
                 foreach (var scoringEntry in _scoringCategotyEditComponentViewModel.ScoringEntryDtoListForSelectedOrganization)
                 {
-                    list.OpenComponent<MudListItem>(0);
+                    list.OpenComponent<MudListItem<string>>(0);
                     list.AddAttribute(1, "ChildContent", new RenderFragment(item => RenderRatingRow(item, scoringEntry)));
                     list.SetKey(scoringEntry);
                     list.CloseComponent();

@@ -192,7 +192,7 @@ namespace VeldaBex.Portal.Components.PopUp
                         // CompanyPageViewModel must be set in send mode, or this loop throws.
                         foreach (ViewOrganizationDto item in CompanyPageViewModel.SelectedCompanies)
                         {
-                            stackBuilder.OpenComponent<MudChip>(47);
+                            stackBuilder.OpenComponent<MudChip<string>>(47);
                             stackBuilder.AddComponentParameter(48, "Size", Size.Small);
                             stackBuilder.AddComponentParameter(49, "Color", Color.Primary);
                             stackBuilder.AddComponentParameter(50, "ChildContent", (RenderFragment)(chipBuilder =>
@@ -220,8 +220,8 @@ namespace VeldaBex.Portal.Components.PopUp
                     itemBuilder.CloseElement();
                     itemBuilder.OpenComponent<MudSwitch<bool>>(60);
                     itemBuilder.AddComponentParameter(61, "Color", Color.Primary);
-                    itemBuilder.AddComponentParameter(62, "Checked", SelectedEmailTemplate.IsActive);
-                    itemBuilder.AddComponentParameter(63, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value =>
+                    itemBuilder.AddComponentParameter(62, "Value", SelectedEmailTemplate.IsActive);
+                    itemBuilder.AddComponentParameter(63, "ValueChanged", EventCallback.Factory.Create<bool>(this, value =>
                     {
                         SelectedEmailTemplate.IsActive = value;
                     }));
@@ -325,7 +325,7 @@ namespace VeldaBex.Portal.Components.PopUp
                         {
                             foreach (EmailKeyWordDto keyword in _templateKeywords)
                             {
-                                keywordsBuilder.OpenComponent<MudChip>(120);
+                                keywordsBuilder.OpenComponent<MudChip<string>>(120);
                                 keywordsBuilder.AddComponentParameter(121, "Class", "p-1");
                                 keywordsBuilder.AddComponentParameter(122, "Style", "min-width:115px;");
                                 // Chips carry the raw keyword with its '%' delimiters for
