@@ -27,6 +27,7 @@ OidcEndpoints.Map(app);
 PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
+CompanyEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -51,6 +51,7 @@ public partial class Store
         Questionnaires.AddRange(seed.Questionnaires);
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
+        LoadCompanies(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
@@ -90,7 +91,7 @@ public class StoredUser : UserDto
 }
 
 /// <summary>An organisation (the buyer itself or a supplier) with what only the back-end keeps.</summary>
-public class Organization : OrganizationDto
+public partial class Organization : OrganizationDto
 {
     public bool IsSupplier { get; set; }
     public string ProfileCode { get; set; }

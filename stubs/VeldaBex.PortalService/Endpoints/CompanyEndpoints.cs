@@ -1,0 +1,232 @@
+// Stand-in for the portal's own back-end server (which cannot be had): the lookup lists of a
+// company's data, company search over the registered suppliers and the global directory, a
+// company's data, status and deletion, invitations, the .xlsx export and the supplier ratings.
+using ClosedXML.Excel;
+using VeldaBex.Common.Utilities.Enums;
+using VeldaBex.PortalService.Auth;
+using VeldaBex.PortalService.Dtos;
+
+namespace VeldaBex.PortalService.Endpoints;
+
+public static class CompanyEndpoints
+{
+    public static void Map(RouteGroupBuilder api, RouteGroupBuilder pub)
+    {
+        pub.MapGet("/languages", (Store store) => store.Languages);
+        pub.MapGet("/currencies", (Store store) => store.Currencies);
+        pub.MapGet("/countries", (Store store) => store.Countries);
+        pub.MapGet("/timezones", (Store store) => store.Timezones);
+        pub.MapGet("/vat-countries", (Store store) => store.VatCountries);
+
+        pub.MapGet("/cpv-categories", (Store store, string languageCode) => store.CpvCategories.Select(c => new CustomerCPVCategoryDto
+        {
+            CpvCode = c.CpvCode,
+            IconUrl = c.IconUrl,
+            CpvLocalizations = new() { new CpvLocalizationDto { Description = c.Descriptions.GetValueOrDefault(languageCode ?? "") ?? c.Descriptions.Values.First() } },
+        }).ToList());
+
+        pub.MapGet("/company-profiles", (Store store) => store.CompanyProfiles.Select(p => new CompanyProfileDto
+        {
+            ProfileCode = p.ProfileCode,
+            CompanyProfileLocalizations = p.Titles.Select(t => new CompanyProfileLocalizationDto { LanguageCode = t.Key, CompanyProfileText = t.Value }).ToList(),
+        }).ToList());
+
+        api.MapGet("/supplier-categories", (Store store) => store.SupplierCategories);
+
+        api.MapPost("/companies/search", (HttpContext ctx, Store store, OrganizationSearchDto filter) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            var companies = filter.InGlobalDirectory ? store.DirectoryCompanies : store.Organizations.Where(o => o.IsSupplier);
+            if (!string.IsNullOrWhiteSpace(filter.Name))
+                companies = companies.Where(o => o.Name.Contains(filter.Name.Trim(), StringComparison.OrdinalIgnoreCase)
+                    || o.TradingName.Contains(filter.Name.Trim(), StringComparison.OrdinalIgnoreCase));
+            if (!string.IsNullOrWhiteSpace(filter.Vat))
+                companies = companies.Where(o => o.RegistrationNumber.Contains(filter.Vat.Trim()));
+            if (filter.VatCountryIds.Any())
+                companies = companies.Where(o => filter.VatCountryIds.Contains(o.VatCountry.Id));
+            if (filter.CustomerCategoryCodes.Any())
+                companies = companies.Where(o => o.CustomerCategoriesPartyCodes.Any(c => filter.CustomerCategoryCodes.Any(f => f.ToString() == c)));
+            // A main category (a CPV division) takes in every code of its division.
+            if (filter.CpvCodes.Any())
+                companies = companies.Where(o => o.CpvCodes.Any(c => filter.CpvCodes.Any(f => f[..2] == c[..2])));
+            if (filter.ProfileCodes.Any())
+                companies = companies.Where(o => filter.ProfileCodes.Contains(o.ProfileCode));
+            if (filter.FromDateCreated is { } from)
+                companies = companies.Where(o => o.CreatedAt.Date >= from.Date);
+            if (filter.ToDateCreated is { } to)
+                companies = companies.Where(o => o.CreatedAt.Date <= to.Date);
+            return Results.Ok(companies.OrderBy(o => o.Name).Select(o => new ViewOrganizationDto
+            {
+                Id = o.Id,
+                Name = o.Name,
+                RegistrationNumber = o.RegistrationNumber,
+                Description = o.Description,
+                HasBeenInvited = store.Invitations.Any(i => i.OrganizationIdentifier == o.Identifier),
+                CustomerCategoriesPartyCodes = o.CustomerCategoriesPartyCodes,
+                IsFromGlobalDirectory = o.IsFromGlobalDirectory,
+                Identifier = o.Identifier,
+            }).ToList());
+        });
+
+        api.MapGet("/companies/{identifier}", (HttpContext ctx, Store store, string identifier) => Get(ctx, store, store.Company(identifier)));
+        api.MapGet("/companies/id/{id:int}", (HttpContext ctx, Store store, int id) => Get(ctx, store, store.Organization(id)));
+
+        // Staff update every supplier, a supplier's administrator its own organisation; the status has its own call.
+        api.MapPut("/companies/id/{id:int}", (HttpContext ctx, Store store, int id, OrganizationDto changes) =>
+        {
+            var caller = store.User(ctx.User.UserId());
+            var organization = store.Organization(id);
+            if (organization is null) return Results.NotFound();
+            if (caller is null || (caller.IsSupplier && (caller.OrganizationId != id || !caller.IsProfileAdmin))) return Results.Forbid();
+            if (string.IsNullOrWhiteSpace(changes.Name) || changes.Rfxs.Any(e => !new System.ComponentModel.DataAnnotations.EmailAddressAttribute().IsValid(e)))
+                return Results.BadRequest();
+            organization.Name = changes.Name;
+            organization.TradingName = changes.TradingName;
+            organization.RegistrationNumber = changes.RegistrationNumber;
+            organization.Description = changes.Description;
+            organization.Address = changes.Address;
+            organization.Country = store.Countries.FirstOrDefault(c => c.Id == changes.Country?.Id) ?? organization.Country;
+            organization.Language = store.Languages.FirstOrDefault(l => l.Id == changes.Language?.Id) ?? organization.Language;
+            organization.Currency = store.Currencies.FirstOrDefault(c => c.Id == changes.Currency?.Id) ?? organization.Currency;
+            organization.Timezone = store.Timezones.FirstOrDefault(t => t.Id == changes.Timezone?.Id) ?? organization.Timezone;
+            organization.Rfxs = changes.Rfxs.ToList();
+            if (!caller.IsSupplier) organization.CustomerCategoriesPartyCodes = changes.CustomerCategoriesPartyCodes.ToList();
+            return Results.NoContent();
+        });
+
+        api.MapPut("/companies/id/{id:int}/status", (HttpContext ctx, Store store, int id, Enums.Status status) =>
+        {
+            if (!IsStaff(ctx, store) || !store.User(ctx.User.UserId()).IsProfileAdmin) return Results.Forbid();
+            if (store.Organization(id) is not { } organization) return Results.NotFound();
+            organization.Status = new OrganizationStatusDto { Id = status, Name = status.ToString() };
+            return Results.NoContent();
+        });
+
+        api.MapDelete("/companies/id/{id:int}", (HttpContext ctx, Store store, int id) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            return store.Organizations.RemoveAll(o => o.Id == id && o.IsSupplier) > 0 ? Results.NoContent() : Results.NotFound();
+        });
+
+        // One invitation per company, to its contact e-mails, with its own link.
+        api.MapPost("/companies/invitations", (HttpContext ctx, Store store, InviteOrganizationsDto invitation) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            var companies = invitation.Identifiers.Select(store.Company).ToList();
+            if (!companies.Any() || companies.Any(c => c is null) || string.IsNullOrWhiteSpace(invitation.Template.Subject))
+                return Results.BadRequest();
+            var origin = ctx.Request.Headers.Origin.FirstOrDefault() ?? string.Empty;
+            foreach (var company in companies)
+            {
+                var code = Guid.NewGuid();
+                string Fill(string text) => (text ?? string.Empty).Replace("%CompanyName%", company.Name).Replace("%InvitationLink%", $"{origin}/invitation/{code}");
+                store.Invitations.Add(new Invitation
+                {
+                    ReferenceCode = code,
+                    OrganizationIdentifier = company.Identifier,
+                    OrganizationName = company.Name,
+                    Emails = company.Rfxs.ToList(),
+                    LanguageCode = invitation.Template.LanguageCode,
+                    Subject = Fill(invitation.Template.Subject),
+                    Body = Fill(invitation.Template.Body),
+                    InvitedByUserId = ctx.User.UserId(),
+                    CreatedAt = DateTime.UtcNow,
+                });
+            }
+            return Results.NoContent();
+        });
+
+        api.MapPost("/companies/export", (HttpContext ctx, Store store, ExportOrganizationsDtoCriteria criteria) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            var organizations = store.Organizations.Where(o => o.IsSupplier && criteria.Organizations.Contains(o.Id)).OrderBy(o => o.Name).ToList();
+            if (!organizations.Any()) return Results.NoContent();
+            using var workbook = new XLWorkbook();
+            var sheet = workbook.AddWorksheet("Organizations");
+            string[] header = { "Name", "Trading name", "VAT country", "VAT number", "Country", "City", "Street", "Telephone", "Contact e-mails", "Status", "Created" };
+            for (var c = 0; c < header.Length; c++) sheet.Cell(1, c + 1).Value = header[c];
+            var row = 2;
+            foreach (var o in organizations)
+            {
+                object[] values = { o.Name, o.TradingName, o.VatCountry?.Code, o.RegistrationNumber, o.Country?.Name, o.Address?.City, o.Address?.Street,
+                    o.Address?.Phone1, string.Join(", ", o.Rfxs), o.Status?.Name, o.CreatedAt.ToString("yyyy-MM-dd") };
+                for (var c = 0; c < values.Length; c++) sheet.Cell(row, c + 1).Value = values[c]?.ToString() ?? string.Empty;
+                row++;
+            }
+            sheet.Row(1).Style.Font.Bold = true;
+            sheet.Columns().AdjustToContents();
+            var stream = new MemoryStream();
+            workbook.SaveAs(stream);
+            return Results.File(stream.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "Organizations.xlsx");
+        });
+
+        api.MapGet("/companies/{identifier}/scoring", (HttpContext ctx, Store store, string identifier) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            if (store.Company(identifier) is not { } company) return Results.NotFound();
+            return Results.Ok(store.ScoringCategories.Select(c => new ScoringEntryDto
+            {
+                ScoringCategoryCode = c.ScoringCategoryCode,
+                ScoringCategoryLocalizations = c.ScoringCategoryLocalizations,
+                Rating = store.ScoringEntries.FirstOrDefault(e => e.OrganizationIdentifier == company.Identifier && e.ScoringCategoryCode == c.ScoringCategoryCode)?.Rating ?? 0,
+            }).ToList());
+        });
+
+        api.MapPut("/companies/{identifier}/scoring", (HttpContext ctx, Store store, string identifier, List<ScoringEntryDto> entries) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            if (store.Company(identifier) is not { } company) return Results.NotFound();
+            if (entries.Any(e => e.Rating is < 0 or > 5 || store.ScoringCategories.All(c => c.ScoringCategoryCode != e.ScoringCategoryCode)))
+                return Results.BadRequest();
+            store.ScoringEntries.RemoveAll(e => e.OrganizationIdentifier == company.Identifier);
+            store.ScoringEntries.AddRange(entries.Select(e => new ScoringEntry { OrganizationIdentifier = company.Identifier, ScoringCategoryCode = e.ScoringCategoryCode, Rating = e.Rating }));
+            return Results.NoContent();
+        });
+
+        api.MapGet("/email-templates", (HttpContext ctx, Store store, int? type) =>
+            IsStaff(ctx, store) ? Results.Ok(store.EmailTemplates.Where(t => type is null || t.TemplateType == type).ToList()) : Results.Forbid());
+
+        api.MapGet("/email-templates/{type:int}/keywords", (Store store, int type) =>
+            store.EmailKeywords.Where(k => k.TemplateType == type).Select(k => new EmailKeyWordDto { KeyWord = k.KeyWord, IsMandatory = k.IsMandatory }).ToList());
+
+        // One template of a type in each language: a new language's is added, a known one's replaced.
+        api.MapPut("/email-templates", (HttpContext ctx, Store store, EmailTemplateDto template) =>
+        {
+            if (!IsStaff(ctx, store)) return Results.Forbid();
+            if (store.Languages.All(l => l.Code != template.LanguageCode) || string.IsNullOrWhiteSpace(template.Subject)) return Results.BadRequest();
+            store.EmailTemplates.RemoveAll(t => t.TemplateType == template.TemplateType && t.LanguageCode == template.LanguageCode);
+            store.EmailTemplates.Add(template);
+            return Results.NoContent();
+        });
+    }
+
+    private static bool IsStaff(HttpContext ctx, Store store) => store.User(ctx.User.UserId()) is { IsSupplier: false };
+
+    /// <summary>Staff see every company, a supplier its own organisation only.</summary>
+    private static IResult Get(HttpContext ctx, Store store, Organization organization)
+    {
+        var caller = store.User(ctx.User.UserId());
+        if (organization is null) return Results.NotFound();
+        if (caller is null || (caller.IsSupplier && caller.OrganizationId != organization.Id)) return Results.Forbid();
+        var profile = store.CompanyProfiles.FirstOrDefault(p => p.ProfileCode == organization.ProfileCode);
+        return Results.Ok(new OrganizationDto
+        {
+            Id = organization.Id,
+            Name = organization.Name,
+            TradingName = organization.TradingName,
+            RegistrationNumber = organization.RegistrationNumber,
+            Description = organization.Description,
+            VatCountry = organization.VatCountry,
+            Country = organization.Country,
+            Address = organization.Address,
+            Language = organization.Language,
+            Timezone = organization.Timezone,
+            Currency = organization.Currency,
+            Rfxs = organization.Rfxs,
+            CustomerCategoriesPartyCodes = organization.CustomerCategoriesPartyCodes,
+            ProfileLocList = profile?.Titles.Select(t => new CompanyProfileLocalizationDto { LanguageCode = t.Key, CompanyProfileText = t.Value }).ToList(),
+            Status = organization.Status,
+            IsFromGlobalDirectory = organization.IsFromGlobalDirectory,
+        });
+    }
+}
