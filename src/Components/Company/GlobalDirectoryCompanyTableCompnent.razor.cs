@@ -269,6 +269,8 @@ namespace VeldaBex.Portal.Components.Company
             // MudTable hands back the selection set, and it replaces the view model's set. The
             // buttons read the view model, so they follow the table.
             item.AddComponentParameter(127, "SelectedItemsChanged", EventCallback.Factory.Create<HashSet<ViewOrganizationDto>>(this, value => CompanyPageViewModel.SelectedCompanies = value));
+            // A click on a row opens that company through the parent's OnEdit.
+            item.AddComponentParameter(182, "OnRowClick", EventCallback.Factory.Create<TableRowClickEventArgs<ViewOrganizationDto>>(this, async e => { await CompanyPageViewModel.Edit(e.Item); await OnEdit.InvokeAsync(); }));
             item.AddAttribute(128, "ColGroup", (RenderFragment)(cols =>
                 cols.AddMarkupContent(129, "<col style=\"width:5%;\">\r\n                    <col style=\"width:20%;\">\r\n                    \r\n                    <col style=\"width:20%;\">\r\n                    <col style=\"width:45%;\">\r\n                    <col style=\"width:10%;\">")));
             item.AddAttribute(130, "HeaderContent", (RenderFragment)(head =>
