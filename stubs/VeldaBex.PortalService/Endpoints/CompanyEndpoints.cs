@@ -94,7 +94,7 @@ public static class CompanyEndpoints
             return Results.NoContent();
         });
 
-        api.MapPut("/companies/id/{id:int}/status", (HttpContext ctx, Store store, int id, Enums.Status status) =>
+        api.MapPut("/companies/id/{id:int}/status", (HttpContext ctx, Store store, int id, [Microsoft.AspNetCore.Mvc.FromBody] Enums.Status status) =>
         {
             if (!IsStaff(ctx, store) || !store.User(ctx.User.UserId()).IsProfileAdmin) return Results.Forbid();
             if (store.Organization(id) is not { } organization) return Results.NotFound();
