@@ -41,7 +41,7 @@ public class CompanyTests : PortalTestContext
     private static string[] Rows(IRenderedComponent<MainLayout> layout) => layout.FindAll("tbody tr td:nth-child(2)").Select(td => td.TextContent).ToArray();
 
     [Fact]
-    public void The_global_directory_is_searched_by_name_then_by_country_and_cpv_and_a_row_opens_its_company()
+    public async Task The_global_directory_is_searched_by_name_then_by_country_and_cpv_and_a_row_opens_its_company()
     {
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage<GlobalDirectory>();
@@ -52,8 +52,8 @@ public class CompanyTests : PortalTestContext
         layout.WaitForAssertion(() => Assert.Equal(new[] { "Rhodes Freight Services", "Thessaly Steel Works S.A." }, Rows(layout)));
 
         var model = layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().Instance.CompanyPageViewModel;
-        layout.InvokeAsync(() => layout.FindComponent<MudSelect<VatCountryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.AllCountries.Where(c => c.Code == "EL")));
-        layout.InvokeAsync(() => layout.FindComponent<MudSelect<CustomerCPVCategoryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.CpvCategories.Where(c => c.CpvCode == "60000000")));
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<VatCountryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.AllCountries.Where(c => c.Code == "EL")));
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<CustomerCPVCategoryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.CpvCategories.Where(c => c.CpvCode == "60000000")));
         Search(layout);
         layout.WaitForAssertion(() => Assert.Equal(new[] { "Rhodes Freight Services" }, Rows(layout)));
 
@@ -115,7 +115,7 @@ public class CompanyTests : PortalTestContext
     }
 
     [Fact]
-    public void Staff_edit_a_company_set_it_inactive_and_rate_it()
+    public async Task Staff_edit_a_company_set_it_inactive_and_rate_it()
     {
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage<CompanyPage>("EL094019245");
@@ -126,7 +126,7 @@ public class CompanyTests : PortalTestContext
         var mail = edit.FindComponents<MudTextField<string>>().Last();
         mail.Find("input").Input("orders@aegeansupplies.example");
         mail.Find(".mud-input-adornment button").Click();
-        layout.InvokeAsync(() => edit.FindComponents<MudSelect<string>>().Single().Instance.ValueChanged.InvokeAsync("Inactive"));
+        await layout.InvokeAsync(() => edit.FindComponents<MudSelect<string>>().Single().Instance.ValueChanged.InvokeAsync("Inactive"));
         edit.FindComponent<PrimaryButtonSave>().Find("button").Click();
 
         layout.WaitForAssertion(() => Assert.Equal(Enums.Status.Inactive, Store.Organization(2).Status.Id));
@@ -135,7 +135,7 @@ public class CompanyTests : PortalTestContext
 
         layout.FindAll(".mud-tab")[1].Click();
         layout.WaitForAssertion(() => Assert.Equal(3, layout.FindComponents<MudRating>().Count));
-        layout.InvokeAsync(() => layout.FindComponents<MudRating>()[0].Instance.SelectedValueChanged.InvokeAsync(4));
+        await layout.InvokeAsync(() => layout.FindComponents<MudRating>()[0].Instance.SelectedValueChanged.InvokeAsync(4));
         layout.FindComponent<SupplierRatingComponent>().FindComponent<PrimaryButtonSave>().Find("button").Click();
         layout.WaitForAssertion(() => Assert.Equal(new[] { 4 }, Store.ScoringEntries.Where(e => e.OrganizationIdentifier == "EL094019245" && e.Rating > 0).Select(e => e.Rating)));
     }
