@@ -1,26 +1,26 @@
-// Stand-in for the Blazored.TextEditor package, which no registry here serves: a quill editor
-// (npm's quill, fetched at build time) with the parameters and methods the portal calls.
+// Stand-in for the Blazored.TextEditor package (not served here): a Quill editor with only the
+// parameters and methods the portal calls. Quill itself comes from npm (see package.json).
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 
 namespace Blazored.TextEditor;
 
-public class BlazoredTextEditor : ComponentBase, IAsyncDisposable
+public class BlazoredTextEditor : ComponentBase
 {
-    [Inject] private IJSRuntime JS { get; set; }
+    [Inject] private IJSRuntime JSRuntime { get; set; }
 
+    /// <summary>Quill toolbar markup (ql-* classes).</summary>
     [Parameter] public RenderFragment ToolbarContent { get; set; }
-    [Parameter] public RenderFragment EditorContent { get; set; }
     [Parameter] public bool ReadOnly { get; set; }
     [Parameter] public string Placeholder { get; set; } = string.Empty;
+    /// <summary>Quill's debug level: "error", "warn", "log" or "info" (any case).</summary>
     [Parameter] public string DebugLevel { get; set; } = "info";
-    [Parameter] public string EditorCssStyle { get; set; } = string.Empty;
+    /// <summary>CSS of the editing area.</summary>
+    [Parameter] public string EditorCssStyle { get; set; }
 
     private ElementReference _toolbar;
     private ElementReference _editor;
-    private IJSObjectReference _module;
-    private bool _created;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -31,36 +31,20 @@ public class BlazoredTextEditor : ComponentBase, IAsyncDisposable
         builder.OpenElement(3, "div");
         builder.AddAttribute(4, "style", EditorCssStyle);
         builder.AddElementReferenceCapture(5, e => _editor = e);
-        builder.AddContent(6, EditorContent);
         builder.CloseElement();
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (!firstRender) return;
-        _module = await JS.InvokeAsync<IJSObjectReference>("import", "./_content/Blazored.TextEditor/BlazoredTextEditor.js");
-        await _module.InvokeVoidAsync("createQuill", _editor, _toolbar, ReadOnly, Placeholder, DebugLevel);
-        _created = true;
+        if (firstRender)
+            await JSRuntime.InvokeVoidAsync("BlazoredTextEditor.create", _editor, _toolbar, ReadOnly, Placeholder, DebugLevel?.ToLowerInvariant());
     }
 
-    /// <summary>Throws until the editor is set up in the browser.</summary>
-    public async Task LoadHTMLContent(string html)
-    {
-        if (!_created) throw new InvalidOperationException("The editor is not ready yet.");
-        await _module.InvokeVoidAsync("loadHtml", _editor, html);
-    }
+    /// <summary>Replaces the content; throws until the editor exists in the browser (and on a never-rendered instance).</summary>
+    public async Task LoadHTMLContent(string quillHTMLContent)
+        => await JSRuntime.InvokeVoidAsync("BlazoredTextEditor.loadHTML", _editor, quillHTMLContent);
 
+    /// <summary>The content as HTML; an empty document is "&lt;p&gt;&lt;br&gt;&lt;/p&gt;".</summary>
     public async Task<string> GetHTML()
-    {
-        if (!_created) throw new InvalidOperationException("The editor is not ready yet.");
-        return await _module.InvokeAsync<string>("getHtml", _editor);
-    }
-
-    public async ValueTask DisposeAsync()
-    {
-        if (_module is not null)
-        {
-            try { await _module.DisposeAsync(); } catch (JSDisconnectedException) { }
-        }
-    }
+        => await JSRuntime.InvokeAsync<string>("BlazoredTextEditor.getHTML", _editor);
 }

@@ -26,8 +26,15 @@ var api = app.MapGroup("/api").RequireAuthorization();
 OidcEndpoints.Map(app);
 PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
+UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
 CompanyEndpoints.Map(api, pub);
+SettingsEndpoints.Map(api, pub);
+AttachmentEndpoints.Map(api, pub);
+RegistrationEndpoints.Map(api, pub);
+CpvEndpoints.Map(api, pub);
+MessagesEndpoints.Map(api, pub);
+UserRegistrationEndpoints.Map(api, pub);
 
 app.Run();
 

@@ -52,6 +52,10 @@ public partial class Store
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
         LoadCompanies(seed);
+        LoadUserManagement(seed);
+        LoadSettings(seed);
+        LoadAttachments(seed);
+        LoadRegistration(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
@@ -82,11 +86,11 @@ public partial class Seed
 }
 
 /// <summary>A user with what only the back-end keeps: when it registered and whether it is active.</summary>
-public class StoredUser : UserDto
+public partial class StoredUser : UserDto
 {
     public int DaysAgo { get; set; }
     public DateTime CreatedAt { get; set; }
-    /// <summary>"Active", or "Pending" until an administrator activates the user.</summary>
+    /// <summary>"Active", "Inactive", or "Pending" until an administrator activates the user.</summary>
     public string Status { get; set; } = "Active";
 }
 
@@ -100,7 +104,7 @@ public partial class Organization : OrganizationDto
 }
 
 /// <summary>A message between organisations, with the organisations that have read it.</summary>
-public class Message
+public partial class Message
 {
     public Guid MessageCode { get; set; }
     public int SenderPartyId { get; set; }

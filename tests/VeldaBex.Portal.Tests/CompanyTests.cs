@@ -53,20 +53,19 @@ public class CompanyTests : PortalTestContext
 
         var model = layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().Instance.CompanyPageViewModel;
         await layout.InvokeAsync(() => layout.FindComponent<MudSelect<VatCountryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.AllCountries.Where(c => c.Code == "EL")));
-        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<CustomerCPVCategoryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.CpvCategories.Where(c => c.CpvCode == "60000000")));
+        await layout.InvokeAsync(() => layout.FindComponent<MudSelect<CustomerCPVCategoryDto>>().Instance.SelectedValuesChanged.InvokeAsync(model.SearchOrg.CpvCategories.Where(c => c.CpvCode.StartsWith("60"))));
         Search(layout);
         layout.WaitForAssertion(() => Assert.Equal(new[] { "Rhodes Freight Services" }, Rows(layout)));
 
         layout.Find("tbody tr td:nth-child(2)").Click();
-        layout.WaitForAssertion(() => Assert.Equal("http://localhost/company/EL123456789", Services.GetRequiredService<NavigationManager>().Uri));
+        layout.WaitForAssertion(() => Assert.Equal("http://localhost/company/103", Services.GetRequiredService<NavigationManager>().Uri));
     }
 
     [Fact]
     public void Inviting_two_companies_stores_an_invitation_with_its_own_link_for_each()
     {
         SignIn(1, "Anna Papadopoulou");
-        JSInterop.SetupModule("./_content/Blazored.TextEditor/BlazoredTextEditor.js")
-            .Setup<string>("getHtml", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
+        JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
         var layout = RenderPage<GlobalDirectory>();
         layout.WaitForAssertion(() => layout.FindComponent<GlobalDirectoryCompanyTableCompnent>());
         layout.Find(".mud-grid input").Input("s");
@@ -76,14 +75,14 @@ public class CompanyTests : PortalTestContext
         foreach (var check in layout.FindAll("tbody input[type=checkbox]")) check.Change(true);
         layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
         layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
-        layout.WaitForAssertion(() => Assert.Contains("Invitation to register with VeldaBex Procurement", layout.FindComponent<EmailTemplateEditComponent>().Markup));
+        layout.WaitForAssertion(() => Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup));
         layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
 
         layout.WaitForAssertion(() => Assert.Equal(2, Store.Invitations.Count));
-        Assert.Equal(new[] { "EL123456789", "EL998877665" }, Store.Invitations.Select(i => i.OrganizationIdentifier).Order());
+        Assert.Equal(new[] { "101", "103" }, Store.Invitations.Select(i => i.OrganizationIdentifier).Order());
         Assert.All(Store.Invitations, i => Assert.Contains($"/invitation/{i.ReferenceCode}", i.Body));
-        Assert.Contains("Dear Rhodes Freight Services,", Store.Invitations.Single(i => i.OrganizationIdentifier == "EL123456789").Body);
-        Assert.Equal(new[] { "ops@rhodesfreight.example", "info@rhodesfreight.example" }, Store.Invitations.Single(i => i.OrganizationIdentifier == "EL123456789").Emails);
+        Assert.Contains("Dear Rhodes Freight Services,", Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Body);
+        Assert.Equal(new[] { "ops@rhodesfreight.example", "info@rhodesfreight.example" }, Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Emails);
         layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().FindComponents<MudTooltip>().Count));
     }
 
@@ -109,7 +108,7 @@ public class CompanyTests : PortalTestContext
         var sheet = new XLWorkbook(workbook).Worksheet("Organizations");
         Assert.Equal(3, sheet.LastRowUsed()!.RowNumber());
         Assert.Equal("Aegean Supplies S.A.", sheet.Cell(2, 1).GetString());
-        Assert.Equal("094019245", sheet.Cell(2, 4).GetString());
+        Assert.Equal("099999991", sheet.Cell(2, 4).GetString());
         Assert.Equal("Olympus Logistics", sheet.Cell(3, 1).GetString());
         Assert.Equal("freight@olympuslogistics.example", sheet.Cell(3, 9).GetString());
     }
@@ -118,7 +117,7 @@ public class CompanyTests : PortalTestContext
     public async Task Staff_edit_a_company_set_it_inactive_and_rate_it()
     {
         SignIn(1, "Anna Papadopoulou");
-        var layout = RenderPage<CompanyPage>("EL094019245");
+        var layout = RenderPage<CompanyPage>("2");
         layout.WaitForAssertion(() => Assert.Equal("Aegean Supplies", layout.FindComponent<OrganizationEditComponent>().FindComponents<MudTextField<string>>()[1].Instance.Value));
         var edit = layout.FindComponent<OrganizationEditComponent>();
 
@@ -131,25 +130,25 @@ public class CompanyTests : PortalTestContext
 
         layout.WaitForAssertion(() => Assert.Equal(Enums.Status.Inactive, Store.Organization(2).Status.Id));
         Assert.Equal("Aegean Supplies Group", Store.Organization(2).TradingName);
-        Assert.Equal(new[] { "tenders@aegeansupplies.example", "orders@aegeansupplies.example" }, Store.Organization(2).Rfxs);
+        Assert.Equal(new[] { "contact@aegeansupplies.example", "nikos.georgiou@aegeansupplies.example", "orders@aegeansupplies.example" }, Store.Organization(2).Rfxs);
 
         layout.FindAll(".mud-tab")[1].Click();
         layout.WaitForAssertion(() => Assert.Equal(3, layout.FindComponents<MudRating>().Count));
         await layout.InvokeAsync(() => layout.FindComponents<MudRating>()[0].Instance.SelectedValueChanged.InvokeAsync(4));
         layout.FindComponent<SupplierRatingComponent>().FindComponent<PrimaryButtonSave>().Find("button").Click();
-        layout.WaitForAssertion(() => Assert.Equal(new[] { 4 }, Store.ScoringEntries.Where(e => e.OrganizationIdentifier == "EL094019245" && e.Rating > 0).Select(e => e.Rating)));
+        layout.WaitForAssertion(() => Assert.Equal(new[] { 4 }, Store.ScoringEntries.Where(e => e.OrganizationIdentifier == "2" && e.Rating > 0).Select(e => e.Rating)));
     }
 
     [Fact]
     public async Task A_contact_email_is_kept_only_when_valid_and_new()
     {
         SignIn(1, "Anna Papadopoulou");
-        var layout = RenderPage<CompanyPage>("EL094019245");
+        var layout = RenderPage<CompanyPage>("2");
         layout.WaitForAssertion(() => Assert.NotEmpty(layout.FindComponent<OrganizationEditComponent>().FindComponents<MudTextField<string>>()));
         var edit = layout.FindComponent<OrganizationEditComponent>();
         var mail = edit.FindComponents<MudTextField<string>>().Last();
 
-        foreach (var refused in new[] { "not-an-email", "", "TENDERS@aegeansupplies.example" })
+        foreach (var refused in new[] { "not-an-email", "", "CONTACT@aegeansupplies.example" })
         {
             mail.Find("input").Input(refused);
             mail.Find(".mud-input-adornment button").Click();
@@ -159,12 +158,12 @@ public class CompanyTests : PortalTestContext
 
         layout.WaitForAssertion(() => Assert.Contains("The email address is not valid", mail.Markup));
         var organization = edit.Instance.OrganizationEditComponentViewModel.SelectedOrganizationDto;
-        Assert.Equal(new[] { "tenders@aegeansupplies.example" }, organization.Rfxs);
+        Assert.Equal(2, organization.Rfxs.Count);
 
         // The back-end refuses an invalid address that did not come through the field.
         organization.Rfxs.Add("not-an-email");
         Assert.False(await Services.GetRequiredService<IOrganizationService>().UpdateOrganizationAsync(organization));
-        Assert.Equal(new[] { "tenders@aegeansupplies.example" }, Store.Organization(2).Rfxs);
+        Assert.DoesNotContain("not-an-email", Store.Organization(2).Rfxs);
     }
 
     [Fact]

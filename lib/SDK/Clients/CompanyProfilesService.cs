@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using SDK.Interfaces.CompanyProfiles;
 using SDK.Utils;
 using VeldaBex.PortalService.Dtos;
@@ -15,4 +16,7 @@ public class CompanyProfilesService : ICompanyProfilesService
 
     public async Task<List<CompanyProfileDto>> GetCompanyProfilesAsync()
         => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("public/company-profiles") ?? new();
+
+    public async Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile)
+        => (await _http.PostAsJsonAsync($"public/registration/organizations/{assignProfile.OrganizationId}/profile", assignProfile)).IsSuccessStatusCode;
 }

@@ -46,4 +46,11 @@ public class OrganizationService : IOrganizationService
         if (!response.IsSuccessStatusCode) return null;
         return await response.Content.ReadAsStreamAsync();
     }
+    public Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken)
+        => _http.GetOrDefaultAsync<ViewOrganizationDto>($"api/organizations/{id}/view", cancellationToken);
+
+    public async Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync()
+        => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
+    public async Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers)
+        => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>($"api/organizations/names?suppliers={suppliers}") ?? new();
 }

@@ -6,6 +6,8 @@ public interface ICompanyProfilesService
 {
     /// <summary>The questionnaires an organisation must answer for its company profile, in a language.</summary>
     Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode);
-    /// <summary>The customer's company profiles with their titles per language.</summary>
+    /// <summary>Every company profile with its texts in each language.</summary>
     Task<List<CompanyProfileDto>> GetCompanyProfilesAsync();
+    /// <summary>Gives an organisation that has just registered its company profile.</summary>
+    Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile);
 }

@@ -19,4 +19,10 @@ public interface IOrganizationService
     Task<bool> InviteOrganizationsAsync(InviteOrganizationsDto invitation);
     /// <summary>The organisations as an .xlsx workbook; null when there is nothing to download.</summary>
     Task<Stream?> ExportOrganizationsAsync(ExportOrganizationsDtoCriteria criteria);
+    /// <summary>The organisation as listed; null when there is none with that id.</summary>
+    Task<ViewOrganizationDto?> GetViewOrganizationById(int id, CancellationToken cancellationToken);
+    /// <summary>The supplier organisations, by name.</summary>
+    Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
+    /// <summary>The supplier organisations, or (suppliers false) the buyer's own.</summary>
+    Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers);
 }

@@ -1,5 +1,5 @@
-// Stand-in for the portal's own back-end server (which cannot be had): the lookup lists of a
-// company's data, company search over the registered suppliers and the global directory, a
+// Stand-in for the portal's own back-end server (which cannot be had): the supplier categories,
+// company search over the registered suppliers and the global directory, a
 // company's data, status and deletion, invitations, the .xlsx export and the supplier ratings.
 using ClosedXML.Excel;
 using VeldaBex.Common.Utilities.Enums;
@@ -12,25 +12,6 @@ public static class CompanyEndpoints
 {
     public static void Map(RouteGroupBuilder api, RouteGroupBuilder pub)
     {
-        pub.MapGet("/languages", (Store store) => store.Languages);
-        pub.MapGet("/currencies", (Store store) => store.Currencies);
-        pub.MapGet("/countries", (Store store) => store.Countries);
-        pub.MapGet("/timezones", (Store store) => store.Timezones);
-        pub.MapGet("/vat-countries", (Store store) => store.VatCountries);
-
-        pub.MapGet("/cpv-categories", (Store store, string languageCode) => store.CpvCategories.Select(c => new CustomerCPVCategoryDto
-        {
-            CpvCode = c.CpvCode,
-            IconUrl = c.IconUrl,
-            CpvLocalizations = new() { new CpvLocalizationDto { Description = c.Descriptions.GetValueOrDefault(languageCode ?? "") ?? c.Descriptions.Values.First() } },
-        }).ToList());
-
-        pub.MapGet("/company-profiles", (Store store) => store.CompanyProfiles.Select(p => new CompanyProfileDto
-        {
-            ProfileCode = p.ProfileCode,
-            CompanyProfileLocalizations = p.Titles.Select(t => new CompanyProfileLocalizationDto { LanguageCode = t.Key, CompanyProfileText = t.Value }).ToList(),
-        }).ToList());
-
         api.MapGet("/supplier-categories", (Store store) => store.SupplierCategories);
 
         api.MapPost("/companies/search", (HttpContext ctx, Store store, OrganizationSearchDto filter) =>
@@ -48,7 +29,7 @@ public static class CompanyEndpoints
                 companies = companies.Where(o => o.CustomerCategoriesPartyCodes.Any(c => filter.CustomerCategoryCodes.Any(f => f.ToString() == c)));
             // A main category (a CPV division) takes in every code of its division.
             if (filter.CpvCodes.Any())
-                companies = companies.Where(o => o.CpvCodes.Any(c => filter.CpvCodes.Any(f => f[..2] == c[..2])));
+                companies = companies.Where(o => store.OrganizationCpvs.Any(c => c.OrganizationId == o.Id && filter.CpvCodes.Any(f => f[..2] == c.CpvCode[..2])));
             if (filter.ProfileCodes.Any())
                 companies = companies.Where(o => filter.ProfileCodes.Contains(o.ProfileCode));
             if (filter.FromDateCreated is { } from)
@@ -180,22 +161,6 @@ public static class CompanyEndpoints
                 return Results.BadRequest();
             store.ScoringEntries.RemoveAll(e => e.OrganizationIdentifier == company.Identifier);
             store.ScoringEntries.AddRange(entries.Select(e => new ScoringEntry { OrganizationIdentifier = company.Identifier, ScoringCategoryCode = e.ScoringCategoryCode, Rating = e.Rating }));
-            return Results.NoContent();
-        });
-
-        api.MapGet("/email-templates", (HttpContext ctx, Store store, int? type) =>
-            IsStaff(ctx, store) ? Results.Ok(store.EmailTemplates.Where(t => type is null || t.TemplateType == type).ToList()) : Results.Forbid());
-
-        api.MapGet("/email-templates/{type:int}/keywords", (Store store, int type) =>
-            store.EmailKeywords.Where(k => k.TemplateType == type).Select(k => new EmailKeyWordDto { KeyWord = k.KeyWord, IsMandatory = k.IsMandatory }).ToList());
-
-        // One template of a type in each language: a new language's is added, a known one's replaced.
-        api.MapPut("/email-templates", (HttpContext ctx, Store store, EmailTemplateDto template) =>
-        {
-            if (!IsStaff(ctx, store)) return Results.Forbid();
-            if (store.Languages.All(l => l.Code != template.LanguageCode) || string.IsNullOrWhiteSpace(template.Subject)) return Results.BadRequest();
-            store.EmailTemplates.RemoveAll(t => t.TemplateType == template.TemplateType && t.LanguageCode == template.LanguageCode);
-            store.EmailTemplates.Add(template);
             return Results.NoContent();
         });
     }

@@ -88,7 +88,7 @@ public class CompanyPageViewModel
         if (!SearchOrg.SuplierCatergories.Any())
             SearchOrg.SuplierCatergories = await _supplierCategoriesService.GetSupplierCategoriesAsync();
         if (!SearchOrg.CpvCategories.Any())
-            SearchOrg.CpvCategories = await _cpvService.GetMainCpvCategoriesAsync(_languageCode);
+            SearchOrg.CpvCategories = await _cpvService.GetCpvMasterCategoriesAsync(_languageCode);
         if (!SearchOrg.CompanyProfileLocalizations.Any())
             await GetCompanyProfileLocalization();
         if (ShowRegistry && _supplierRegistriesService is not null && !SearchOrg.SupplierRegistryLocalizations.Any())
