@@ -1,6 +1,6 @@
-// Stand-in for the portal's own back-end server (which cannot be had): the supplier categories,
-// company search over the registered suppliers and the global directory, a
-// company's data, status and deletion, invitations, the .xlsx export and the supplier ratings.
+// Stand-in for the portal's own back-end server (which cannot be had): the supplier categories, company
+// search over the registered suppliers and the global directory, a company's data, status and
+// deletion, invitations, the .xlsx export and the supplier ratings.
 using ClosedXML.Excel;
 using VeldaBex.Common.Utilities.Enums;
 using VeldaBex.PortalService.Auth;
