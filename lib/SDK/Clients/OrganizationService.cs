@@ -53,4 +53,7 @@ public class OrganizationService : IOrganizationService
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>("api/organizations/suppliers") ?? new();
     public async Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers)
         => await _http.GetOrDefaultAsync<List<ViewOrganizationDto>>($"api/organizations/names?suppliers={suppliers}") ?? new();
+
+    public Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode)
+        => _http.GetOrDefaultAsync<OrganizationDto>($"public/invitations/{Uri.EscapeDataString(referenceCode)}/organization");
 }

@@ -25,4 +25,6 @@ public interface IOrganizationService
     Task<List<ViewOrganizationDto>> GetSupplierOrganizationsAsync();
     /// <summary>The supplier organisations, or (suppliers false) the buyer's own.</summary>
     Task<List<ViewOrganizationDto>> GetViewOrganizationsAsync(bool suppliers);
+    /// <summary>The data of the company invited with the reference code; null when no invitation has that code.</summary>
+    Task<OrganizationDto?> GetOrganizationByReferenceCodeAsync(string referenceCode);
 }
