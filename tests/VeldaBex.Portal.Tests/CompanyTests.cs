@@ -81,6 +81,7 @@ public class CompanyTests : PortalTestContext
         layout.WaitForAssertion(() => Assert.Equal(2, Store.Invitations.Count));
         Assert.Equal(new[] { "101", "103" }, Store.Invitations.Select(i => i.OrganizationIdentifier).Order());
         Assert.All(Store.Invitations, i => Assert.Contains($"/invitation/{i.ReferenceCode}", i.Body));
+        Assert.Equal("Rhodes Freight Services", Store.InvitedOrganization(Store.Invitations.Single(i => i.OrganizationIdentifier == "103").ReferenceCode.ToString()).Name);
         Assert.Contains("Dear Rhodes Freight Services,", Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Body);
         Assert.Equal(new[] { "ops@rhodesfreight.example", "info@rhodesfreight.example" }, Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Emails);
         layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().FindComponents<MudTooltip>().Count));

@@ -113,6 +113,25 @@ public static class CompanyEndpoints
                     InvitedByUserId = ctx.User.UserId(),
                     CreatedAt = DateTime.UtcNow,
                 });
+                // What the invited company confirms when it opens the link.
+                store.InvitedOrganizations.Add(new InvitedOrganization
+                {
+                    ReferenceCode = code.ToString(),
+                    Name = company.Name,
+                    TradingName = company.TradingName,
+                    RegistrationNumber = company.RegistrationNumber,
+                    Description = company.Description,
+                    VatCountry = company.VatCountry,
+                    Country = company.Country,
+                    Address = company.Address,
+                    Language = company.Language,
+                    Timezone = company.Timezone,
+                    Currency = company.Currency,
+                    Rfxs = company.Rfxs.ToList(),
+                    ProfileCode = company.ProfileCode,
+                    Admin = new InvitationAdminDto { Email = company.Rfxs.FirstOrDefault() ?? string.Empty },
+                    CpvCodes = store.OrganizationCpvs.Where(c => c.OrganizationId == company.Id).Select(c => c.CpvCode).ToList(),
+                });
             }
             return Results.NoContent();
         });
