@@ -28,6 +28,7 @@ PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
 UserManagementEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
+CompanyEndpoints.Map(api, pub);
 SettingsEndpoints.Map(api, pub);
 AttachmentEndpoints.Map(api, pub);
 RegistrationEndpoints.Map(api, pub);

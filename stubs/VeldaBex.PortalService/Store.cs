@@ -51,6 +51,7 @@ public partial class Store
         Questionnaires.AddRange(seed.Questionnaires);
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
+        LoadCompanies(seed);
         LoadUserManagement(seed);
         LoadSettings(seed);
         LoadAttachments(seed);
@@ -96,7 +97,7 @@ public partial class StoredUser : UserDto
 }
 
 /// <summary>An organisation (the buyer itself or a supplier) with what only the back-end keeps.</summary>
-public class Organization : OrganizationDto
+public partial class Organization : OrganizationDto
 {
     public bool IsSupplier { get; set; }
     public string ProfileCode { get; set; }

@@ -37,7 +37,7 @@ public class CategoryTests : PortalTestContext
     private static void AddAndSave(IRenderedComponent<MainLayout> layout, string english, string greek)
     {
         Click(layout, "Add");
-        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
+        layout.WaitForAssertion(() => Assert.Equal(4, layout.FindAll("tbody tr").Count));
         if (english != "") layout.FindAll(".mud-grid input")[0].Input(english);
         layout.Find(".mud-expand-panel-header").Click();
         layout.WaitForAssertion(() => layout.Find(".mud-expand-panel input").Input(greek));
@@ -51,7 +51,7 @@ public class CategoryTests : PortalTestContext
     {
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage(page);
-        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindAll("tbody tr").Count));
+        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
 
         AddAndSave(layout, "Sustainability", "Βιωσιμότητα");
         layout.WaitForAssertion(() => Assert.Contains("Sustainability/Βιωσιμότητα", Stored(page)));
@@ -59,12 +59,12 @@ public class CategoryTests : PortalTestContext
         // Save again updates the same category instead of creating a second one.
         layout.FindAll(".mud-grid input")[0].Input("Sustainability and ESG");
         Click(layout, "Save");
-        layout.WaitForAssertion(() => { Assert.Equal(3, Stored(page).Length); Assert.Contains("Sustainability and ESG/Βιωσιμότητα", Stored(page)); });
+        layout.WaitForAssertion(() => { Assert.Equal(4, Stored(page).Length); Assert.Contains("Sustainability and ESG/Βιωσιμότητα", Stored(page)); });
 
         Click(layout, "Remove");
         layout.WaitForAssertion(() => layout.FindComponent<DeletePopUpComponentVer2>().FindAll("button").Last().Click());
         layout.WaitForAssertion(() => Assert.DoesNotContain(Stored(page), s => s.StartsWith("Sustainability")));
-        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindAll("tbody tr").Count));
+        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
     }
 
     [Theory]
@@ -74,12 +74,12 @@ public class CategoryTests : PortalTestContext
     {
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage(page);
-        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindAll("tbody tr").Count));
+        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
 
         AddAndSave(layout, "", "Μόνο ελληνικά");
         layout.WaitForAssertion(() => layout.FindAll("tbody tr")[0].Click());
-        layout.WaitForAssertion(() => Assert.Equal("No title in this language", layout.FindAll("tbody tr")[2].TextContent.Trim()));
-        Assert.Equal(2, Stored(page).Length);
+        layout.WaitForAssertion(() => Assert.Equal("No title in this language", layout.FindAll("tbody tr")[3].TextContent.Trim()));
+        Assert.Equal(3, Stored(page).Length);
     }
 
     [Fact]

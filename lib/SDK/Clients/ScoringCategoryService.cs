@@ -31,4 +31,9 @@ public class ScoringCategoryService : IScoringCategoryService
 
     public async Task<List<LanguageDto>> GetLanguagesAsync(string tenant)
         => await _http.GetOrDefaultAsync<List<LanguageDto>>($"public/customers/{tenant}/languages") ?? new();
+    public async Task<List<ScoringEntryDto>> GetScoringEntriesAsync(string organizationIdentifier)
+        => await _http.GetOrDefaultAsync<List<ScoringEntryDto>>($"api/companies/{Uri.EscapeDataString(organizationIdentifier)}/scoring") ?? new();
+
+    public async Task<bool> SaveScoringEntriesAsync(string organizationIdentifier, List<ScoringEntryDto> entries)
+        => (await _http.PutAsJsonAsync($"api/companies/{Uri.EscapeDataString(organizationIdentifier)}/scoring", entries)).IsSuccessStatusCode;
 }
