@@ -56,6 +56,8 @@ public static class ConfigureServices
         services.AddScoped<SDK.Interfaces.Cpv.ICpvService, SDK.Clients.Cpv.CpvService>();
         services.AddScoped<SDK.Interfaces.Scoring.IScoringCategoryService, SDK.Clients.Scoring.ScoringCategoryService>();
         services.AddScoped<SDK.Interfaces.Category.ISupplierCategoriesService, SDK.Clients.Category.SupplierCategoriesService>();
+        services.AddScoped<SDK.Interfaces.SupplierRegistries.ISupplierRegistriesService, SDK.Clients.SupplierRegistries.SupplierRegistriesService>();
+        services.AddScoped<SDK.Interfaces.Tender.ITenderService, SDK.Clients.Tender.TenderService>();
         services.AddScoped<ILanguageService>(sp => new LanguageService(sp.GetRequiredService<HttpClient>(), sp.GetRequiredService<ApiOptions>().xTenant));
         services.AddScoped<ILocalStorageService, LocalStorageService>();
         services.AddScoped<IMySessionStorageService, MySessionStorageService>();

@@ -7,4 +7,5 @@ public class TenderDto
     public string Description { get; set; } = string.Empty;
     public DateTime CompetitionSubmissionDate { get; set; }
     public DateTime CompetitionClosureDate { get; set; }
+    public List<string> CpvCodes { get; set; } = new();
 }

@@ -1,6 +1,5 @@
 using AKSoftware.Localization.MultiLanguages;
 using AKSoftware.Localization.MultiLanguages.Blazor;
-using Application.ViewModels.RebateRequest;
 using Application.ViewModels.SupplierRegistries;
 using AutoMapper;
 using VeldaBex.Portal.Components.Buttons;
@@ -273,7 +272,7 @@ namespace VeldaBex.Portal.Pages
                         {
                             tooltip.OpenComponent<MudButton>(82);
                             tooltip.AddComponentParameter(83, "Style", "border-color: lightgrey; font-size:12px");
-                            tooltip.AddComponentParameter(84, "DisableElevation", true);
+                            tooltip.AddComponentParameter(84, "DropShadow", false);
                             tooltip.AddComponentParameter(85, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DownloadAttachment(file)));
                             tooltip.AddComponentParameter(86, "Class", "mx-2 mb-2 pa-2 rounded-0");
                             tooltip.AddComponentParameter(87, "Variant", Variant.Outlined);
@@ -309,16 +308,12 @@ namespace VeldaBex.Portal.Pages
                     {
                         stack.OpenComponent<MudFileUpload<IBrowserFile>>(104);
                         stack.AddComponentParameter(105, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, UploadFiles));
-                        stack.AddAttribute(106, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(context => upload =>
+                        stack.AddAttribute(106, "ActivatorContent", (RenderFragment)(upload =>
                         {
                             upload.OpenComponent<MudButton>(107);
-                            upload.AddComponentParameter(108, "HtmlTag", "label");
                             upload.AddComponentParameter(109, "Variant", Variant.Filled);
                             upload.AddComponentParameter(110, "Color", Color.Primary);
                             upload.AddComponentParameter(111, "StartIcon", UploadIcon);
-                            // The button is rendered as a label tied to the upload's input id, so
-                            // clicking it opens the file picker.
-                            upload.AddComponentParameter(112, "for", context);
                             upload.AddAttribute(113, "ChildContent", (RenderFragment)(button => button.AddContent(114, localizer.Keys["Attachments:UploadFiles"])));
                             upload.CloseComponent();
                         }));
@@ -347,7 +342,7 @@ namespace VeldaBex.Portal.Pages
                         {
                             item.OpenComponent<MudButton>(123);
                             item.AddComponentParameter(124, "Style", "border-color: lightgrey; font-size:12px");
-                            item.AddComponentParameter(125, "DisableElevation", true);
+                            item.AddComponentParameter(125, "DropShadow", false);
                             item.AddComponentParameter(126, "Class", "mx-2 mb-2 pa-2 rounded-0");
                             item.AddComponentParameter(127, "Variant", Variant.Outlined);
                             item.AddComponentParameter(128, "StartIcon", AttachIcon);

@@ -37,6 +37,7 @@ CategoryEndpoints.Map(api, pub);
 MessagesEndpoints.Map(api, pub);
 UserRegistrationEndpoints.Map(api, pub);
 InvitationEndpoints.Map(api, pub);
+SupplierRegistryEndpoints.Map(api, pub);
 
 app.Run();
 

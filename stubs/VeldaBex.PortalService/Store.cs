@@ -58,6 +58,7 @@ public partial class Store
         LoadRegistration(seed);
         LoadInvitations(seed);
         LoadCategories(seed);
+        LoadSupplierRegistries(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
