@@ -12,7 +12,7 @@ public class TenderService : ITenderService
 
     public async Task<List<TenderDto>> GetOpenTendersAsync(CompetitionSearchCriteria criteria)
     {
-        using var response = await _http.PostAsJsonAsync("api/tenders/open/search", criteria);
+        using var response = await _http.PostAsJsonAsync("public/tenders/open/search", criteria);
         return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<List<TenderDto>>() ?? new() : new();
     }
 }

@@ -100,8 +100,8 @@ public static class SupplierRegistryEndpoints
             return store.Attachments.RemoveAll(a => a is PrePageAttachment && a.Id == id) > 0 ? Results.NoContent() : Results.NotFound();
         });
 
-        // Open tenders: still open, matching the text (title or description), the date ranges and the CPV code.
-        api.MapPost("/tenders/open/search", (Store store, CompetitionSearchCriteria criteria) =>
+        // Open tenders (anyone may look): still open, matching the text (title or description), the date ranges and the CPV code.
+        pub.MapPost("/tenders/open/search", (Store store, CompetitionSearchCriteria criteria) =>
         {
             var text = criteria.OrganizationName?.Trim();
             var cpv = criteria.CpvCode?.Trim();
