@@ -5,4 +5,6 @@ public class CompanyProfileDto
 {
     public List<CompanyProfileLocalizationDto> CompanyProfileLocalizations { get; set; } = new();
     public string? ProfileCode { get; set; }
+    /// <summary>The questionnaires an organisation of this profile must answer.</summary>
+    public List<Guid> QuestionnaireCodes { get; set; } = new();
 }

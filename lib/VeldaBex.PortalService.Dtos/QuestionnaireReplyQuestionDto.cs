@@ -16,4 +16,7 @@ public class QuestionnaireReplyQuestionDto
     public Guid? AttachmentCategoryCode { get; set; }
     public int? DownloadAttachmentId { get; set; }
     public string? DownloadAttachmentFileName { get; set; }
+    public Guid QuestionCode { get; set; }
+    /// <summary>An empty answer is refused.</summary>
+    public bool IsRequired { get; set; }
 }

@@ -7,4 +7,6 @@ public class SupplierReplyDto
     /// <summary>An Enums.ReplyStatusType name.</summary>
     public string Status { get; set; } = string.Empty;
     public Guid? ReplyCode { get; set; }
+    public Guid QuestionnaireCode { get; set; }
+    public string QuestionnaireTitle { get; set; } = string.Empty;
 }

@@ -27,6 +27,8 @@ OidcEndpoints.Map(app);
 PublicEndpoints.Map(api, pub);
 UserEndpoints.Map(api, pub);
 DashboardEndpoints.Map(api, pub);
+QuestionnaireEndpoints.Map(api, pub);
+CompanyProfileEndpoints.Map(api, pub);
 
 app.Run();
 

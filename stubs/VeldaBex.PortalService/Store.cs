@@ -51,6 +51,7 @@ public partial class Store
         Questionnaires.AddRange(seed.Questionnaires);
         CompanyProfiles.AddRange(seed.CompanyProfiles);
         Replies.AddRange(seed.Replies);
+        LoadQuestionnaires(seed);
     }
 
     public CustomerDto Customer(string tenant) => Customers.FirstOrDefault(c => string.Equals(c.Tenant, tenant, StringComparison.OrdinalIgnoreCase));
@@ -119,7 +120,7 @@ public class StoredApplication
 }
 
 /// <summary>A questionnaire, with its title per language and the questionnaire to answer first.</summary>
-public class Questionnaire
+public partial class Questionnaire
 {
     public Guid QuestionnaireCode { get; set; }
     public Dictionary<string, string> Titles { get; set; } = new();
@@ -127,7 +128,7 @@ public class Questionnaire
 }
 
 /// <summary>A company profile (legal entity type) and the questionnaires it requires.</summary>
-public class CompanyProfile
+public partial class CompanyProfile
 {
     public string ProfileCode { get; set; }
     public Dictionary<string, string> Titles { get; set; } = new();
@@ -135,7 +136,7 @@ public class CompanyProfile
 }
 
 /// <summary>An organisation's submitted answer to a questionnaire.</summary>
-public class QuestionnaireReply
+public partial class QuestionnaireReply
 {
     public Guid QuestionnaireCode { get; set; }
     public int OrganizationId { get; set; }

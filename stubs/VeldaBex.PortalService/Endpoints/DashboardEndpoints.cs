@@ -34,7 +34,7 @@ public static class DashboardEndpoints
             foreach (var questionnaire in store.Questionnaires.Where(q => profile?.QuestionnaireCodes.Contains(q.QuestionnaireCode) == true))
             {
                 var title = questionnaire.Titles.GetValueOrDefault(languageCode) ?? questionnaire.Titles.Values.First();
-                var reply = store.Replies.LastOrDefault(r => r.OrganizationId == id && r.QuestionnaireCode == questionnaire.QuestionnaireCode);
+                var reply = store.Replies.LastOrDefault(r => r.OrganizationId == id && r.QuestionnaireCode == questionnaire.QuestionnaireCode && !r.IsTemporarySaved);
                 requirements.Add(new OrganizationsRequirementDto
                 {
                     QuestionnaireCode = questionnaire.QuestionnaireCode,
