@@ -463,7 +463,7 @@ namespace VeldaBex.Portal.Pages
         private void BuildTranslations(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudExpansionPanels>(0);
-            builder.AddComponentParameter(1, "DisableBorders", false);
+            builder.AddComponentParameter(1, "Outlined", true);
             builder.AddComponentParameter(2, "Elevation", 0);
             builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(panels =>
             {

@@ -490,18 +490,14 @@ namespace VeldaBex.Portal.Pages
                 {
                     upload.OpenComponent<MudFileUpload<IBrowserFile>>(0);
                     upload.AddAttribute(1, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, UploadFiles));
-                    upload.AddAttribute(2, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(context => button =>
+                    upload.AddAttribute(2, "ActivatorContent", (RenderFragment)(button =>
                     {
                         button.OpenComponent<MudButton>(0);
-                        button.AddAttribute(1, "HtmlTag", "label");
                         button.AddAttribute(2, "Variant", Variant.Filled);
                         button.AddAttribute(3, "Color", Color.Primary);
-                        button.AddAttribute(4, "DisableElevation", true);
+                        button.AddAttribute(4, "DropShadow", false);
                         button.AddAttribute(5, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");
                         button.AddAttribute(6, "StartIcon", Icons.Material.Filled.CloudUpload);
-                        // The button renders as a label whose "for" points at the upload's hidden
-                        // input, so clicking it opens the browser file picker.
-                        button.AddAttribute(7, "for", context);
                         button.AddAttribute(8, "ChildContent", (RenderFragment)(label => label.AddContent(0, localizer.Keys["Attachments:UploadFiles"])));
                         button.CloseComponent();
                     }));
@@ -520,7 +516,7 @@ namespace VeldaBex.Portal.Pages
                 var uploadedFile = _questionnaireViewModel.QuestionToShow.QuestionnaireReplyAnswer.File;
                 if (uploadedFile != null)
                 {
-                    item.OpenComponent<MudListItem>(0);
+                    item.OpenComponent<MudListItem<string>>(0);
                     // Keying the list item by the file object makes a newly uploaded file replace
                     // the old entry instead of reusing its component state.
                     item.SetKey(uploadedFile);

@@ -54,7 +54,7 @@ public partial class QuestionnaireApprove : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        _questionnaireApproveViewModel = new QuestionnaireApproveViewModel(QuestionnairesService, AttachmentService, ReplyCode);
+        _questionnaireApproveViewModel = new QuestionnaireApproveViewModel(QuestionnairesService, AttachmentService, ReplyCode, SelectedCompanyId);
 
         await _questionnaireApproveViewModel.InitializeModel();
         // This is true only if some question in a non-empty section has NeedsApproval set. A null

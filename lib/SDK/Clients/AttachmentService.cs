@@ -1,4 +1,6 @@
 using SDK.Interfaces.Attachment;
+using SDK.Utils;
+using VeldaBex.PortalService.Dtos;
 
 namespace SDK.Clients.Attachment;
 
@@ -15,4 +17,14 @@ public class AttachmentService : IAttachmentService
         var bytes = await response.Content.ReadAsByteArrayAsync();
         return $"data:{response.Content.Headers.ContentType?.MediaType};base64,{Convert.ToBase64String(bytes)}";
     }
+
+    public async Task<Stream?> DownloadFile(int attachmentId, CancellationToken cancellationToken = default)
+    {
+        using var response = await _http.GetAsync($"api/attachments/{attachmentId}", cancellationToken);
+        if (!response.IsSuccessStatusCode) return null;
+        return new MemoryStream(await response.Content.ReadAsByteArrayAsync(cancellationToken));
+    }
+
+    public Task<AttachmentCategoryDTO?> GetSingleAttachmentCategory(Guid attachmentCategoryCode, CancellationToken cancellationToken = default)
+        => _http.GetOrDefaultAsync<AttachmentCategoryDTO>($"api/attachments/categories/{attachmentCategoryCode}", cancellationToken);
 }

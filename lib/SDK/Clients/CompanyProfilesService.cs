@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using SDK.Interfaces.CompanyProfiles;
 using SDK.Utils;
 using VeldaBex.PortalService.Dtos;
@@ -12,4 +13,25 @@ public class CompanyProfilesService : ICompanyProfilesService
 
     public async Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode)
         => await _http.GetOrDefaultAsync<List<OrganizationsRequirementDto>>($"api/organizations/{organizationId}/requirements?languageCode={languageCode}") ?? new();
+
+    public async Task<List<CompanyProfileDto>> GetCompanyProfilesAsync()
+        => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("api/company-profiles") ?? new();
+
+    public async Task<string?> CreateCompanyProfileAsync(CompanyProfileDto profile)
+    {
+        using var response = await _http.PostAsJsonAsync("api/company-profiles", profile);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<string>() : null;
+    }
+
+    public async Task<bool> UpdateCompanyProfileAsync(CompanyProfileDto profile)
+    {
+        using var response = await _http.PutAsJsonAsync($"api/company-profiles/{profile.ProfileCode}", profile);
+        return response.IsSuccessStatusCode;
+    }
+
+    public async Task<bool> DeleteCompanyProfileAsync(string profileCode)
+    {
+        using var response = await _http.DeleteAsync($"api/company-profiles/{profileCode}");
+        return response.IsSuccessStatusCode;
+    }
 }

@@ -6,4 +6,11 @@ public interface ICompanyProfilesService
 {
     /// <summary>The questionnaires an organisation must answer for its company profile, in a language.</summary>
     Task<List<OrganizationsRequirementDto>> GetOrganizationRequirementsAsync(int organizationId, string languageCode);
+    /// <summary>Every company profile, with its titles and required questionnaires.</summary>
+    Task<List<CompanyProfileDto>> GetCompanyProfilesAsync();
+    /// <summary>Creates a profile; its new code, or null when refused.</summary>
+    Task<string?> CreateCompanyProfileAsync(CompanyProfileDto profile);
+    Task<bool> UpdateCompanyProfileAsync(CompanyProfileDto profile);
+    /// <summary>False when refused, e.g. while organisations have the profile.</summary>
+    Task<bool> DeleteCompanyProfileAsync(string profileCode);
 }
