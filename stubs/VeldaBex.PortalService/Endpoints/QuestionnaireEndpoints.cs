@@ -73,7 +73,7 @@ public static class QuestionnaireEndpoints
             questions.Range("B2:B500").CreateDataValidation().List($"\"{string.Join(",", AnswerTypes.Keys)}\"");
             questions.Range("C2:D500").CreateDataValidation().List("\"Yes,No\"");
             questions.Range("E2:E500").CreateDataValidation().List($"\"{string.Join(",", store.Languages.Select(l => l.Code))}\"");
-            questions.Columns().AdjustToContents();
+            questions.Columns().Width = 20;
             var stream = new MemoryStream();
             workbook.SaveAs(stream);
             return Results.File(stream.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "Questionnaire Template.xlsx");
