@@ -6,8 +6,6 @@ namespace VeldaBex.PortalService;
 
 public partial class Store
 {
-    public List<AnswerFile> AnswerFiles { get; } = new();
-
     /// <summary>Seed replies get a code and a date; stored questions lose nothing of the seed.</summary>
     private void LoadQuestionnaires(Seed seed)
     {
@@ -20,8 +18,6 @@ public partial class Store
     }
 
     public Questionnaire Questionnaire(Guid code) => Questionnaires.FirstOrDefault(q => q.QuestionnaireCode == code);
-
-    public int NextAttachmentId() => Attachments.Count == 0 ? 1 : Attachments.Max(a => a.Id) + 1;
 }
 
 public partial class Questionnaire
@@ -42,11 +38,8 @@ public partial class QuestionnaireReply
     public List<StoredAnswer> Answers { get; set; } = new();
 }
 
-/// <summary>An answer to one question; an uploaded file is kept in the store's attachments.</summary>
+/// <summary>An answer to one question; an uploaded file is kept in the store's attachments (AttachmentId).</summary>
 public class StoredAnswer : QuestionnaireReplyAnswerDto
 {
     public Guid QuestionCode { get; set; }
 }
-
-/// <summary>A file uploaded as an answer, with the organisation that uploaded it.</summary>
-public record AnswerFile(int AttachmentId, int OrganizationId);

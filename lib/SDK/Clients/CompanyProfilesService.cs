@@ -15,7 +15,10 @@ public class CompanyProfilesService : ICompanyProfilesService
         => await _http.GetOrDefaultAsync<List<OrganizationsRequirementDto>>($"api/organizations/{organizationId}/requirements?languageCode={languageCode}") ?? new();
 
     public async Task<List<CompanyProfileDto>> GetCompanyProfilesAsync()
-        => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("api/company-profiles") ?? new();
+        => await _http.GetOrDefaultAsync<List<CompanyProfileDto>>("public/company-profiles") ?? new();
+
+    public async Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile)
+        => (await _http.PostAsJsonAsync($"public/registration/organizations/{assignProfile.OrganizationId}/profile", assignProfile)).IsSuccessStatusCode;
 
     public async Task<string?> CreateCompanyProfileAsync(CompanyProfileDto profile)
     {

@@ -22,4 +22,33 @@ public class SettingsService : ISettingsService
 
     public async Task SaveConsent(string consentCode, bool value)
         => (await _http.PostAsJsonAsync("api/users/me/consents", new ConsentDto { ConsentCode = consentCode, Value = value })).EnsureSuccessStatusCode();
+
+    public async Task<List<InfoNewAdminDto>> GetInfoNewsAsync()
+        => await _http.GetOrDefaultAsync<List<InfoNewAdminDto>>("api/infonews") ?? new();
+
+    public async Task<bool> UpdateInfoNew(InfoNewAdminDto infoNew, CancellationToken cancellationToken = default)
+        => (await _http.PutAsJsonAsync($"api/infonews/{infoNew.Id}", infoNew, cancellationToken)).IsSuccessStatusCode;
+
+    public async Task<int> CreateInfoNew(InfoNewAdminDto infoNew)
+    {
+        var response = await _http.PostAsJsonAsync("api/infonews", infoNew);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<int>() : 0;
+    }
+
+    public async Task<bool> DeleteInfoNew(int id)
+        => (await _http.DeleteAsync($"api/infonews/{id}")).IsSuccessStatusCode;
+    public async Task<List<VatCountryDto>> GetVatCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<VatCountryDto>>("public/vat-countries") ?? new();
+
+    public async Task<List<CountryDto>> GetCountriesAsync()
+        => await _http.GetOrDefaultAsync<List<CountryDto>>("public/countries") ?? new();
+
+    public async Task<List<LanguageDto>> GetLanguagesAsync()
+        => await _http.GetOrDefaultAsync<List<LanguageDto>>("public/languages") ?? new();
+
+    public async Task<List<TimezoneDto>> GetTimezonesAsync()
+        => await _http.GetOrDefaultAsync<List<TimezoneDto>>("public/timezones") ?? new();
+
+    public async Task<List<CurrencyDto>> GetCurrenciesAsync()
+        => await _http.GetOrDefaultAsync<List<CurrencyDto>>("public/currencies") ?? new();
 }

@@ -1,5 +1,6 @@
 // Stand-in for the portal's own back-end server (which cannot be had): the company profiles (legal
-// entity types) with their titles per language and the questionnaires each requires.
+// entity types) with their titles per language and the questionnaires each requires; the list itself
+// is public (RegistrationEndpoints).
 using VeldaBex.PortalService.Auth;
 using VeldaBex.PortalService.Dtos;
 
@@ -9,8 +10,6 @@ public static class CompanyProfileEndpoints
 {
     public static void Map(RouteGroupBuilder api, RouteGroupBuilder pub)
     {
-        api.MapGet("/company-profiles", (Store store) => store.CompanyProfiles.Select(ToDto).ToList());
-
         api.MapPost("/company-profiles", (HttpContext ctx, Store store, CompanyProfileDto dto) =>
         {
             if (store.User(ctx.User.UserId()) is not { IsSupplier: false }) return Results.Forbid();
@@ -38,13 +37,6 @@ public static class CompanyProfileEndpoints
             return Results.Ok(true);
         });
     }
-
-    private static CompanyProfileDto ToDto(CompanyProfile profile) => new()
-    {
-        ProfileCode = profile.ProfileCode,
-        CompanyProfileLocalizations = profile.Titles.Select(t => new CompanyProfileLocalizationDto { LanguageCode = t.Key, CompanyProfileText = t.Value }).ToList(),
-        QuestionnaireCodes = profile.QuestionnaireCodes.ToList(),
-    };
 
     private static void Save(CompanyProfile profile, CompanyProfileDto dto)
     {

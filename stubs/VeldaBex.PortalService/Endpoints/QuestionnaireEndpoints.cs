@@ -175,28 +175,16 @@ public static class QuestionnaireEndpoints
             return Results.Ok(true);
         });
 
-        // A file given as an answer; the answer keeps its id.
+        // A file given as an answer, kept as the organisation's file in no folder; the answer keeps its id.
         api.MapPost("/questionnaires/answer-files", async (HttpContext ctx, Store store, IFormFile file) =>
         {
             var caller = store.User(ctx.User.UserId());
             if (caller is null) return Results.Forbid();
             using var stream = new MemoryStream();
             await file.CopyToAsync(stream);
-            var attachment = new Attachment { Id = store.NextAttachmentId(), FileName = file.FileName, ContentType = file.ContentType, Content = stream.ToArray() };
-            store.Attachments.Add(attachment);
-            store.AnswerFiles.Add(new AnswerFile(attachment.Id, caller.OrganizationId));
+            var attachment = store.AddAttachment(new CustomerAttachment { OrganizationId = caller.OrganizationId, FileName = file.FileName, ContentType = file.ContentType, Content = stream.ToArray(), DateCreated = DateTime.UtcNow });
             return Results.Ok(attachment.Id);
         }).DisableAntiforgery();
-
-        // Staff see every stored file; a supplier only those its organisation uploaded.
-        api.MapGet("/attachments/{id:int}", (HttpContext ctx, Store store, int id) =>
-        {
-            var caller = store.User(ctx.User.UserId());
-            var file = store.Attachments.FirstOrDefault(a => a.Id == id);
-            if (caller is null || file is null) return Results.NotFound();
-            if (caller.IsSupplier && !file.IsPublic && !store.AnswerFiles.Contains(new AnswerFile(id, caller.OrganizationId))) return Results.Forbid();
-            return Results.File(file.Content, file.ContentType ?? "application/octet-stream", file.FileName);
-        });
 
         api.MapGet("/questionnaire-replies", (HttpContext ctx, Store store, int organizationId) =>
         {
