@@ -56,6 +56,7 @@ public partial class Store
         LoadAttachments(seed);
         LoadRegistration(seed);
         LoadInvitations(seed);
+        LoadCategories(seed);
         LoadQuestionnaires(seed);
     }
 

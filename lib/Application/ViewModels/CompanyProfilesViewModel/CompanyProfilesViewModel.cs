@@ -35,7 +35,7 @@ public class CompanyProfilesViewModel
     public async Task InitializeModel()
     {
         CompanyProfileDtoList = await _companyProfilesService.GetCompanyProfilesAsync();
-        LanguageDtoList = await _supplierCategoriesService.GetCustomerLanguagesAsync(_apiOptions.xTenant);
+        LanguageDtoList = await _supplierCategoriesService.GetLanguagesAsync(_apiOptions.xTenant);
         QuestionnaireDtoList = (await _questionnairesService.GetQuestionnairesInfoAsync(_selectedLanguage))
             .Select(q => new QuestionnaireDto { QuestionnaireCode = q.QuestionnaireCode ?? Guid.Empty, QuestionnaireTitle = q.QuestionnareTitle }).ToList();
     }
