@@ -14,6 +14,7 @@ using SDK.Clients.Language;
 using SDK.Clients.Messages;
 using SDK.Clients.Organization;
 using SDK.Clients.Questionnaire;
+using SDK.Clients.Scoring;
 using SDK.Clients.Settings;
 using SDK.Clients.User;
 using SDK.Interfaces.Attachment;
@@ -27,6 +28,7 @@ using SDK.Interfaces.Language;
 using SDK.Interfaces.Messages;
 using SDK.Interfaces.Organization;
 using SDK.Interfaces.Questionnaire;
+using SDK.Interfaces.Scoring;
 using SDK.Interfaces.Settings;
 using SDK.Interfaces.User;
 

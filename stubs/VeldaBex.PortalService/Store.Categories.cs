@@ -10,16 +10,12 @@ public partial class Store
     /// <summary>The language every category must have a title in (the portal's ApiOptions.FallBackLang).</summary>
     public const string FallBackLanguage = "en";
 
-    public List<ScoringCategoryDto> ScoringCategories { get; } = new();
-    public List<CustomersCategoryDto> SupplierCategories { get; } = new();
     public List<CpvCategoryGroup> CpvCategoryGroups { get; } = new();
     /// <summary>Organisations outside the buyer's and suppliers' lists, kept for the CPV tree page (organisation 68).</summary>
     public List<Organization> CpvOrganizations { get; } = new();
 
     private void LoadCategories(Seed seed)
     {
-        ScoringCategories.AddRange(seed.ScoringCategories);
-        SupplierCategories.AddRange(seed.SupplierCategories);
         CpvCategoryGroups.AddRange(seed.CpvCategoryGroups);
         foreach (var item in seed.CpvOrganizations)
         {
@@ -32,8 +28,6 @@ public partial class Store
 
 public partial class Seed
 {
-    public List<ScoringCategoryDto> ScoringCategories { get; set; } = new();
-    public List<CustomersCategoryDto> SupplierCategories { get; set; } = new();
     public List<CpvCategoryGroup> CpvCategoryGroups { get; set; } = new();
     /// <summary>Organisations with their CPV codes, for the CPV tree page (organisation 68).</summary>
     public List<CpvOrganization> CpvOrganizations { get; set; } = new();

@@ -15,4 +15,7 @@ public interface IScoringCategoryService
     Task<bool> DeleteScoringCategoryAsync(Guid scoringCategoryCode);
     /// <summary>The languages of the customer.</summary>
     Task<List<LanguageDto>> GetLanguagesAsync(string tenant);
+    /// <summary>Every scoring category with the organisation's rating in it (0 when not rated).</summary>
+    Task<List<ScoringEntryDto>> GetScoringEntriesAsync(string organizationIdentifier);
+    Task<bool> SaveScoringEntriesAsync(string organizationIdentifier, List<ScoringEntryDto> entries);
 }

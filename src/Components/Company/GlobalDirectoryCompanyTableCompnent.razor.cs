@@ -269,6 +269,8 @@ namespace VeldaBex.Portal.Components.Company
             // MudTable hands back the selection set, and it replaces the view model's set. The
             // buttons read the view model, so they follow the table.
             item.AddComponentParameter(127, "SelectedItemsChanged", EventCallback.Factory.Create<HashSet<ViewOrganizationDto>>(this, value => CompanyPageViewModel.SelectedCompanies = value));
+            // A click on a row opens that company through the parent's OnEdit.
+            item.AddComponentParameter(182, "OnRowClick", EventCallback.Factory.Create<TableRowClickEventArgs<ViewOrganizationDto>>(this, async e => { await CompanyPageViewModel.Edit(e.Item); await OnEdit.InvokeAsync(); }));
             item.AddAttribute(128, "ColGroup", (RenderFragment)(cols =>
                 cols.AddMarkupContent(129, "<col style=\"width:5%;\">\r\n                    <col style=\"width:20%;\">\r\n                    \r\n                    <col style=\"width:20%;\">\r\n                    <col style=\"width:45%;\">\r\n                    <col style=\"width:10%;\">")));
             item.AddAttribute(130, "HeaderContent", (RenderFragment)(head =>
@@ -413,7 +415,7 @@ namespace VeldaBex.Portal.Components.Company
 
             // Backdrop clicks do not close the editor, so a stray click cannot discard an edited
             // email. Escape still closes it.
-            options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, CloseOnEscapeKey = true };
+            options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
             dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
         }
 
@@ -443,7 +445,7 @@ namespace VeldaBex.Portal.Components.Company
 
             // Same dialog options as Invite. The await holds the temporary selection until the
             // dialog returns.
-            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, CloseOnEscapeKey = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
             var dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
             // This runs once the dialog closes, whether it was sent or cancelled, so the row does
             // not stay selected afterwards. It is skipped if the dialog call throws, which leaves
