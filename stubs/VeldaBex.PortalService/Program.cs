@@ -39,6 +39,7 @@ UserRegistrationEndpoints.Map(api, pub);
 InvitationEndpoints.Map(api, pub);
 QuestionnaireEndpoints.Map(api, pub);
 CompanyProfileEndpoints.Map(api, pub);
+QuestionnaireReplyEndpoints.Map(api, pub);
 
 app.Run();
 

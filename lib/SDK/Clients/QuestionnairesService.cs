@@ -58,6 +58,9 @@ public class QuestionnairesService : IQuestionnairesService
     public Task<SupplierReplyDto?> GetQuestionnaireReplyAsync(Guid replyCode)
         => _http.GetOrDefaultAsync<SupplierReplyDto>($"api/questionnaire-replies/{replyCode}");
 
+    public async Task<string> GetReplyStatus(Guid replyCode)
+        => await _http.GetOrDefaultAsync<string>($"api/questionnaire-replies/{replyCode}/status") ?? string.Empty;
+
     public async Task<bool> SetAnswerApprovalStatusAsync(Guid replyAnswerCode, string status)
     {
         using var response = await _http.PutAsync($"api/questionnaire-replies/answers/{replyAnswerCode}/status?status={status}", null);

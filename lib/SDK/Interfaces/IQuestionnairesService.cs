@@ -24,6 +24,8 @@ public interface IQuestionnairesService
     Task<List<QuestionnaireReplyMiniDto>> GetQuestionnaireRepliesAsync(int organizationId);
     /// <summary>One reply with its questions and answers, as staff approve it; null when unknown.</summary>
     Task<SupplierReplyDto?> GetQuestionnaireReplyAsync(Guid replyCode);
+    /// <summary>The current status of one reply (an Enums.ReplyStatusType name); empty when unknown.</summary>
+    Task<string> GetReplyStatus(Guid replyCode);
     /// <summary>Approves or rejects one answer (an Enums.AnswerApprovalStatusType name).</summary>
     Task<bool> SetAnswerApprovalStatusAsync(Guid replyAnswerCode, string status);
     /// <summary>Keeps the reply's status and every answer's approval status.</summary>

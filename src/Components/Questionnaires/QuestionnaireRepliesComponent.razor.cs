@@ -45,7 +45,7 @@ public class QuestionnaireRepliesComponent : ComponentBase
             {
                 itemBuilder.OpenComponent<MudExpansionPanels>(4);
                 itemBuilder.AddComponentParameter(5, "Class", "mt-10");
-                itemBuilder.AddComponentParameter(6, "DisableBorders", false);
+                itemBuilder.AddComponentParameter(6, "Outlined", true);
                 itemBuilder.AddComponentParameter(7, "Elevation", 0);
                 itemBuilder.AddComponentParameter(8, "MultiExpansion", false);
                 itemBuilder.AddAttribute(9, "ChildContent", (RenderFragment)(panelsBuilder =>
