@@ -37,6 +37,9 @@ CategoryEndpoints.Map(api, pub);
 MessagesEndpoints.Map(api, pub);
 UserRegistrationEndpoints.Map(api, pub);
 InvitationEndpoints.Map(api, pub);
+QuestionnaireEndpoints.Map(api, pub);
+CompanyProfileEndpoints.Map(api, pub);
+QuestionnaireReplyEndpoints.Map(api, pub);
 SupplierRegistryEndpoints.Map(api, pub);
 
 app.Run();

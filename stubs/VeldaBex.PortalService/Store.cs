@@ -58,6 +58,7 @@ public partial class Store
         LoadRegistration(seed);
         LoadInvitations(seed);
         LoadCategories(seed);
+        LoadQuestionnaires(seed);
         LoadSupplierRegistries(seed);
     }
 
@@ -127,7 +128,7 @@ public class StoredApplication
 }
 
 /// <summary>A questionnaire, with its title per language and the questionnaire to answer first.</summary>
-public class Questionnaire
+public partial class Questionnaire
 {
     public Guid QuestionnaireCode { get; set; }
     public Dictionary<string, string> Titles { get; set; } = new();
@@ -135,7 +136,7 @@ public class Questionnaire
 }
 
 /// <summary>A company profile (legal entity type) and the questionnaires it requires.</summary>
-public class CompanyProfile
+public partial class CompanyProfile
 {
     public string ProfileCode { get; set; }
     public Dictionary<string, string> Titles { get; set; } = new();
@@ -143,7 +144,7 @@ public class CompanyProfile
 }
 
 /// <summary>An organisation's submitted answer to a questionnaire.</summary>
-public class QuestionnaireReply
+public partial class QuestionnaireReply
 {
     public Guid QuestionnaireCode { get; set; }
     public int OrganizationId { get; set; }

@@ -19,4 +19,22 @@ public class CompanyProfilesService : ICompanyProfilesService
 
     public async Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile)
         => (await _http.PostAsJsonAsync($"public/registration/organizations/{assignProfile.OrganizationId}/profile", assignProfile)).IsSuccessStatusCode;
+
+    public async Task<string?> CreateCompanyProfileAsync(CompanyProfileDto profile)
+    {
+        using var response = await _http.PostAsJsonAsync("api/company-profiles", profile);
+        return response.IsSuccessStatusCode ? await response.Content.ReadFromJsonAsync<string>() : null;
+    }
+
+    public async Task<bool> UpdateCompanyProfileAsync(CompanyProfileDto profile)
+    {
+        using var response = await _http.PutAsJsonAsync($"api/company-profiles/{profile.ProfileCode}", profile);
+        return response.IsSuccessStatusCode;
+    }
+
+    public async Task<bool> DeleteCompanyProfileAsync(string profileCode)
+    {
+        using var response = await _http.DeleteAsync($"api/company-profiles/{profileCode}");
+        return response.IsSuccessStatusCode;
+    }
 }

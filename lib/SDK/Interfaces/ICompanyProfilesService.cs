@@ -10,4 +10,9 @@ public interface ICompanyProfilesService
     Task<List<CompanyProfileDto>> GetCompanyProfilesAsync();
     /// <summary>Gives an organisation that has just registered its company profile.</summary>
     Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignProfile);
+    /// <summary>Creates a profile; its new code, or null when refused.</summary>
+    Task<string?> CreateCompanyProfileAsync(CompanyProfileDto profile);
+    Task<bool> UpdateCompanyProfileAsync(CompanyProfileDto profile);
+    /// <summary>False when refused, e.g. while organisations have the profile.</summary>
+    Task<bool> DeleteCompanyProfileAsync(string profileCode);
 }

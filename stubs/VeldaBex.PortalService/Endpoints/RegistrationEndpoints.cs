@@ -19,6 +19,7 @@ public static class RegistrationEndpoints
         {
             ProfileCode = p.ProfileCode,
             CompanyProfileLocalizations = p.Titles.Select(t => new CompanyProfileLocalizationDto { LanguageCode = t.Key, CompanyProfileText = t.Value }).ToList(),
+            QuestionnaireCodes = p.QuestionnaireCodes.ToList(),
         }).ToList());
 
         pub.MapGet("/aade/{afm}", (Store store, string afm) => new AadeVatInfoDto { info = store.AadeRegistry.GetValueOrDefault(afm) });
