@@ -111,6 +111,7 @@ public class SettingsTests : PortalTestContext
 
         _editor.SetResult("<p>Supplier data is kept five years.</p>");
         privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
+        layout.WaitForAssertion(() => Assert.Equal("<p>Supplier data is kept five years.</p>", Store.InfoNews.Single(n => n.Id == 11).Localizations.Single(l => l.Language.Code == "en").Body));
         await privacy.InvokeAsync(() => privacy.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("el-GR"));
         _editor.SetResult("<p>Τα στοιχεία κρατούνται πέντε χρόνια.</p>");
         privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
