@@ -6,6 +6,8 @@ using System.Security.Cryptography;
 using System.Text.Json;
 using Application.Services.Common;
 using Bunit;
+using Bunit.Rendering;
+using Microsoft.AspNetCore.Components;
 using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -61,6 +63,15 @@ public class PortalTestContext : BunitContext, IAsyncLifetime
         Api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         (_authorization ??= AddAuthorization()).SetAuthorized(name);
     }
+
+    /// <summary>Renders content beside MudBlazor's popover, dialog and snackbar providers, as the layout would.</summary>
+    protected IRenderedComponent<ContainerFragment> RenderWithProviders(RenderFragment content) => Render(b =>
+    {
+        b.OpenComponent<MudBlazor.MudPopoverProvider>(0); b.CloseComponent();
+        b.OpenComponent<MudBlazor.MudDialogProvider>(1); b.CloseComponent();
+        b.OpenComponent<MudBlazor.MudSnackbarProvider>(2); b.CloseComponent();
+        b.AddContent(3, content);
+    });
 
     Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
 

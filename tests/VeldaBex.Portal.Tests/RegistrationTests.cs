@@ -23,14 +23,6 @@ public class RegistrationTests : PortalTestContext
 {
     public RegistrationTests() => Services.AddAutoMapper(typeof(App).Assembly);
 
-    private IRenderedComponent<ContainerFragment> RenderWithProviders(RenderFragment content) => Render(b =>
-    {
-        b.OpenComponent<MudPopoverProvider>(0); b.CloseComponent();
-        b.OpenComponent<MudDialogProvider>(1); b.CloseComponent();
-        b.OpenComponent<MudSnackbarProvider>(2); b.CloseComponent();
-        b.AddContent(3, content);
-    });
-
     private RegistrationViewModel NewModel()
     {
         var model = new RegistrationViewModel(Services.GetRequiredService<ISettingsService>(), Services.GetRequiredService<IAadeService>(),

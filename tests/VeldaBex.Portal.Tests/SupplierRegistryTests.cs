@@ -19,13 +19,6 @@ public class SupplierRegistryTests : PortalTestContext
 
     public SupplierRegistryTests() => Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
 
-    private IRenderedComponent<ContainerFragment> RenderWithProviders(RenderFragment content) => Render(b =>
-    {
-        b.OpenComponent<MudPopoverProvider>(0); b.CloseComponent();
-        b.OpenComponent<MudDialogProvider>(1); b.CloseComponent();
-        b.AddContent(2, content);
-    });
-
     private async Task<SupplierRegistryPageViewModel> ItEquipmentModel()
     {
         var model = new SupplierRegistryPageViewModel(Services.GetRequiredService<ISupplierRegistriesService>());

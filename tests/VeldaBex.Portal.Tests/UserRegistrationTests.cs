@@ -18,13 +18,6 @@ public class UserRegistrationTests : PortalTestContext
 {
     public UserRegistrationTests() => Services.AddAutoMapper(typeof(App).Assembly);
 
-    private IRenderedComponent<ContainerFragment> RenderWithProviders(RenderFragment content) => Render(b =>
-    {
-        b.OpenComponent<MudPopoverProvider>(0); b.CloseComponent();
-        b.OpenComponent<MudDialogProvider>(1); b.CloseComponent();
-        b.AddContent(2, content);
-    });
-
     private (IRenderedComponent<ContainerFragment>, UserRegistrationViewModel) RenderWizard()
     {
         var model = new UserRegistrationViewModel(Services.GetRequiredService<ISettingsService>(), Services.GetRequiredService<IRegistrationService>());
