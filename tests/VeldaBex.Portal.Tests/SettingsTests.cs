@@ -204,7 +204,8 @@ public class SettingsTests : PortalTestContext
     {
         var layout = RenderPage<EmailTemplates>();
         ClickRow(layout, "User activation", 0);
-        var dialog = Wait(layout, () => layout.FindComponent<EmailTemplateEditComponent>());
+        // The dialog sets its template once its keywords are loaded, so the language switch waits for them.
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<EmailTemplateEditComponent>(); Assert.Single(d.FindComponents<MudChip<string>>()); return d; });
         dialog.InvokeAsync(() => dialog.FindComponent<MudSelect<int>>().Instance.ValueChanged.InvokeAsync(1));
         layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
 
