@@ -8,6 +8,7 @@ using VeldaBex.Portal.Components.Card;
 using VeldaBex.Portal.Components.PopUp;
 using VeldaBex.Portal.Pages;
 using VeldaBex.Portal.Shared;
+using VeldaBex.PortalService.Dtos;
 using Xunit;
 
 namespace VeldaBex.Portal.Tests;
@@ -29,6 +30,11 @@ public class CategoryTests : PortalTestContext
     private string[] Stored(Type page) => page == typeof(ScoringCategories)
         ? Store.ScoringCategories.Select(c => string.Join("/", c.ScoringCategoryLocalizations.OrderByDescending(l => l.LanguageCode).Select(l => l.Description))).ToArray()
         : Store.SupplierCategories.Select(c => string.Join("/", c.CustomersCategoryLocalizations.OrderByDescending(l => l.LanguageCode).Select(l => l.Description))).ToArray();
+
+    /// <summary>Whether the page's selected row carries its code, as it does once its Save's answer is back.</summary>
+    private static bool SelectedIsSaved(IRenderedComponent<MainLayout> layout, Type page) => page == typeof(ScoringCategories)
+        ? layout.FindComponent<MudTable<ScoringCategoryDto>>().Instance.SelectedItem.ScoringCategoryCode != Guid.Empty
+        : layout.FindComponent<MudTable<CustomersCategoryDto>>().Instance.SelectedItem.CustomerCategoryCode is { } code && code != Guid.Empty;
 
     private static void Click(IRenderedComponent<MainLayout> layout, string text) =>
         layout.WaitForAssertion(() => layout.FindAll("button").First(b => b.TextContent.Trim() == text).Click());
@@ -54,7 +60,7 @@ public class CategoryTests : PortalTestContext
         layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
 
         AddAndSave(layout, "Sustainability", "Βιωσιμότητα");
-        layout.WaitForAssertion(() => Assert.Contains("Sustainability/Βιωσιμότητα", Stored(page)));
+        layout.WaitForAssertion(() => { Assert.Contains("Sustainability/Βιωσιμότητα", Stored(page)); Assert.True(SelectedIsSaved(layout, page)); });
 
         // Save again updates the same category instead of creating a second one.
         layout.FindAll(".mud-grid input")[0].Input("Sustainability and ESG");
