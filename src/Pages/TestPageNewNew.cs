@@ -520,10 +520,10 @@ namespace VeldaBex.Portal.Pages
             // new text load. Swapping these steps would file the text under the wrong language.
             _languageChanging = true;
 
-            StateHasChanged();
-
             //get current content before changing language
             await TemporarySaveAnnouncement();
+
+            StateHasChanged();
 
             _selectedLanguageCulture = selectedLanguage;
 

@@ -122,6 +122,46 @@ public class SettingsTests : PortalTestContext
         Assert.Equal("<p>Supplier data is kept five years.</p>", policy.Localizations.Single(l => l.Language.Code == "en").Body);
     }
 
+    /// <summary>The browser's editor: loading a text replaces what it hands back, as it would replace the typing.</summary>
+    private sealed class EditorLoad : JSRuntimeInvocationHandler
+    {
+        private readonly JSRuntimeInvocationHandler<string> _editor;
+
+        public EditorLoad(JSRuntimeInvocationHandler<string> editor) : base(i => i.Identifier == "BlazoredTextEditor.loadHTML", false)
+        {
+            _editor = editor;
+            SetVoidResult();
+        }
+
+        protected override Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
+        {
+            _editor.SetResult((string)invocation.Arguments[1]);
+            return base.HandleAsync(invocation);
+        }
+    }
+
+    [Fact]
+    public void Terms_typed_in_two_languages_are_kept_through_the_language_switches_until_Save()
+    {
+        JSInterop.AddInvocationHandler(new EditorLoad(_editor));
+        var layout = RenderPage<TermsAndConditionsPage>();
+        var privacy = Wait(layout, () => { var t = layout.FindComponents<TermsAndConditionsComponent>()[0]; t.FindComponent<Components.RichTextEditor.RichTextEditor>(); return t; });
+        var language = privacy.FindComponent<MudSelect<string>>();
+        // Types into the editor, then switches its language and waits for the text it loads.
+        void TypeAndSwitch(string typed, string culture, string loaded)
+        {
+            privacy.InvokeAsync(() => { _editor.SetResult(typed); return language.Instance.ValueChanged.InvokeAsync(culture); });
+            privacy.WaitForAssertion(() => Assert.Equal(loaded, Loaded()));
+        }
+
+        TypeAndSwitch("<p>Kept for five years.</p>", "el-GR", Store.InfoNews.Single(n => n.Id == 11).Localizations.Single(l => l.Language.Code == "el").Body);
+        TypeAndSwitch("<p>Κρατούνται πέντε χρόνια.</p>", "en-US", "<p>Kept for five years.</p>");
+        privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Equal(["el:<p>Κρατούνται πέντε χρόνια.</p>", "en:<p>Kept for five years.</p>"],
+            Store.InfoNews.Single(n => n.Id == 11).Localizations.Select(l => $"{l.Language.Code}:{l.Body}").Order()));
+    }
+
     [Fact]
     public void A_terms_text_without_a_record_is_created_once_then_updated()
     {

@@ -159,9 +159,9 @@ namespace VeldaBex.Portal.Components.TermsAndConditions
         private async Task OnLanguageChange(string selectedLanguage)
         {
             _languageChanging = true;
-            StateHasChanged();
 
             await TemporarySaveAnnouncement(); // Save the current info/edited info before the selectedLanguageCulture is changed => Needed for it to work with the specific selected language
+            StateHasChanged();
 
             _selectedLanguageCulture = selectedLanguage;
 
