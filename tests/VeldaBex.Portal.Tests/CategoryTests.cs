@@ -129,6 +129,18 @@ public class CategoryTests : PortalTestContext
         // Supplies: the checked divisions 30 and 44, 30200000 under 30 and 30213000 under it, and
         // 03100000 directly under the unchecked division 03.
         Assert.Equal(new Dictionary<string, string> { ["Supplies"] = "5", ["Services"] = "1", ["Works"] = "" }, Counts());
+
+        // Opening Supplies ticks the held divisions 30 and 44, not division 09, which is not held.
+        var page = Render<CategoryCPV>();
+        page.WaitForAssertion(() => Assert.Equal(3, page.FindComponents<Card>().Count));
+        page.FindAll(".mud-grid-item").First(i => i.TextContent.Contains("Supplies")).Click();
+        page.WaitForAssertion(() =>
+        {
+            var ticked = page.FindAll(".mud-treeview-item-content").Where(i => i.QuerySelector("input")?.GetAttribute("aria-checked") == "true").Select(i => i.TextContent.Trim()).ToList();
+            Assert.Contains("Office and computing machinery, equipment and supplies", ticked);
+            Assert.Contains("Construction structures and materials", ticked);
+            Assert.DoesNotContain("Petroleum products, fuel, electricity and other sources of energy", ticked);
+        });
     }
 
     [Fact]

@@ -88,9 +88,10 @@ public class CpvFirstComponent : ComponentBase
         // nodes gives an empty set, so an empty tree is shown, not the grid.
         _selectedTreeNode = treeNodes.Where(n => n.GroupId == selectedItem.Id).ToHashSet();
         // A separate set is built so that changes the tree makes to the selection do not alter
-        // `_selectedTreeNode`. This local value is replaced if the parent re-renders and passes
-        // `SelectedValues` again.
-        SelectedValues = new HashSet<CategoryViewModel>(_selectedTreeNode);
+        // `_selectedTreeNode`. It holds only the nodes the tree shows as selected (checked or partly
+        // checked), since MudBlazor 7 ticks every value in it. This local value is replaced if the
+        // parent re-renders and passes `SelectedValues` again.
+        SelectedValues = new HashSet<CategoryViewModel>(_selectedTreeNode.Where(n => n.Checked || n.HasPartialChildSelection()));
 
         StateHasChanged();
     }
