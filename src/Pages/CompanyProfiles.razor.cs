@@ -153,9 +153,9 @@ namespace VeldaBex.Portal.Pages
             // The new row is added only to the local list. It has no ProfileCode until it is
             // saved, and Delete relies on that to tell unsaved rows apart.
             _categories.Add(companyProfileDto);
-            // The view model is told about the new row, but _selectedRow keeps its previous value.
-            // The table highlight and the edit form keep following _selectedRow.
-            _companyProfilesViewModel.SelectCompanyProfile(_categories.LastOrDefault());
+            // The new row is selected in the view model and in _selectedRow, which the table
+            // highlight and the edit form follow.
+            _selectedRow = _companyProfilesViewModel.SelectCompanyProfile(_categories.LastOrDefault());
             StateHasChanged();
             title.FocusAsync();
         }
@@ -363,7 +363,7 @@ namespace VeldaBex.Portal.Pages
                 {
                     item.OpenComponent<PrimaryButtonSave>(13);
                     // Save sends the view model's selected profile, not _selectedRow. RowClicked
-                    // keeps the two in step, but AddCategory updates only the view model.
+                    // and AddCategory keep the two in step.
                     item.AddComponentParameter(14, "OnClick", EventCallback.Factory.Create(this, () => Save(_companyProfilesViewModel.SelectedCompanyProfileDto)));
                     item.AddComponentParameter(15, "ButtonText", localizer.Keys["Common:Save"]);
                     item.CloseComponent();

@@ -10,6 +10,14 @@ public partial class Store
     /// <summary>Every e-mail sent, in order.</summary>
     public List<SentEmail> SentEmails { get; } = new();
 
+    /// <summary>Sends an e-mail: it is kept in SentEmails and written to the console.</summary>
+    public void SendEmail(string to, string subject, string body)
+    {
+        var email = new SentEmail(to, subject, body, DateTime.UtcNow);
+        SentEmails.Add(email);
+        Console.WriteLine($"E-mail to {email.To}: {email.Subject}\n{email.Body}");
+    }
+
     /// <summary>The supplier files; they share the Attachments list (and its ids) with the public images.</summary>
     public IEnumerable<CustomerAttachment> CustomerAttachments => Attachments.OfType<CustomerAttachment>();
 

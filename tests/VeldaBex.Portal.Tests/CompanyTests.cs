@@ -85,6 +85,8 @@ public class CompanyTests : PortalTestContext
         Assert.Contains("Dear Rhodes Freight Services,", Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Body);
         Assert.Equal(new[] { "ops@rhodesfreight.example", "info@rhodesfreight.example" }, Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Emails);
         layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().FindComponents<MudTooltip>().Count));
+        // Each contact of an invited company is sent that company's invitation, with its link.
+        Assert.Equal(Store.Invitations.SelectMany(i => i.Emails.Select(to => to + i.Body)).Order(), Store.SentEmails.Select(e => e.To + e.Body).Order());
     }
 
     [Fact]

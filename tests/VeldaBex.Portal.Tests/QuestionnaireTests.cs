@@ -229,7 +229,8 @@ public class QuestionnaireTests : PortalTestContext
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage<CompanyProfiles>();
         layout.WaitForAssertion(() => Click(layout, "Add"));
-        layout.WaitForAssertion(() => layout.FindAll("tbody tr")[1].Click());
+        // The form follows the new row, so the title goes to the new profile.
+        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindAll("tbody tr").Count));
         layout.Find(".mud-form input").Input("Contractor");
         var select = layout.FindComponent<MudSelect<QuestionnaireDto>>();
         select.InvokeAsync(() => select.Instance.SelectedValuesChanged.InvokeAsync(new[] { new QuestionnaireDto { QuestionnaireCode = General } }));
@@ -237,6 +238,7 @@ public class QuestionnaireTests : PortalTestContext
 
         layout.WaitForAssertion(() => Assert.Single(Store.CompanyProfiles, p => p.Titles.GetValueOrDefault("en") == "Contractor"));
         var profile = Store.CompanyProfiles.Single(p => p.Titles.GetValueOrDefault("en") == "Contractor");
+        Assert.Single(Store.CompanyProfiles, p => p.Titles.GetValueOrDefault("en") == "Legal entity");
         Assert.Equal(new[] { General }, profile.QuestionnaireCodes);
         Store.Organization(4).ProfileCode = profile.ProfileCode;
         var requirements = await (Services.GetRequiredService<ICompanyProfilesService>().GetOrganizationRequirementsAsync(4, "en"));

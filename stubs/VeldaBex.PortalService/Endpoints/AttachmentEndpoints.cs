@@ -145,11 +145,7 @@ public static class AttachmentEndpoints
                 body.Append($"- {file.FileName} ({CategoryName(store, file.AttachmentCategoryCode)}): {file.ExpirationDate:yyyy-MM-dd}\n");
             body.Append("\nPlease upload renewed documents on the supplier portal.\n");
             foreach (var to in organization.Rfxs)
-            {
-                var email = new SentEmail(to, "Documents about to expire", body.ToString(), DateTime.UtcNow);
-                store.SentEmails.Add(email);
-                Console.WriteLine($"E-mail to {email.To}: {email.Subject}\n{email.Body}");
-            }
+                store.SendEmail(to, "Documents about to expire", body.ToString());
             return Results.NoContent();
         });
     }

@@ -100,6 +100,8 @@ public static class CompanyEndpoints
             {
                 var code = Guid.NewGuid();
                 string Fill(string text) => (text ?? string.Empty).Replace("%CompanyName%", company.Name).Replace("%InvitationLink%", $"{origin}/invitation/{code}");
+                var (subject, body) = (Fill(invitation.Template.Subject), Fill(invitation.Template.Body));
+                foreach (var to in company.Rfxs) store.SendEmail(to, subject, body);
                 store.Invitations.Add(new Invitation
                 {
                     ReferenceCode = code,
@@ -107,8 +109,8 @@ public static class CompanyEndpoints
                     OrganizationName = company.Name,
                     Emails = company.Rfxs.ToList(),
                     LanguageCode = invitation.Template.LanguageCode,
-                    Subject = Fill(invitation.Template.Subject),
-                    Body = Fill(invitation.Template.Body),
+                    Subject = subject,
+                    Body = body,
                     InvitedByUserId = ctx.User.UserId(),
                     CreatedAt = DateTime.UtcNow,
                 });
@@ -139,7 +141,6 @@ public static class CompanyEndpoints
         {
             if (!IsStaff(ctx, store)) return Results.Forbid();
             var organizations = store.Organizations.Where(o => o.IsSupplier && criteria.Organizations.Contains(o.Id)).OrderBy(o => o.Name).ToList();
-            if (!organizations.Any()) return Results.NoContent();
             using var workbook = new XLWorkbook();
             var sheet = workbook.AddWorksheet("Organizations");
             string[] header = { "Name", "Trading name", "VAT country", "VAT number", "Country", "City", "Street", "Telephone", "Contact e-mails", "Status", "Created" };

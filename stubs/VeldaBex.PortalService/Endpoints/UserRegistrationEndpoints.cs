@@ -38,11 +38,9 @@ public static class UserRegistrationEndpoints
                 CreatedAt = DateTime.UtcNow,
             };
             store.Users.Add(stored);
-            var email = new SentEmail(stored.Email, "Your registration on the supplier portal",
+            store.SendEmail(stored.Email, "Your registration on the supplier portal",
                 $"Dear {stored.FirstName} {stored.LastName},\n\nYour registration as a user of {organization.Name} has been received (user name: {stored.UserName}).\n" +
-                "You can sign in once the company account administrator activates your account.\n", DateTime.UtcNow);
-            store.SentEmails.Add(email);
-            Console.WriteLine($"E-mail to {email.To}: {email.Subject}\n{email.Body}");
+                "You can sign in once the company account administrator activates your account.\n");
             return Results.Ok(store.MiniView(stored));
         });
     }
