@@ -75,16 +75,18 @@ public class CompanyTests : PortalTestContext
         foreach (var check in layout.FindAll("tbody input[type=checkbox]")) check.Change(true);
         layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
         layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
-        layout.WaitForAssertion(() => Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup));
+        // Send checks the template's keywords, so it waits for their two chips beside the two recipients' ones.
+        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(4, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
         layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
 
         layout.WaitForAssertion(() => Assert.Equal(2, Store.Invitations.Count));
+        // The store adds each invited company after its invitation; the page marks both once the answer is back.
+        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().FindComponents<MudTooltip>().Count));
         Assert.Equal(new[] { "101", "103" }, Store.Invitations.Select(i => i.OrganizationIdentifier).Order());
         Assert.All(Store.Invitations, i => Assert.Contains($"/invitation/{i.ReferenceCode}", i.Body));
         Assert.Equal("Rhodes Freight Services", Store.InvitedOrganization(Store.Invitations.Single(i => i.OrganizationIdentifier == "103").ReferenceCode.ToString()).Name);
         Assert.Contains("Dear Rhodes Freight Services,", Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Body);
         Assert.Equal(new[] { "ops@rhodesfreight.example", "info@rhodesfreight.example" }, Store.Invitations.Single(i => i.OrganizationIdentifier == "103").Emails);
-        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<GlobalDirectoryCompanyTableCompnent>().FindComponents<MudTooltip>().Count));
     }
 
     [Fact]

@@ -32,10 +32,10 @@ public class LandingPageTests : PortalTestContext
         page.WaitForAssertion(() => page.FindComponent<NewBackAndCancelButton>());
 
         page.FindComponent<NewBackAndCancelButton>().Find("button").Click();
-        Assert.Equal("http://localhost/registration", navigation.Uri);
+        page.WaitForAssertion(() => Assert.Equal("http://localhost/registration", navigation.Uri));
 
         page.FindComponent<PrimaryButton>().Find("button").Click();
-        Assert.Equal("http://localhost/authentication/login", navigation.Uri);
+        page.WaitForAssertion(() => Assert.Equal("http://localhost/authentication/login", navigation.Uri));
     }
 
     [Fact]

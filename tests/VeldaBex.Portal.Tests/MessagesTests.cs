@@ -54,6 +54,9 @@ public class MessagesTests : PortalTestContext
 
     private static List<MessageHeaderDto> Shown(IRenderedComponent<MainLayout> layout) => layout.FindComponent<MessagesComponent>().Instance._messagesToShow;
 
+    /// <summary>The outbox the page reloads once a message it sent is answered, before a test signs in as another user.</summary>
+    private static List<MessageHeaderDto> Outbox(IRenderedComponent<MainLayout> layout) => layout.FindComponent<MessagesComponent>().Instance._allOutgoingMessages;
+
     private static IRenderedComponent<MessagesEditComponent> NewMessage(IRenderedComponent<MainLayout> layout)
     {
         layout.FindComponent<PrimaryButtonAddNew>().Find("button").Click();
@@ -87,7 +90,7 @@ public class MessagesTests : PortalTestContext
         dialog.FindComponent<PrimaryButtonSend>().Find("button").Click();
         buyer.WaitForAssertion(() => Assert.Contains("The message was sent successfully.", buyer.Markup));
         var sent = Store.Messages.Last();
-        buyer.WaitForAssertion(() => Assert.Equal((2, Body), (sent.RecipientsIds.Single(), sent.MessageBody)));
+        buyer.WaitForAssertion(() => { Assert.Equal((2, Body), (sent.RecipientsIds.Single(), sent.MessageBody)); Assert.Contains(Outbox(buyer), m => m.MessageCode == sent.MessageCode); });
 
         // The newest message opens and is read at once; the seed message stays unread.
         SignIn(2, "Nikos Georgiou");
@@ -102,9 +105,14 @@ public class MessagesTests : PortalTestContext
         RowAction(supplier, "Reply");
         supplier.WaitForAssertion(() => supplier.FindComponent<MessagesEditComponent>());
         var reply = supplier.FindComponent<MessagesEditComponent>();
-        reply.WaitForAssertion(() => Assert.Contains("VeldaBex Procurement", reply.Markup));
+        // The recipient box shows the buyer at once; Send is enabled once the reply's organisation is back.
+        reply.WaitForAssertion(() => { Assert.Contains("VeldaBex Procurement", reply.Markup); Assert.False(reply.FindComponent<PrimaryButtonSend>().Find("button").HasAttribute("disabled")); });
         reply.FindComponent<PrimaryButtonSend>().Find("button").Click();
-        supplier.WaitForAssertion(() => Assert.Equal((sent.MessageCode, 1), (Store.Messages.Last().ParentMessageCode, Store.Messages.Last().RecipientsIds.Single())));
+        supplier.WaitForAssertion(() =>
+        {
+            Assert.Equal((sent.MessageCode, 1), (Store.Messages.Last().ParentMessageCode, Store.Messages.Last().RecipientsIds.Single()));
+            Assert.Contains(Outbox(supplier), m => m.MessageCode == Store.Messages.Last().MessageCode);
+        });
 
         SignIn(1, "Anna Papadopoulou");
         var thread = RenderMessages();

@@ -54,16 +54,17 @@ public class QuestionnaireTests : PortalTestContext
         Click(layout, "Add question");
         Click(layout, "Add question");
         Click(layout, "Add question");
+        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindComponent<EditQuestionnaireComponent>().FindAll(".question-number").Count));
         var inputs = layout.FindComponent<EditQuestionnaireComponent>().FindAll("input:not([type=checkbox])");
         inputs[1].Input("Υπεύθυνος");
         layout.FindComponent<EditQuestionnaireComponent>().FindAll("input:not([type=checkbox])")[3].Input("Πιστοποίηση;");
         Choose(layout.FindComponents<MudSelect<string>>()[2], "SimpleList");
         Choose(layout.FindComponents<MudSelect<string>>()[3], "Number");
-        Click(layout, "Options");
+        layout.WaitForAssertion(() => Click(layout, "Options"));
         layout.WaitForAssertion(() => Click(layout, "Add option"));
         Click(layout, "Add option");
         var dialog = layout.FindComponent<Components.PopUp.EditQuestionnaireQuestionOptionsPopUpComponent>();
-        dialog.FindAll("input")[2].Change("Όχι");
+        layout.WaitForAssertion(() => dialog.FindAll("input")[2].Change("Όχι"));
         Choose(dialog.FindComponents<MudSelect<Guid?>>()[1], dialog.Instance.EditQuestionnaireViewModel.GetNextQuestions(dialog.Instance.SelectedQuestionCode).Single().QuestionCode);
         Click(layout, "Continue");
         layout.WaitForAssertion(() => Click(layout, "Save"));
@@ -82,7 +83,8 @@ public class QuestionnaireTests : PortalTestContext
         layout.WaitForAssertion(() => layout.FindComponent<EditQuestionnaireComponent>().Find("input").Input("Safety"));
         layout.FindComponent<EditQuestionnaireComponent>().Find(".mud-paper-outlined button.mud-icon-button").Click();
         Click(layout, "Save");
-        layout.WaitForAssertion(() => Assert.Equal("Safety", saved.Title("en")));
+        // The store takes the titles before the questions; the list is back once the whole answer is.
+        layout.WaitForAssertion(() => { Assert.Equal("Safety", saved.Title("en")); Assert.Contains("Safety", layout.Find("table").TextContent); });
         Assert.Equal(new[] { "SimpleList", "Number" }, saved.Questions.Select(q => q.QuestionType));
         Assert.Equal(1, saved.Questions[0].SortOrder);
     }
@@ -114,8 +116,10 @@ public class QuestionnaireTests : PortalTestContext
         Assert.True(uploaded.Questions.Single().IsRequired);
         Assert.Equal(new[] { "Yes", "No" }, uploaded.Questions.Single().Localizations.Single().QuestionOptions.Select(o => o.QuestionOptionText));
 
+        // The page reloads its list once the refusal is back.
+        var listed = layout.FindComponent<MudTable<QuestionnaireInfoDto>>().Instance.Items;
         layout.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("not a workbook", "notes.xlsx"));
-        layout.WaitForAssertion(() => Assert.Equal(count + 1, layout.FindAll("tbody tr").Count));
+        layout.WaitForAssertion(() => { Assert.NotSame(listed, layout.FindComponent<MudTable<QuestionnaireInfoDto>>().Instance.Items); Assert.Equal(count + 1, layout.FindAll("tbody tr").Count); });
     }
 
     [Fact]
@@ -199,11 +203,13 @@ public class QuestionnaireTests : PortalTestContext
         SignIn(1, "Anna Papadopoulou");
         var layout = RenderPage<QuestionnaireApprove>("SelectedCompanyId", 2);
 
+        // The page takes each answer's status into the reply's once the answer is back: Approve questionnaire is off while it is approved.
+        bool ApprovedOnPage() => layout.FindAll("button").First(b => b.TextContent.Contains("Approve questionnaire")).HasAttribute("disabled");
         layout.WaitForAssertion(() => Click(layout, "Approve", 1));
-        layout.WaitForAssertion(() => Assert.Equal("Approved", reply.Answers[2].AnswerApprovalStatus));
+        layout.WaitForAssertion(() => { Assert.Equal("Approved", reply.Answers[2].AnswerApprovalStatus); Assert.True(ApprovedOnPage()); });
         Click(layout, "Reject", 2);
         layout.WaitForAssertion(() => Click(layout, "Continue"));
-        layout.WaitForAssertion(() => Assert.Equal("Rejected", reply.Answers[3].AnswerApprovalStatus));
+        layout.WaitForAssertion(() => { Assert.Equal("Rejected", reply.Answers[3].AnswerApprovalStatus); Assert.False(ApprovedOnPage()); });
         Assert.Equal("Rejected", reply.Status);
         var task = await Requirement();
         Assert.Equal(-1, task.ApprovalStatus);
@@ -246,7 +252,6 @@ public class QuestionnaireTests : PortalTestContext
         layout.FindAll("tbody tr")[0].Click();
         Click(layout, "Remove");
         layout.WaitForAssertion(() => Click(layout, "Continue"));
-        layout.WaitForAssertion(() => Assert.Equal(2, Store.CompanyProfiles.Count));
-        Assert.Equal(2, layout.FindAll("tbody tr").Count);
+        layout.WaitForAssertion(() => { Assert.Equal(2, Store.CompanyProfiles.Count); Assert.Equal(2, layout.FindAll("tbody tr").Count); });
     }
 }

@@ -111,7 +111,11 @@ public class SettingsTests : PortalTestContext
 
         _editor.SetResult("<p>Supplier data is kept five years.</p>");
         privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
-        layout.WaitForAssertion(() => Assert.Equal("<p>Supplier data is kept five years.</p>", Store.InfoNews.Single(n => n.Id == 11).Localizations.Single(l => l.Language.Code == "en").Body));
+        layout.WaitForAssertion(() =>
+        {
+            Assert.Equal("<p>Supplier data is kept five years.</p>", Store.InfoNews.Single(n => n.Id == 11).Localizations.Single(l => l.Language.Code == "en").Body);
+            Assert.Contains("Saved successfully.", layout.Markup);
+        });
         await privacy.InvokeAsync(() => privacy.FindComponent<MudSelect<string>>().Instance.ValueChanged.InvokeAsync("el-GR"));
         _editor.SetResult("<p>Τα στοιχεία κρατούνται πέντε χρόνια.</p>");
         privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
@@ -130,7 +134,8 @@ public class SettingsTests : PortalTestContext
 
         _editor.SetResult("<p>Invited companies accept these terms.</p>");
         invitation.FindComponent<PrimaryButtonSave>().Find("button").Click();
-        layout.WaitForAssertion(() => Assert.Single(Store.InfoNews, n => n.Category == "InvitationTerm"));
+        // The second save updates only once the page holds the id the first one got back.
+        layout.WaitForAssertion(() => Assert.Equal(Assert.Single(Store.InfoNews, n => n.Category == "InvitationTerm").Id, invitation.Instance.Info.Id));
         _editor.SetResult("<p>Invited companies accept the new terms.</p>");
         invitation.FindComponent<PrimaryButtonSave>().Find("button").Click();
 
@@ -190,9 +195,8 @@ public class SettingsTests : PortalTestContext
 
         _editor.SetResult("<p>Please register.</p>");
         dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
-        var warning = Wait(layout, () => layout.FindComponent<WarningPopUpComponent>());
-        Assert.Contains("does not contain all the mandatory keywords", warning.Markup);
-        warning.FindComponent<NewBackAndCancelButton>().Find("button").Click();
+        var warning = Wait(layout, () => { var w = layout.FindComponent<WarningPopUpComponent>(); Assert.Contains("does not contain all the mandatory keywords", w.Markup); return w; });
+        layout.WaitForAssertion(() => warning.FindComponent<NewBackAndCancelButton>().Find("button").Click());
 
         layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<WarningPopUpComponent>()));
         Assert.Single(layout.FindComponents<EmailTemplateEditComponent>());

@@ -42,14 +42,13 @@ public class SupplierRegistryTests : PortalTestContext
         cut.FindAll(".mud-dialog tbody .mud-checkbox input")[1].Change(true);
         cut.Find(".mud-dialog-actions button").Click();
 
-        cut.WaitForAssertion(() => Assert.Equal(2, model.RegisteredSuppliers.Count));
+        cut.WaitForAssertion(() => { Assert.Equal(2, model.RegisteredSuppliers.Count); Assert.Empty(cut.FindAll(".mud-dialog")); });
         Assert.All(model.RegisteredSuppliers, s =>
         {
             Assert.Equal("Waiting", s.Status);
             Assert.Equal(DateTime.Today, s.RegistrationStarted!.Value.Date);
             Assert.Equal(s.RegistrationStarted.Value.AddMonths(12), s.RegistrationDueDate);
         });
-        Assert.Empty(cut.FindAll(".mud-dialog"));
     }
 
     [Fact]

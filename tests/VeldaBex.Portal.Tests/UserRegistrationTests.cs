@@ -71,14 +71,14 @@ public class UserRegistrationTests : PortalTestContext
 
         await PassStep1(cut, model, "800555123");
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindComponent<WizardStep1UserAfmChooseOrgComponent>().FindAll("tbody tr").Count));
-        cut.Find(".mud-dialog button:contains('Cancel')").Click();
+        cut.WaitForAssertion(() => cut.Find(".mud-dialog button:contains('Cancel')").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<WizardStep1UserAfmChooseOrgComponent>()));
         Assert.Equal(1, model.WizardStep);
 
         cut.FindComponent<WizardStep1UserAfm>().FindComponent<PrimaryButton>().Find("button").Click();
         cut.WaitForAssertion(() => Assert.Contains("Olympus Logistics", cut.FindAll(".mud-dialog tbody tr")[1].TextContent));
-        cut.FindAll(".mud-dialog tbody tr")[1].QuerySelector("input[type=radio]")!.Click();
-        cut.Find(".mud-dialog button:contains('Select')").Click();
+        cut.WaitForAssertion(() => cut.FindAll(".mud-dialog tbody tr")[1].QuerySelector("input[type=radio]")!.Click());
+        cut.WaitForAssertion(() => cut.Find(".mud-dialog button:contains('Select')").Click());
         cut.WaitForAssertion(() => Assert.Single(cut.FindComponents<WizardStep2UserInfo>()));
         Assert.Equal(4, model.SelectedOrganization.Id);
     }
@@ -90,7 +90,7 @@ public class UserRegistrationTests : PortalTestContext
 
         await PassStep1(cut, model, "055555555");
         cut.WaitForAssertion(() => Assert.Contains("No company is registered with this VAT number.", cut.FindComponent<InfoPopUpComponent>().Markup));
-        cut.Find(".cancelButtonGray").Click();
+        cut.WaitForAssertion(() => cut.Find(".cancelButtonGray").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<InfoPopUpComponent>()));
         Assert.Equal(1, model.WizardStep);
         Assert.Single(cut.FindComponents<WizardStep1UserAfm>());
