@@ -13,6 +13,9 @@ public class CustomAuthorizationMessageHandler : AuthorizationMessageHandler
         : base(provider, navigation)
     {
         _provider = provider;
+        // The token goes only to the back-end's api/ routes; its public/ routes serve the
+        // anonymous pages.
+        ConfigureHandler(new[] { configuration["ApiOptions:BaseAddress"] + "api/" });
     }
 
     /// <summary>

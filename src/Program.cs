@@ -24,10 +24,8 @@ if (!string.IsNullOrEmpty(appConfigurationConnectionString))
     await new AzureSettingsConfigurationHelper(builder.Configuration, appConfigurationConnectionString).AddAzureAppConfigurationAsync();
 }
 builder.Services.AddTransient<CustomAuthorizationMessageHandler>();
-// Only the back-end's api/ routes need a token; its public/ routes serve the anonymous pages.
 builder.Services.AddHttpClient("PortalService", client => client.BaseAddress = new Uri(apiOptions.BaseAddress))
-    .AddHttpMessageHandler(sp => sp.GetRequiredService<CustomAuthorizationMessageHandler>()
-        .ConfigureHandler(new[] { apiOptions.BaseAddress + "api/" }));
+    .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
 builder.Services.AddScoped(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient("PortalService"));
 builder.Services.AddAutoMapper(typeof(Program).Assembly);
 builder.Services.AddClientServices();

@@ -11,6 +11,7 @@ using MudBlazor;
 using SDK.Clients.Organization;
 using SDK.Interfaces.Organization;
 using SDK.Interfaces.Settings;
+using SDK.Interfaces.User;
 using System.Data;
 
 namespace VeldaBex.Portal.Pages
@@ -25,6 +26,8 @@ namespace VeldaBex.Portal.Pages
         private ISettingsService SettingsService { get; set; }
         [Inject]
         private IOrganizationService OrganizationService { get; set; }
+        [Inject]
+        private IUserService UserService { get; set; }
         private List<CategoryViewModel> treeNodes { get; set; }
         private HashSet<CategoryViewModel> SelectedValues { get; set; }
         private bool loading = true;
@@ -39,6 +42,8 @@ namespace VeldaBex.Portal.Pages
             // All groups are loaded, not just the company's, so every group gets a count entry,
             // even if that entry is zero.
             AllCpvCategories = await SettingsService.GetAllCpvGategoriesGroupsAsync();
+            // The tree is the signed-in user's organization's.
+            companyId = (await UserService.GetCurrentUserAsync()).OrganizationId;
             var companyCpvs = await OrganizationService.GetCpvCategoriesAsync(companyId);
             treeNodes =  Mapper.Map<List<CategoryViewModel>>(companyCpvs);
 

@@ -202,17 +202,23 @@ namespace VeldaBex.Portal.Pages
                     if (dialog.Canceled)
                         return;
 
-                    // When the server delete fails, the row stays in the list and no message is
-                    // shown.
+                    // When the server delete fails, the row stays in the list and the failure is
+                    // shown. After a delete the first remaining profile is selected, or a blank one.
                     if (await _companyProfilesViewModel.Delete(toDelete))
                     {
                         _categories.Remove(toDelete);
+                        _selectedRow = _companyProfilesViewModel.SelectCompanyProfile(_categories.Any() ? null : new CompanyProfileDto());
                         Snackbar.Add(localizer.Keys["Common:DeleteSuccess"], Severity.Success);
+                    }
+                    else
+                    {
+                        Snackbar.Add(localizer.Keys["Common:ActionFailed"], Severity.Error);
                     }
                 }
                 else if (toDelete != null && string.IsNullOrEmpty(toDelete.ProfileCode))
                 {
                     _categories.Remove(toDelete);
+                    _selectedRow = _companyProfilesViewModel.SelectCompanyProfile(_categories.Any() ? null : new CompanyProfileDto());
                     Snackbar.Add(localizer.Keys["Common:DeleteSuccess"], Severity.Success);
                 }
             }
@@ -382,11 +388,15 @@ namespace VeldaBex.Portal.Pages
                 form.AddComponentParameter(3, "ChildContent", (RenderFragment)(grid =>
                 {
                     // The title field edits the localization whose code matches the current
-                    // two-letter culture, for example "en" from "en-US". If the row has none, the
-                    // fallback is a fresh object that is not added to the row.
+                    // two-letter culture, for example "en" from "en-US". If the row has none, one
+                    // is created and added to the row, as the translation tabs do.
                     var selectedCategoryLocalization = _selectedRow.CompanyProfileLocalizations
-                        .FirstOrDefault(c => c.LanguageCode == localizer.CurrentCulture.Name.ToString().Substring(0, 2))
-                        ?? new CompanyProfileLocalizationDto();
+                        .FirstOrDefault(c => c.LanguageCode == localizer.CurrentCulture.Name.ToString().Substring(0, 2));
+                    if (selectedCategoryLocalization == null)
+                    {
+                        selectedCategoryLocalization = _companyProfilesViewModel.FillNewCompanyProfileLocalizationDto(localizer.CurrentCulture.Name.Substring(0, 2));
+                        _selectedRow.CompanyProfileLocalizations.Add(selectedCategoryLocalization);
+                    }
 
                     grid.OpenComponent<MudItem>(4);
                     grid.AddComponentParameter(5, "xs", 12);

@@ -149,16 +149,18 @@ namespace VeldaBex.Portal.Pages
 
                 if (newInfoNew.AnchoredHomePage == true)
                 {
-                    // Creating a pinned announcement removes the first pinned row from the
-                    // displayed list, so at most one pinned row stays visible after the insert.
-                    var existingInfoNew = _orgNewsToShow!.Where(n => n.AnchoredHomePage == true).FirstOrDefault();
+                    // Creating a pinned announcement removes the first pinned row from both
+                    // lists, so at most one pinned row stays, even after a later search.
+                    var existingInfoNew = _allOrgNews!.Where(n => n.AnchoredHomePage == true).FirstOrDefault();
                     if (existingInfoNew != null)
                     {
                         _orgNewsToShow.Remove(existingInfoNew);
+                        _allOrgNews.Remove(existingInfoNew);
                     }
                 }
 
                 _orgNewsToShow.Add(newInfoNew);
+                _allOrgNews.Add(newInfoNew);
             }
             else
             {
@@ -194,8 +196,10 @@ namespace VeldaBex.Portal.Pages
 
             if (isDeleted)
             {
-                // The row is removed by reference, and only after the service confirms the delete.
+                // The row is removed by reference from both lists, and only after the service
+                // confirms the delete, so a later search does not bring it back.
                 _orgNewsToShow.Remove(selectedOrgNews);
+                _allOrgNews.Remove(selectedOrgNews);
                 Snackbar!.Add(localizer.Keys["Common:DeleteSuccess"] ?? "", Severity.Success);
             }
             else

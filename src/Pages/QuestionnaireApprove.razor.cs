@@ -75,13 +75,13 @@ public partial class QuestionnaireApprove : ComponentBase
     {
         if (AttachmentId != null)
         {
-            var attachmentFile = await AttachmentService.DownloadFile((int)AttachmentId, CancellationToken.None);
+            using var attachmentFile = await AttachmentService.DownloadFile((int)AttachmentId, CancellationToken.None);
 
             if (attachmentFile != null)
             {
                 // The whole file is buffered in memory and base64 grows it by about a third, so a
                 // 3 MB PDF becomes a data URI of roughly 4 MB for the iframe.
-                MemoryStream ms = new MemoryStream();
+                using MemoryStream ms = new MemoryStream();
                 attachmentFile.CopyTo(ms);
                 var base64 = Convert.ToBase64String(ms.ToArray());
 
@@ -156,9 +156,8 @@ public partial class QuestionnaireApprove : ComponentBase
 
     private async Task ApproveQuestionnaire(string status)
     {
-        // Every answer's status is changed in memory before the rejection prompt, so cancelling
-        // that prompt leaves the answers changed even though nothing is saved.
-        _questionnaireApproveViewModel.GetAllQuestionnaireReplyAnswers().ForEach(a => a.AnswerApprovalStatus = status);
+        // Every answer's status is changed in memory after the rejection prompt, so cancelling
+        // that prompt leaves the answers as they were.
         if (status == ReplyStatusType.Rejected.ToString())
         {
             var parameters = new DialogParameters();
@@ -174,6 +173,7 @@ public partial class QuestionnaireApprove : ComponentBase
             }
         }
 
+        _questionnaireApproveViewModel.GetAllQuestionnaireReplyAnswers().ForEach(a => a.AnswerApprovalStatus = status);
 
         _questionnaireApproveViewModel.UptateQuestionnaireReplyStatus(status);
 

@@ -203,11 +203,15 @@ namespace VeldaBex.Portal.Pages
                 // even if that call fails.
                 _categories.Remove(_selectedRow);
                 await _scoringCategoryPageViewModel.DeleteCategory(toDelete);
-                // When the last category is deleted, _selectedRow keeps pointing at the removed
-                // object and the form still shows it.
+                // When the last category is deleted, a blank category is selected, as on a first
+                // load with none.
                 if (_categories.Any())
                 {
                     _selectedRow = _categories.First();
+                }
+                else
+                {
+                    _selectedRow = new ScoringCategoryDto();
                 }
 
                 StateHasChanged();

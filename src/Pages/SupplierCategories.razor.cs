@@ -203,13 +203,15 @@ namespace VeldaBex.Portal.Pages
                         form.AddAttribute(1, "ChildContent", (RenderFragment)(grid =>
                         {
                             // The title and help notes bind to the localization for the current
-                            // language. If the selected category has none, they bind to a new
-                            // object that is never added to CustomersCategoryLocalizations.
+                            // language. If the selected category has none, one is built by the
+                            // view model and added to CustomersCategoryLocalizations, as the
+                            // translation tabs do.
                             CustomersCategoryLocalizationDto selectedCategoryLocalization = _selectedRow.CustomersCategoryLocalizations
                                 .Find(c => c.LanguageCode == localizer.CurrentCulture.Name.ToString().Substring(0, 2));
                             if (selectedCategoryLocalization == null)
                             {
-                                selectedCategoryLocalization = new CustomersCategoryLocalizationDto();
+                                selectedCategoryLocalization = _supplierCateroriesPageViewModel.FillNewSupplierCategoryLocalizationDto(localizer.CurrentCulture.Name.Substring(0, 2));
+                                _selectedRow.CustomersCategoryLocalizations.Add(selectedCategoryLocalization);
                             }
 
                             grid.OpenComponent<MudItem>(0);
@@ -418,15 +420,20 @@ namespace VeldaBex.Portal.Pages
                             _categories.Remove(_selectedRow);
                         }
                         // After a confirmed delete the first remaining category is selected. If
-                        // the list is now empty, _selectedRow keeps the deleted instance.
+                        // the list is now empty, a blank category is.
                         if (_categories.Any()) {
                             _selectedRow = _categories.First();
+                        }
+                        else
+                        {
+                            _selectedRow = new CustomersCategoryDto();
                         }
                     }
                 }
                 else
                 {
                     _categories.Remove(_selectedRow);
+                    _selectedRow = _categories.Any() ? _categories.First() : new CustomersCategoryDto();
                 }
                 StateHasChanged();
             }

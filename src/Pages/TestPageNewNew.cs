@@ -454,7 +454,7 @@ namespace VeldaBex.Portal.Pages
                 if (info != null)
                     _tempBody = info.Body ?? "";          //if info exists, set editor to saved content
         }
-        private async void SaveRegistryText()
+        private async Task SaveRegistryText()
         {
             //get current language text into info dto                                      
             await TemporarySaveAnnouncement();
@@ -498,7 +498,7 @@ namespace VeldaBex.Portal.Pages
             // Show message and reload content
             if (updateResult > 0)
             {
-                newInfonew.UpdatedAt = DateTime.UtcNow;
+                SupplierRegistryPrePageViewModel.Info.UpdatedAt = DateTime.UtcNow;
                 // The working list becomes the filtered list that was sent. Languages with empty
                 // bodies disappear from it until someone types in them again.
                 localizations = newInfonew.Localizations;

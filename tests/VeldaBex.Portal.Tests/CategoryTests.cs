@@ -13,7 +13,7 @@ using Xunit;
 
 namespace VeldaBex.Portal.Tests;
 
-/// <summary>The staff's scoring and supplier categories, a supplier's CPV codes and the CPV tree of organisation 68.</summary>
+/// <summary>The staff's scoring and supplier categories, a supplier's CPV codes and the CPV tree of the signed-in user's organisation.</summary>
 public class CategoryTests : PortalTestContext
 {
     public CategoryTests()
@@ -123,7 +123,7 @@ public class CategoryTests : PortalTestContext
     }
 
     [Fact]
-    public void The_CPV_tree_of_organization_68_counts_checked_nodes_per_group_nested_ones_included()
+    public void The_CPV_tree_of_the_users_organization_counts_checked_nodes_per_group_nested_ones_included()
     {
         SignIn(1, "Anna Papadopoulou");
         // Supplies: the checked divisions 30 and 44, 30200000 under 30 and 30213000 under it, and
@@ -147,7 +147,7 @@ public class CategoryTests : PortalTestContext
     public void A_checked_code_below_an_unchecked_one_is_not_counted()
     {
         SignIn(1, "Anna Papadopoulou");
-        Store.OrganizationCpvs.RemoveAll(o => o.OrganizationId == 68 && o.CpvCode == "30200000-1");
+        Store.OrganizationCpvs.RemoveAll(o => o.OrganizationId == 1 && o.CpvCode == "30200000-1");
         Assert.Equal("3", Counts()["Supplies"]);
     }
 }

@@ -148,17 +148,16 @@ namespace VeldaBex.Portal.Components.Card
                                 textsBuilder.AddComponentParameter(29, "Class", "cardText1");
                                 textsBuilder.AddAttribute(30, "ChildContent", (RenderFragment)(textBuilder =>
                                 {
-                                    // When LocalizedNames exists, it must contain currentLang or
-                                    // the indexer throws; the Description fallback applies only
-                                    // when the whole dictionary is null.
-                                    textBuilder.AddContent(31, item.LocalizedNames == null ? item.Description : item.LocalizedNames[currentLang]);
+                                    // The Description is the fallback when there is no name in
+                                    // currentLang, or no dictionary at all.
+                                    textBuilder.AddContent(31, item.LocalizedNames?.GetValueOrDefault(currentLang) ?? item.Description);
                                 }));
                                 textsBuilder.CloseComponent();
                                 textsBuilder.OpenComponent<MudText>(33);
                                 textsBuilder.AddComponentParameter(34, "Class", "cardText2");
                                 textsBuilder.AddAttribute(35, "ChildContent", (RenderFragment)(textBuilder =>
                                 {
-                                    textBuilder.AddContent(36, item.LocalizedDescriptions == null ? item.Description : item.LocalizedDescriptions[currentLang]);
+                                    textBuilder.AddContent(36, item.LocalizedDescriptions?.GetValueOrDefault(currentLang) ?? item.Description);
                                 }));
                                 textsBuilder.CloseComponent();
                             }));

@@ -394,9 +394,9 @@ namespace VeldaBex.Portal.Components.Company
             }
 
 
-            // First throws if no customer language matches the culture's neutral code. For
-            // example, "de-AT" is split to "de", which must appear in CustomerLanguages.
-            LanguageDto language = LanguageService.CustomerLanguages.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).First();
+            // The customer language of the culture's neutral code, e.g. "de-AT" gives "de"; null
+            // when CustomerLanguages has none.
+            LanguageDto language = LanguageService.CustomerLanguages.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).FirstOrDefault();
 
             // Only company-invitation templates are requested. The same request is repeated in
             // ReInvite, so a change here belongs in both places.
@@ -422,9 +422,8 @@ namespace VeldaBex.Portal.Components.Company
         private async Task ReInvite(ViewOrganizationDto companyToReInvite)
         {
 
-            // Same lookup as Invite: "fr-BE" becomes "fr", and a missing match throws before any
-            // template is loaded.
-            LanguageDto language = LanguageService.CustomerLanguages.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).First();
+            // Same lookup as Invite: "fr-BE" becomes "fr", and a missing match gives null.
+            LanguageDto language = LanguageService.CustomerLanguages.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).FirstOrDefault();
 
             var invitationTemplate = await EmailService.GetEmailTemplatesAsync(default, emailTemplateType: (int)EmailTemplateTypeEnum.CompanyInvitation);
             string tenant = ApiOptions.xTenant;

@@ -19,6 +19,7 @@ using SDK.AuthorizedApiAccess.Services;
 using SDK.Interfaces.Messages;
 using SDK.Interfaces.Settings;
 using System.IO;
+using Ganss.Xss;
 using MudBlazor;
 using AKSoftware.Localization.MultiLanguages.Blazor;
 namespace VeldaBex.Portal.Components.Company
@@ -608,7 +609,9 @@ namespace VeldaBex.Portal.Components.Company
                 card.AddAttribute(6, "ChildContent", (RenderFragment)(content =>
                 {
                     content.OpenComponent<MudText>(0);
-                    content.AddAttribute(1, "ChildContent", (RenderFragment)(body => body.AddContent(0, (MarkupString)_selectedRow.MessageBody)));
+                    // The body is the other party's rich text, so it is cleaned of scripts and
+                    // handlers before it is rendered as markup.
+                    content.AddAttribute(1, "ChildContent", (RenderFragment)(body => body.AddContent(0, (MarkupString)new HtmlSanitizer().Sanitize(_selectedRow.MessageBody ?? string.Empty))));
                     content.CloseComponent();
                 }));
                 card.CloseComponent();
@@ -1037,6 +1040,8 @@ namespace VeldaBex.Portal.Components.Company
                     if (_messagesToShow.Any())
                     {
                         _selectedRow = _messagesToShow.First();
+                        await _messagesPageViewModel.GetMessageAttachments(_selectedRow);
+                        attachmentsOfMessage = _messagesPageViewModel.messageAttachments;
                     }
 
                     StateHasChanged();

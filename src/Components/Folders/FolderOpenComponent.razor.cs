@@ -40,13 +40,14 @@ namespace VeldaBex.Portal.Components.Folders
         [Inject] private ILanguageContainerService localizer { get; set; }
         /// <summary>
         /// Picks the localization matching the current UI culture's two-letter code; if none
-        /// matches, the empty localization created at field initialisation stays in place, so the
-        /// title renders blank.
+        /// matches, an empty localization takes its place, so the title renders blank rather than
+        /// the previous category's.
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
             localizer.InitLocalizedComponent(this);
-         
+            _currentCustomerCategoriesLocalizationViewModel = new AttachmentCategoryLocalizationDto();
+
             if (CustomerCategoryViewModel != null)
             {
                 var langCode = string.Empty;

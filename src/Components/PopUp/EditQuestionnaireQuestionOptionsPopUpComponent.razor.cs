@@ -231,10 +231,12 @@ namespace VeldaBex.Portal.Components.PopUp
         {
             // Put the snapshot values back into the same objects the caller passed in, so the
             // caller sees the reverted state without getting a new list. Options are matched by
-            // QuestionnaireOptionCode, and an option with no snapshot match is left as it is.
+            // position, as the snapshot keeps the list's order and new options are only appended;
+            // unsaved options share the empty QuestionnaireOptionCode, so the code cannot tell
+            // them apart. An option with no snapshot match is left as it is.
             foreach (var item in QuestionOptions)
             {
-                var originalItem = originalQuestionOptions.Where(orQuest => orQuest.QuestionnaireOptionCode == item.QuestionnaireOptionCode).FirstOrDefault();
+                var originalItem = originalQuestionOptions.ElementAtOrDefault(QuestionOptions.IndexOf(item));
 
                 if (originalItem != null)
                 {
@@ -253,7 +255,7 @@ namespace VeldaBex.Portal.Components.PopUp
             }
 
             //Eliminar lo que se agrego en la copia
-            QuestionOptions.RemoveAll(q => q.QuestionnaireOptionCode == Guid.Empty);
+            QuestionOptions.RemoveRange(originalQuestionOptions.Count, QuestionOptions.Count - originalQuestionOptions.Count);
             // The grid is re-rendered with the reverted values before the dialog is closed.
             StateHasChanged();
 

@@ -62,11 +62,12 @@ namespace VeldaBex.Portal.Components.PopUp
         public string ComponentTitle { get; set; } = string.Empty;
 
         /// <summary>
-        /// Subject and body as last rendered, restored by Cancel and by a confirmed language switch
-        /// to drop unsaved edits.
+        /// Subject and body as the shown template was first rendered, restored by Cancel and by a
+        /// confirmed language switch to drop unsaved edits.
         /// </summary>
         private string _subjectBackup { get; set; } = string.Empty;
         private string _bodyBackup { get; set; } = string.Empty;
+        private EmailTemplateDto _backupTemplate;
 
         /// <summary>
         /// Remembers which field last had focus so SelectKeyword knows where to insert; only
@@ -147,7 +148,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 // Shows the name only when the selected language's name is found in allLanguages,
                 // otherwise null.
                 itemBuilder.AddComponentParameter(24, "Text", _selectedLanguageDto != null ? allLanguages.FirstOrDefault(l => l.Name == _selectedLanguageDto.Name)?.Name : string.Empty);
-                itemBuilder.AddComponentParameter(25, "Value", _selectedLanguageDto.Id);
+                itemBuilder.AddComponentParameter(25, "Value", _selectedLanguageDto?.Id ?? 0);
                 // Changing language can prompt to discard edits, so the bound Value is not set
                 // directly here.
                 itemBuilder.AddComponentParameter(26, "ValueChanged", EventCallback.Factory.Create<int>(this, OnLanguageChange));
@@ -378,13 +379,17 @@ namespace VeldaBex.Portal.Components.PopUp
         }
 
         /// <summary>
-        /// Runs after every render, so the backup follows the current template after each redraw,
-        /// not just the opening state.
+        /// Runs after every render, and takes the backup only when another template is shown, so
+        /// the typing in between stays out of it.
         /// </summary>
         protected override void OnAfterRender(bool firstRender)
         {
-            _subjectBackup = SelectedEmailTemplate.Subject;
-            _bodyBackup = SelectedEmailTemplate.Body;
+            if (_backupTemplate != SelectedEmailTemplate)
+            {
+                _backupTemplate = SelectedEmailTemplate;
+                _subjectBackup = SelectedEmailTemplate.Subject;
+                _bodyBackup = SelectedEmailTemplate.Body;
+            }
 
             base.OnAfterRender(firstRender);
         }
@@ -407,8 +412,7 @@ namespace VeldaBex.Portal.Components.PopUp
             localizer.InitLocalizedComponent(this);
 
             // Compares only the neutral part of the culture, e.g. "de-CH" becomes "de". No match
-            // leaves _selectedLanguageDto null, which the Value binding and UpdateTemplate then
-            // dereference.
+            // leaves _selectedLanguageDto null: the language select then shows none.
             _selectedLanguageDto = allLanguages.Where(l => l.Code == localizer.CurrentCulture.Name.Split('-')[0]).FirstOrDefault();
 
             // Falls back to an empty template when no entry exists for the current UI language.

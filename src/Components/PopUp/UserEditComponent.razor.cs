@@ -130,6 +130,7 @@ namespace VeldaBex.Portal.Components.PopUp
             }
             // Moving a non-admin into an admin group needs explicit confirmation. Dismissing the
             // warning aborts the whole save, including the name and e-mail edits.
+            _changeCompanyAdmin = false;
             if (userBackUp.UserGroup?.SystemCode != nameof(CustomerUserGroup.AccessAdmin)
                 && userBackUp.UserGroup?.SystemCode != nameof(CustomerUserGroup.ACL_CP_SHARING_ADMIN))
             {
@@ -146,8 +147,8 @@ namespace VeldaBex.Portal.Components.PopUp
                     {
                         return;
                     }
-                    // Once set, this flag stays true for the life of the dialog, so a later retry
-                    // of Save still takes the logout path.
+                    // The flag is worked out anew on each Save, so a retry with another role
+                    // does not take the logout path.
                     _changeCompanyAdmin = true;
                 }
             }
@@ -156,8 +157,8 @@ namespace VeldaBex.Portal.Components.PopUp
             _processing = true;
             StateHasChanged();
 
-            // The patch object is a field reused on every save attempt, so values set on an
-            // earlier attempt carry over.
+            // The patch object is filled anew on every save attempt, so no value set on an
+            // earlier attempt carries over.
             _userUpdate = await FillPatchUserDto();
 
             // The role code travels with the profile update. The separate group save below runs
@@ -166,22 +167,6 @@ namespace VeldaBex.Portal.Components.PopUp
 
             _processing = false;
             StateHasChanged();
-
-            // This branch runs before the response is checked, so the logout happens even if the
-            // update returned false.
-            if (_changeCompanyAdmin)
-            {
-                //If the selected user belongs to the logged user's organization, the current user is logged out
-                if (selectedUser.OrganizationId == LoggedUser.OrganizationId)
-                {
-                    //Redirect to login
-                    NavigationManager.NavigateToLogout("authentication/logout");
-                }
-                else
-                {
-                    StateHasChanged();
-                }
-            }
 
             if (!response)
             {
@@ -203,6 +188,20 @@ namespace VeldaBex.Portal.Components.PopUp
             {
                 Snackbar.Add(localizer.Keys["Common:SaveSuccess"], Severity.Success);
                 MudDialog.Close();
+                // The logout waits for the update and the role save to succeed.
+                if (_changeCompanyAdmin)
+                {
+                    //If the selected user belongs to the logged user's organization, the current user is logged out
+                    if (selectedUser.OrganizationId == LoggedUser.OrganizationId)
+                    {
+                        //Redirect to login
+                        NavigationManager.NavigateToLogout("authentication/logout");
+                    }
+                    else
+                    {
+                        StateHasChanged();
+                    }
+                }
             }
             else
             {
@@ -211,11 +210,11 @@ namespace VeldaBex.Portal.Components.PopUp
         }
 
         /// <summary>
-        /// Copies the editable and identifying fields from selectedUser onto the shared patch
-        /// object.
+        /// Copies the editable and identifying fields from selectedUser onto a new patch object.
         /// </summary>
         private async Task<PatchUserDto> FillPatchUserDto()
         {
+            _userUpdate = new PatchUserDto();
             _userUpdate.Address = selectedUser.Address;
             _userUpdate.Username = selectedUser.Username;
             _userUpdate.CcmUsername = selectedUser.CcmUsername;
@@ -228,7 +227,7 @@ namespace VeldaBex.Portal.Components.PopUp
             _userUpdate.OrgId = selectedUser.OrganizationName;
             _userUpdate.JobTitle = selectedUser.JobTitle;
             // IsProfileAdmin is only ever set to true here. If the user is not in an admin group,
-            // the flag keeps whatever value it already had on _userUpdate.
+            // the flag keeps the new patch's default.
             if (selectedUser.UserGroup != null)
             {
                 if (selectedUser.UserGroup.SystemCode == nameof(CustomerUserGroup.AccessAdmin)

@@ -13,7 +13,7 @@ namespace VeldaBex.Portal.Components.RichTextEditor
     /// Quill-based rich text editor that loads the body for the selected language, or BodyContent
     /// when no translation list is given.
     /// </summary>
-    public class RichTextEditor : ComponentBase
+    public class RichTextEditor : ComponentBase, IDisposable
     {
         private const string ToolbarMarkup =
             "<span class=\"ql-formats\"><button class=\"ql-bold\"></button><button class=\"ql-italic\"></button><button class=\"ql-underline\"></button><button class=\"ql-strike\"></button></span>" +
@@ -38,6 +38,10 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         private BlazoredTextEditor _richEditor { get; set; } = new();
 
         [Parameter] public string PlaceHolderText { get; set; } = string.Empty;
+
+        /// <summary>The body last loaded into the editor; a render that would load it again leaves the typing alone.</summary>
+        private string _loadedBody;
+        private bool _disposed;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -76,8 +80,9 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         }
 
         /// <summary>
-        /// Runs after every render, not only the first, so any re-render (for example through
-        /// Refresh) reloads the body and replaces unsaved typing.
+        /// Runs after every render, not only the first, and loads the body when it differs from the
+        /// one last loaded (another language, or a body changed by the parent, e.g. through
+        /// Refresh); a re-render with the same body keeps unsaved typing.
         /// </summary>
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
@@ -92,15 +97,16 @@ namespace VeldaBex.Portal.Components.RichTextEditor
                 if (_currentLanguageBody != null)
                     _tempBody = _currentLanguageBody.Body ?? "";
             }
+            _Loading = _tempBody != _loadedBody;
             // Interop calls fail until the editor has set itself up in the browser, so the load is
-            // retried every 5 ms until it succeeds; a load that never succeeds keeps this loop
-            // going.
-            while (_Loading)
+            // retried every 5 ms until it succeeds or the editor is removed.
+            while (_Loading && !_disposed)
             {
                 try
                 {
                     await _richEditor.LoadHTMLContent(_tempBody);
                     _Loading = false;
+                    _loadedBody = _tempBody;
                 }
                 catch
                 {
@@ -122,12 +128,14 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         }
 
         /// <summary>
-        /// Forces a re-render, which also reloads the body for the current selectedLanguage in
-        /// OnAfterRenderAsync.
+        /// Forces a re-render, which also loads the body for the current selectedLanguage in
+        /// OnAfterRenderAsync when it differs from the one shown.
         /// </summary>
         public void Refresh()
         {
             StateHasChanged();
         }
+
+        public void Dispose() => _disposed = true;
     }
 }

@@ -117,10 +117,12 @@ namespace VeldaBex.Portal.Components.ScoringCategory
 
         /// <summary>
         /// Picks the translation whose language code matches the first two letters of the current
-        /// UI culture, e.g. "de-DE" gives "de".
+        /// UI culture, e.g. "de-DE" gives "de", on every parameter change, so a card handed another
+        /// category shows that one's description.
         /// </summary>
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
+            _currentCustomerCategoriesLocalizationViewModel = new ScoringCategoryLocalizationDto();
             if (CustomerCategoryViewModel != null)
             {
                 var langCode = string.Empty;
@@ -138,8 +140,7 @@ namespace VeldaBex.Portal.Components.ScoringCategory
                     _currentCustomerCategoriesLocalizationViewModel = CustomerCategoryViewModel.ScoringCategoryLocalizations.Where(c => c.LanguageCode.ToString().Trim() == langCode.Trim()).FirstOrDefault()!;
                 }
             }
-            // Re-renders once the chosen translation is set, because the first render ran before
-            // this value was assigned.
+            // Re-renders once the chosen translation is set.
             StateHasChanged();
         }
 

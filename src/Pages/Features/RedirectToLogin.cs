@@ -15,6 +15,7 @@ namespace VeldaBex.Portal.Pages.Features
     {
         [Inject] private ILanguageContainerService localizer { get; set; }
         [Inject] private NavigationManager Navigation { get; set; }
+        [CascadingParameter] private Task<AuthenticationState> AuthenticationState { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -31,12 +32,15 @@ namespace VeldaBex.Portal.Pages.Features
             builder.CloseComponent();
         }
 
-        protected override void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             localizer.InitLocalizedComponent(this);
-            // Runs on every initialization, even for signed-in users, so reaching this component
-            // always starts a sign-in round trip.
-            Navigation.NavigateToLogin("authentication/LogIn");
+            // Only a visitor who is not signed in is sent to sign in; a signed-in user stays to
+            // see the access-denied heading.
+            if ((await AuthenticationState).User.Identity?.IsAuthenticated != true)
+            {
+                Navigation.NavigateToLogin("authentication/LogIn");
+            }
         }
     }
 }

@@ -73,7 +73,7 @@ public static class CategoryEndpoints
         api.MapGet("/organizations/{id:int}/cpv-categories", (HttpContext ctx, Store store, int id) =>
         {
             if (store.User(ctx.User.UserId()) is not { } caller || (caller.IsSupplier && caller.OrganizationId != id)) return Results.Forbid();
-            if (store.Organization(id) is null && store.CpvOrganizations.All(o => o.Id != id)) return Results.NotFound();
+            if (store.Organization(id) is null) return Results.NotFound();
             var codes = store.OrganizationCpvs.Where(o => o.OrganizationId == id).Select(o => o.CpvCode).ToHashSet();
             OrganizationCpvCategoryDto Node(CpvCategory c, string groupId) => new()
             {

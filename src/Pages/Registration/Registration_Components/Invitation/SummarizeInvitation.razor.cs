@@ -130,7 +130,7 @@ ci =>
                 {
                     _success = true;
                 }
-                _success= true;
+                _success = _form.IsValid;
             }
             else
                 _success = false; ;

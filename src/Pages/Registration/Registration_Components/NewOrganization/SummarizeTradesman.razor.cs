@@ -76,7 +76,7 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewOrganiza
             AddItem(builder, 19, false, content =>
             {
                 content.OpenComponent<MudDataGrid<CategoryViewModel>>(0);
-                content.AddAttribute(1, "Height", "300");
+                content.AddAttribute(1, "Height", "300px");
                 // The grid holds 300px in height whatever the number of selected categories.
                 content.AddAttribute(2, "Items", RegistrationViewModel.SelectedCpvCategories);
                 content.AddAttribute(3, "Columns", (RenderFragment)(columns =>

@@ -199,7 +199,7 @@ public class WizardStep2InfoLegalEntity : ComponentBase
         {
             AddLabel(item, 0, localizer.Keys["Wizard:PhoneNumber"], "*");
             AddTextField(item, 1, RegistrationViewModel.Telephone1, value => RegistrationViewModel.Telephone1 = value,
-                requiredError: localizer.Keys["Wizard:PhoneNumber"]);
+                requiredError: localizer.Keys["Wizard:TelephoneRequired"]);
         });
 
         AddItem(builder, 5, 6, item =>

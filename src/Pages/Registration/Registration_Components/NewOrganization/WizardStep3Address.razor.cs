@@ -83,10 +83,10 @@ public partial class WizardStep3Address
             }
             if (RegistrationViewModel.SelectedLanguage is null || RegistrationViewModel.SelectedLanguage.Id == 0)
             {
-                // Uses only the language part of the culture name, e.g. "de-AT" gives "de". First
-                // throws if the language list has no entry with that code.
+                // Uses only the language part of the culture name, e.g. "de-AT" gives "de". With no
+                // entry for that code none is chosen, and the required field asks for one.
                 RegistrationViewModel.SelectedLanguage =
-                    _languageDtoList.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).First();
+                    _languageDtoList.Where(cl => cl.Code == localizer.CurrentCulture.Name.Split('-')[0]).FirstOrDefault();
             }
 
             if (RegistrationViewModel.SelectedTimeZone is null || RegistrationViewModel.SelectedTimeZone.Id == 0)
@@ -100,7 +100,7 @@ public partial class WizardStep3Address
             if (RegistrationViewModel.SelectedCurrency is null || RegistrationViewModel.SelectedCurrency.Id == 0)
             {
                 RegistrationViewModel.SelectedCurrency = _currencyDtoList
-                    .Where(t => t.Code == _countrySelection.Currency).FirstOrDefault();
+                    .Where(t => t.Code == _countrySelection?.Currency).FirstOrDefault();
             }
 
             if (!string.IsNullOrEmpty(RegistrationViewModel.Address))

@@ -136,9 +136,8 @@ public class WizardStep4Cpv : ComponentBase
         }
         else
         {
-            // This refusal notice is raised with Severity.Success, so it shows in the success
-            // style rather than as a warning.
-            Snackbar.Add("It is mandatory that at least one CPV Code is chosen", Severity.Success);
+            // The refusal notice shows in the warning style.
+            Snackbar.Add("It is mandatory that at least one CPV Code is chosen", Severity.Warning);
         }
     }
 
