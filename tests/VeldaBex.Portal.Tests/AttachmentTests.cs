@@ -12,6 +12,7 @@ using VeldaBex.Portal.Components.PopUp;
 using VeldaBex.Portal.Pages;
 using VeldaBex.Portal.Shared;
 using VeldaBex.PortalService;
+using VeldaBex.PortalService.Dtos;
 using Xunit;
 
 namespace VeldaBex.Portal.Tests;
@@ -77,6 +78,19 @@ public class AttachmentTests : PortalTestContext
             Assert.DoesNotContain(Store.AttachmentCategories, c => c.AttachmentCategoryCode == InternalEvaluation);
             Assert.DoesNotContain(Store.CustomerAttachments, f => f.AttachmentCategoryCode == InternalEvaluation);
         });
+    }
+
+    [Fact]
+    public void A_folder_card_handed_a_folder_without_an_English_title_no_longer_shows_the_previous_title()
+    {
+        var taxClearance = Store.AttachmentCategories.Single(c => c.AttachmentCategoryCode == TaxClearance);
+        var card = RenderWithProviders(b => { b.OpenComponent<FolderOpenComponent>(0); b.AddComponentParameter(1, "CustomerCategoryViewModel", taxClearance); b.CloseComponent(); })
+            .FindComponent<FolderOpenComponent>();
+        card.WaitForAssertion(() => Assert.Contains("Tax clearance certificate", card.Markup));
+
+        var greekOnly = new AttachmentCategoryDTO { AttachmentCategoryCode = Guid.NewGuid(), Localizations = new() { new() { LanguageCode = "el", Description = "Ασφαλιστήριο" } } };
+        card.Render(p => p.Add(c => c.CustomerCategoryViewModel, greekOnly));
+        card.WaitForAssertion(() => { Assert.Contains("Files", card.Markup); Assert.DoesNotContain("Tax clearance certificate", card.Markup); });
     }
 
     [Fact]

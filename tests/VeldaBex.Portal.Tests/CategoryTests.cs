@@ -88,6 +88,44 @@ public class CategoryTests : PortalTestContext
         Assert.Equal(3, Stored(page).Length);
     }
 
+    /// <summary>The title field of the supplier categories form, before the help notes and translations.</summary>
+    private static AngleSharp.Dom.IElement TitleField(IRenderedComponent<MainLayout> layout) => layout.FindAll(".mud-grid input")[0];
+
+    [Fact]
+    public void An_English_title_typed_for_a_supplier_category_that_has_only_a_Greek_one_is_saved()
+    {
+        var packaging = new CustomersCategoryDto { CustomerCategoryCode = Guid.NewGuid(), CustomersCategoryLocalizations = new() { new() { LanguageCode = "el", Description = "Συσκευασία", IsActive = true } } };
+        Store.SupplierCategories.Add(packaging);
+        SignIn(1, "Anna Papadopoulou");
+        var layout = RenderPage(typeof(SupplierCaterories));
+        layout.WaitForAssertion(() => Assert.Equal(4, layout.FindAll("tbody tr").Count));
+
+        layout.FindAll("tbody tr")[3].Click();
+        layout.WaitForAssertion(() => Assert.Equal(packaging.CustomerCategoryCode, layout.FindComponent<MudTable<CustomersCategoryDto>>().Instance.SelectedItem.CustomerCategoryCode));
+        TitleField(layout).Input("Packaging");
+        Click(layout, "Save");
+        layout.WaitForAssertion(() => Assert.Contains("Packaging/Συσκευασία", Stored(typeof(SupplierCaterories))));
+    }
+
+    [Fact]
+    public void A_supplier_category_removed_before_it_was_saved_leaves_the_form_and_is_not_saved()
+    {
+        SignIn(1, "Anna Papadopoulou");
+        var layout = RenderPage(typeof(SupplierCaterories));
+        layout.WaitForAssertion(() => Assert.Equal(3, layout.FindAll("tbody tr").Count));
+        Click(layout, "Add");
+        layout.WaitForAssertion(() => Assert.Equal(4, layout.FindAll("tbody tr").Count));
+        TitleField(layout).Input("Packaging");
+
+        Click(layout, "Remove");
+        layout.WaitForAssertion(() => { Assert.Equal(3, layout.FindAll("tbody tr").Count); Assert.Equal("Raw materials", layout.FindComponents<MudTextField<string>>()[0].Instance.Value); });
+        // Save now edits the first category, the one the form shows.
+        TitleField(layout).Input("Raw materials and metals");
+        Click(layout, "Save");
+        layout.WaitForAssertion(() => Assert.Contains("Raw materials and metals/Πρώτες ύλες", Stored(typeof(SupplierCaterories))));
+        Assert.Equal(3, Stored(typeof(SupplierCaterories)).Length);
+    }
+
     [Fact]
     public void A_supplier_adds_two_codes_of_a_division_and_removes_one()
     {
@@ -141,6 +179,15 @@ public class CategoryTests : PortalTestContext
             Assert.Contains("Construction structures and materials", ticked);
             Assert.DoesNotContain("Petroleum products, fuel, electricity and other sources of energy", ticked);
         });
+    }
+
+    [Fact]
+    public void A_supplier_sees_the_CPV_tree_of_its_own_organization()
+    {
+        SignIn(2, "Nikos Georgiou");
+        // Aegean Supplies holds 44100000; with its division 44 held too, both count under Supplies.
+        Store.OrganizationCpvs.Add(new(2, "44000000-0"));
+        Assert.Equal(new Dictionary<string, string> { ["Supplies"] = "2", ["Services"] = "", ["Works"] = "" }, Counts());
     }
 
     [Fact]
