@@ -88,23 +88,30 @@ public class CategoryTests : PortalTestContext
         Assert.Equal(3, Stored(page).Length);
     }
 
-    /// <summary>The title field of the supplier categories form, before the help notes and translations.</summary>
+    /// <summary>The title field of the categories form, before the help notes and translations.</summary>
     private static AngleSharp.Dom.IElement TitleField(IRenderedComponent<MainLayout> layout) => layout.FindAll(".mud-grid input")[0];
 
-    [Fact]
-    public void An_English_title_typed_for_a_supplier_category_that_has_only_a_Greek_one_is_saved()
+    [Theory]
+    [InlineData(typeof(ScoringCategories))]
+    [InlineData(typeof(SupplierCaterories))]
+    public void An_English_title_typed_for_a_category_that_has_only_a_Greek_one_is_saved(Type page)
     {
-        var packaging = new CustomersCategoryDto { CustomerCategoryCode = Guid.NewGuid(), CustomersCategoryLocalizations = new() { new() { LanguageCode = "el", Description = "Συσκευασία", IsActive = true } } };
-        Store.SupplierCategories.Add(packaging);
+        var code = Guid.NewGuid();
+        if (page == typeof(ScoringCategories))
+            Store.ScoringCategories.Add(new ScoringCategoryDto { ScoringCategoryCode = code, ScoringCategoryLocalizations = new() { new() { LanguageCode = "el", Description = "Συσκευασία" } } });
+        else
+            Store.SupplierCategories.Add(new CustomersCategoryDto { CustomerCategoryCode = code, CustomersCategoryLocalizations = new() { new() { LanguageCode = "el", Description = "Συσκευασία", IsActive = true } } });
         SignIn(1, "Anna Papadopoulou");
-        var layout = RenderPage(typeof(SupplierCaterories));
+        var layout = RenderPage(page);
         layout.WaitForAssertion(() => Assert.Equal(4, layout.FindAll("tbody tr").Count));
 
         layout.FindAll("tbody tr")[3].Click();
-        layout.WaitForAssertion(() => Assert.Equal(packaging.CustomerCategoryCode, layout.FindComponent<MudTable<CustomersCategoryDto>>().Instance.SelectedItem.CustomerCategoryCode));
+        layout.WaitForAssertion(() => Assert.Equal(code, page == typeof(ScoringCategories)
+            ? layout.FindComponent<MudTable<ScoringCategoryDto>>().Instance.SelectedItem.ScoringCategoryCode
+            : layout.FindComponent<MudTable<CustomersCategoryDto>>().Instance.SelectedItem.CustomerCategoryCode));
         TitleField(layout).Input("Packaging");
         Click(layout, "Save");
-        layout.WaitForAssertion(() => Assert.Contains("Packaging/Συσκευασία", Stored(typeof(SupplierCaterories))));
+        layout.WaitForAssertion(() => Assert.Contains("Packaging/Συσκευασία", Stored(page)));
     }
 
     [Fact]
