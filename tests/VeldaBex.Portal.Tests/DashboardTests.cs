@@ -3,6 +3,8 @@ using Application.ViewModels.LayoutViewModel;
 using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using SDK.Interfaces.Attachment;
@@ -106,6 +108,66 @@ public class DashboardTests : PortalTestContext
         again.WaitForAssertion(() => again.FindComponent<CardApplicationsNew>().Find("button").Click());
         again.WaitForAssertion(() => Assert.Equal("https://auction.veldabex.example/?xtarget=veldabex", navigation.Uri));
         Assert.Empty(again.FindComponents<OpenApplicationComponent>());
+    }
+
+    [Fact]
+    public void An_application_without_a_name_in_the_current_language_shows_its_description()
+    {
+        var application = Store.Applications[1];
+        application.PaidByOrganizationIds.Add(1);
+        application.Application.LocalizedNames.Remove("en");
+        application.Application.LocalizedDescriptions.Remove("en");
+        SignIn(1, "Anna Papadopoulou");
+
+        var layout = RenderDashboard();
+
+        layout.WaitForAssertion(() => Assert.Equal(2, layout.FindComponent<CardApplicationsNew>().FindAll(".cardText1, .cardText2").Count(t => t.TextContent == "Supplier Performance")));
+    }
+
+    [Fact]
+    public void The_suppliers_attachments_menu_opens_on_a_click()
+    {
+        SignIn(2, "Nikos Georgiou");
+
+        var layout = RenderDashboard();
+        layout.WaitForAssertion(() => layout.FindComponent<SupplierNavigationMenu>().Find(".mainMenuSelect button").Click());
+
+        layout.WaitForAssertion(() => Assert.Equal(new[] { "/attachment", "/expirationattachments" }, layout.FindAll(".mud-popover-open a").Select(a => a.GetAttribute("href"))));
+    }
+
+    [Fact]
+    public void Signed_in_users_without_access_see_the_access_denied_heading_and_stay()
+    {
+        SignIn(1, "Anna Papadopoulou");
+
+        var denied = Render<Pages.Features.RedirectToLogin>();
+
+        denied.WaitForAssertion(() => Assert.Equal("You do not have permission to view this page.", denied.Find("h1").TextContent));
+        Assert.DoesNotContain("authentication/LogIn", Services.GetRequiredService<NavigationManager>().Uri);
+    }
+
+    [Fact]
+    public async Task The_authorization_handler_sends_the_users_token_to_the_api()
+    {
+        SignIn(2, "Nikos Georgiou");
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["ApiOptions:BaseAddress"] = Api.BaseAddress!.ToString() }).Build();
+        var handler = new CustomAuthorizationMessageHandler(new TokenProvider(Api.DefaultRequestHeaders.Authorization!.Parameter), Services.GetRequiredService<NavigationManager>(), configuration)
+        {
+            InnerHandler = Backend.Server.CreateHandler(),
+        };
+
+        var unread = await new HttpClient(handler) { BaseAddress = Api.BaseAddress }.GetStringAsync("api/messages/unread/count");
+
+        Assert.Equal("1", unread);
+    }
+
+    /// <summary>Hands out the signed-in user's token, as the WebAssembly authentication would.</summary>
+    private sealed class TokenProvider(string token) : IAccessTokenProvider
+    {
+        public ValueTask<AccessTokenResult> RequestAccessToken() => RequestAccessToken(new AccessTokenRequestOptions());
+
+        public ValueTask<AccessTokenResult> RequestAccessToken(AccessTokenRequestOptions options) =>
+            new(new AccessTokenResult(AccessTokenResultStatus.Success, new AccessToken { Value = token, Expires = DateTimeOffset.Now.AddHours(1) }, null, null));
     }
 
     [Fact]

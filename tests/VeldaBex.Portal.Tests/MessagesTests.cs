@@ -24,7 +24,8 @@ namespace VeldaBex.Portal.Tests;
 
 public class MessagesTests : PortalTestContext
 {
-    private const string Body = "<p>Hello <strong>important</strong> tender.</p>";
+    /// <summary>The formatted body the editor hands over; its image carries a handler that must not reach the reader.</summary>
+    private const string Body = "<p>Hello <strong>important</strong> tender.<img src=\"logo.png\" onerror=\"alert(1)\"></p>";
     private byte[] _downloaded;
 
     public MessagesTests()
@@ -99,6 +100,8 @@ public class MessagesTests : PortalTestContext
         supplier.WaitForAssertion(() => Assert.Equal(1, JSInterop.Invocations["updateUnreadMessages"].Last().Arguments[0]));
         supplier.WaitForAssertion(() => Assert.Contains("font-weight: bold", supplier.Find("#messagePageTable tbody tr:nth-child(2)").InnerHtml));
         supplier.WaitForAssertion(() => Assert.Contains("Hello important tender.", supplier.Markup));
+        // The formatting shows; the image's handler does not.
+        supplier.WaitForAssertion(() => { Assert.Contains(supplier.FindAll("strong"), s => s.TextContent == "important"); Assert.Empty(supplier.FindAll("[onerror]")); });
         supplier.WaitForAssertion(() => supplier.FindAll("button").Single(b => b.TextContent.Contains("offer.pdf")).Click());
         supplier.WaitForAssertion(() => Assert.Equal(file, _downloaded));
 
@@ -142,6 +145,27 @@ public class MessagesTests : PortalTestContext
         page.WaitForAssertion(() => Assert.True(Store.Messages[0].DeletedBySender));
         Assert.Empty(Shown(page));
         Assert.Empty(Store.Messages[0].DeletedByPartyIds);
+    }
+
+    [Fact]
+    public void After_a_delete_the_next_message_shows_its_own_attachments()
+    {
+        var contract = new Message { MessageCode = Guid.NewGuid(), SenderPartyId = 1, RecipientsIds = { 2 }, Subject = "Signed contract", MessageBody = "<p>Contract</p>", DateCreated = DateTime.UtcNow };
+        Store.Messages.Add(contract);
+        Store.MessageAttachments.Add(new MessageAttachment { Id = 1, MessageCode = contract.MessageCode, FileName = "contract.pdf", ContentType = "application/pdf", Content = new byte[] { 1 } });
+        Store.MessageAttachments.Add(new MessageAttachment { Id = 2, MessageCode = Store.Messages[0].MessageCode, FileName = "terms.pdf", ContentType = "application/pdf", Content = new byte[] { 2 } });
+        SignIn(2, "Nikos Georgiou");
+        var page = RenderMessages();
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Contains("contract.pdf")));
+
+        RowAction(page, "Delete");
+        page.WaitForAssertion(() => page.FindComponent<DeletePopUpComponentVer2>().FindComponent<PrimaryButton>().Find("button").Click());
+        page.WaitForAssertion(() =>
+        {
+            Assert.Equal("Updated delivery terms", Assert.Single(Shown(page)).Subject);
+            Assert.Contains(page.FindAll("button"), b => b.TextContent.Contains("terms.pdf"));
+            Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Contains("contract.pdf"));
+        });
     }
 
     [Fact]
