@@ -175,7 +175,7 @@ public class MessagesTests : PortalTestContext
         var count = Store.Messages.Count;
         var dialog = NewMessage(RenderMessages());
         IElement Send() => dialog.FindComponent<PrimaryButtonSend>().Find("button");
-        Assert.True(Send().HasAttribute("disabled"));
+        dialog.WaitForAssertion(() => Assert.True(Send().HasAttribute("disabled")));
 
         dialog.FindComponent<MudTextField<string>>().Find("input").Change("Offer");
         dialog.WaitForAssertion(() => Assert.True(Send().HasAttribute("disabled")));
