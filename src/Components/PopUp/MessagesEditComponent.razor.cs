@@ -54,9 +54,9 @@ public partial class MessagesEditComponent : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         isButtonPressed = false;
-        // OrgsToSee must be non-empty here, since FirstOrDefault on an empty list yields null and
-        // reading Name then throws. For a reply this value is replaced below.
-        _selectedOrgName = OrgsToSee.FirstOrDefault().Name;
+        // OrgsToSee is still empty when the dialog is opened before the page's organisations have
+        // loaded; no name is then preselected. For a reply this value is replaced below.
+        _selectedOrgName = OrgsToSee.FirstOrDefault()?.Name;
         _loading = true;
         localizer.InitLocalizedComponent(this);
         _selectedLanguageCulture = localizer.CurrentCulture.Name;
