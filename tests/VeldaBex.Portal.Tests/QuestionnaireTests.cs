@@ -10,6 +10,8 @@ using MudBlazor;
 using SDK.Interfaces.Attachment;
 using SDK.Interfaces.CompanyProfiles;
 using SDK.Interfaces.Questionnaire;
+using VeldaBex.Portal.Components.Buttons;
+using VeldaBex.Portal.Components.PopUp;
 using VeldaBex.Portal.Components.Questionnaires;
 using VeldaBex.Portal.Pages;
 using VeldaBex.Portal.Shared;
@@ -63,11 +65,18 @@ public class QuestionnaireTests : PortalTestContext
         layout.WaitForAssertion(() => Click(layout, "Options"));
         layout.WaitForAssertion(() => Click(layout, "Add option"));
         Click(layout, "Add option");
-        var dialog = layout.FindComponent<Components.PopUp.EditQuestionnaireQuestionOptionsPopUpComponent>();
+        var dialog = layout.FindComponent<EditQuestionnaireQuestionOptionsPopUpComponent>();
         layout.WaitForAssertion(() => dialog.FindAll("input")[2].Change("Όχι"));
         Choose(dialog.FindComponents<MudSelect<Guid?>>()[1], dialog.Instance.EditQuestionnaireViewModel.GetNextQuestions(dialog.Instance.SelectedQuestionCode).Single().QuestionCode);
         Click(layout, "Continue");
-        layout.WaitForAssertion(() => Click(layout, "Save"));
+        // Reopened, an option added and the dialog cancelled: the two kept with Continue stay.
+        layout.WaitForAssertion(() => Click(layout, "Options (2)"));
+        layout.WaitForAssertion(() => Click(layout, "Add option"));
+        var reopened = layout.FindComponent<EditQuestionnaireQuestionOptionsPopUpComponent>();
+        layout.WaitForAssertion(() => Assert.Equal(3, reopened.FindComponents<MudTextField<string>>().Count));
+        reopened.FindComponent<NewBackAndCancelButton>().Find("button").Click();
+        layout.WaitForAssertion(() => Assert.Contains(layout.FindAll("button"), b => b.TextContent.Contains("Options (2)")));
+        Click(layout, "Save");
 
         layout.WaitForAssertion(() => Assert.Contains("Ασφάλεια", layout.Find("table").TextContent));
         var saved = Store.Questionnaires.Single(q => q.Title("el") == "Ασφάλεια");
@@ -205,6 +214,14 @@ public class QuestionnaireTests : PortalTestContext
 
         // The page takes each answer's status into the reply's once the answer is back: Approve questionnaire is off while it is approved.
         bool ApprovedOnPage() => layout.FindAll("button").First(b => b.TextContent.Contains("Approve questionnaire")).HasAttribute("disabled");
+        // Rejecting the whole and cancelling the prompt leaves every answer as it was: none is shown rejected.
+        layout.WaitForAssertion(() => Click(layout, "Reject questionnaire"));
+        layout.WaitForAssertion(() => Click(layout, "Cancel"));
+        layout.WaitForAssertion(() =>
+        {
+            Assert.Empty(layout.FindComponents<WarningPopUpComponent>());
+            Assert.DoesNotContain(layout.FindAll("button"), b => b.TextContent.Contains("Reject") && b.HasAttribute("disabled"));
+        });
         layout.WaitForAssertion(() => Click(layout, "Approve", 1));
         layout.WaitForAssertion(() => { Assert.Equal("Approved", reply.Answers[2].AnswerApprovalStatus); Assert.True(ApprovedOnPage()); });
         Click(layout, "Reject", 2);
@@ -255,5 +272,21 @@ public class QuestionnaireTests : PortalTestContext
         Click(layout, "Remove");
         layout.WaitForAssertion(() => Click(layout, "Continue"));
         layout.WaitForAssertion(() => { Assert.Equal(2, Store.CompanyProfiles.Count); Assert.Equal(2, layout.FindAll("tbody tr").Count); });
+    }
+
+    [Fact]
+    public void A_profile_titled_only_in_Greek_keeps_the_English_title_typed_for_it()
+    {
+        Store.CompanyProfiles.Add(new CompanyProfile { ProfileCode = "Tradesman", Titles = { ["el"] = "Ελεύθερος επαγγελματίας" } });
+        SignIn(1, "Anna Papadopoulou");
+        var layout = RenderPage<CompanyProfiles>();
+        layout.WaitForAssertion(() => layout.FindAll("tbody tr").Single(r => r.TextContent.Contains("No title in this language")).Click());
+        layout.WaitForAssertion(() => Assert.True(string.IsNullOrEmpty(layout.Find(".mud-form input").GetAttribute("value"))));
+        layout.Find(".mud-form input").Input("Tradesman");
+        Click(layout, "Save");
+
+        var profile = Store.CompanyProfiles.Single(p => p.ProfileCode == "Tradesman");
+        layout.WaitForAssertion(() => Assert.Equal("Tradesman", profile.Titles.GetValueOrDefault("en")));
+        Assert.Equal("Ελεύθερος επαγγελματίας", profile.Titles["el"]);
     }
 }

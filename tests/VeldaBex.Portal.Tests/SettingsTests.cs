@@ -48,6 +48,19 @@ public class SettingsTests : PortalTestContext
             layout.FindAll("tbody tr").First(r => r.TextContent.Contains(text)).QuerySelectorAll("button")[button].Click();
         });
 
+    /// <summary>Searches the announcements for a subject, waits for its row alone, then clears the search.</summary>
+    private static void SearchThenClear(IRenderedComponent<MainLayout> layout, string subject)
+    {
+        void Search(string text)
+        {
+            layout.FindComponent<InfoNews>().FindComponent<MudTextField<string>>().Find("input").Input(text);
+            layout.FindComponent<PrimaryButtonSearch>().Find("button").Click();
+        }
+        Search(subject);
+        layout.WaitForAssertion(() => Assert.Contains(subject, Assert.Single(layout.FindAll("tbody tr")).TextContent));
+        Search("");
+    }
+
     private string Loaded() => (string)JSInterop.Invocations["BlazoredTextEditor.loadHTML"].Last().Arguments[1];
 
     [Fact]
@@ -72,6 +85,14 @@ public class SettingsTests : PortalTestContext
         Assert.Equal(["el:Ημέρα προμηθευτών 2027:<p>Ελάτε τον Μάρτιο.</p>", "en:Supplier day 2027:<p>Join us in March.</p>"],
             anchored.Localizations.Select(l => $"{l.Language.Code}:{l.Subject}:{l.Body}").Order());
         Assert.DoesNotContain("Welcome to the VeldaBex supplier portal", layout.Find("tbody").TextContent);
+        // A search and its clearing start again from the whole list, which has the new one and not the one it replaced.
+        SearchThenClear(layout, "packaging");
+        layout.WaitForAssertion(() =>
+        {
+            Assert.Equal(4, layout.FindAll("tbody tr").Count);
+            Assert.Contains("Supplier day 2027", layout.Find("tbody").TextContent);
+            Assert.DoesNotContain("Welcome to the VeldaBex supplier portal", layout.Find("tbody").TextContent);
+        });
 
         var landing = Render<Login>();
         landing.WaitForAssertion(() => Assert.Contains("Supplier day 2027", landing.Markup));
@@ -101,6 +122,8 @@ public class SettingsTests : PortalTestContext
         layout.WaitForAssertion(() => layout.FindComponent<DeletePopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
         layout.WaitForAssertion(() => Assert.DoesNotContain("Updated terms of use", layout.Find("tbody").TextContent));
         Assert.DoesNotContain(Store.InfoNews, n => n.Id == 4);
+        SearchThenClear(layout, "packaging");
+        layout.WaitForAssertion(() => { Assert.Equal(3, layout.FindAll("tbody tr").Count); Assert.DoesNotContain("Updated terms of use", layout.Find("tbody").TextContent); });
     }
 
     [Fact]
@@ -167,6 +190,26 @@ public class SettingsTests : PortalTestContext
     }
 
     [Fact]
+    public void Terms_typed_before_a_look_at_another_tab_are_saved()
+    {
+        JSInterop.AddInvocationHandler(new EditorLoad(_editor));
+        var layout = RenderPage<TermsAndConditionsPage>();
+        var privacy = Wait(layout, () => { var t = layout.FindComponents<TermsAndConditionsComponent>()[0]; t.FindComponent<Components.RichTextEditor.RichTextEditor>(); return t; });
+        // The four tabs' editors have loaded their texts before the typing.
+        layout.WaitForAssertion(() => Assert.True(JSInterop.Invocations["BlazoredTextEditor.loadHTML"].Count >= 4));
+        _editor.SetResult("<p>Kept for five years.</p>");
+        // Each tab shown re-renders the tabs' components, the privacy policy's editor too.
+        var tabs = layout.FindComponent<MudTabs>();
+        tabs.FindAll(".mud-tab")[1].Click();
+        layout.WaitForAssertion(() => Assert.Contains("Terms of use", tabs.Find(".mud-tab-active").TextContent));
+        tabs.FindAll(".mud-tab")[0].Click();
+        layout.WaitForAssertion(() => Assert.Contains("Privacy policy", tabs.Find(".mud-tab-active").TextContent));
+        privacy.FindComponent<PrimaryButtonSave>().Find("button").Click();
+
+        layout.WaitForAssertion(() => Assert.Contains("en:<p>Kept for five years.</p>", Store.InfoNews.Single(n => n.Id == 11).Localizations.Select(l => $"{l.Language.Code}:{l.Body}")));
+    }
+
+    [Fact]
     public void A_terms_text_without_a_record_is_created_once_then_updated()
     {
         var layout = RenderPage<TermsAndConditionsPage>();
@@ -223,6 +266,22 @@ public class SettingsTests : PortalTestContext
 
         layout.WaitForAssertion(() => Assert.Empty(layout.FindComponents<EmailTemplateEditComponent>()));
         Assert.Equal("<p>Please register:</p> %InvitationLink%", Store.EmailTemplates.Single(t => t.TemplateType == 1 && t.LanguageCode == "en").Body);
+    }
+
+    [Fact]
+    public void A_template_subject_typed_then_cancelled_keeps_its_old_subject()
+    {
+        var layout = RenderPage<EmailTemplates>();
+        ClickRow(layout, "Company invitation", 0);
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<EmailTemplateEditComponent>(); Assert.Equal(2, d.FindComponents<MudChip<string>>().Count); return d; });
+        dialog.FindComponents<MudTextField<string>>().Last().Find("input").Input("Join the VeldaBex portal");
+        dialog.FindComponent<NewBackAndCancelButton>().Find("button").Click();
+
+        layout.WaitForAssertion(() =>
+        {
+            Assert.Empty(layout.FindComponents<EmailTemplateEditComponent>());
+            Assert.Contains("%CompanyName% is invited to register", layout.FindAll("tbody tr").First(r => r.TextContent.Contains("Company invitation")).TextContent);
+        });
     }
 
     [Fact]
