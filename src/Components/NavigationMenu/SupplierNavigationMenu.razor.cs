@@ -126,8 +126,8 @@ namespace VeldaBex.Portal.Components.NavigationMenu
             builder.AddComponentParameter(42, "id", "mainMenuSelect");
             builder.AddComponentParameter(43, "Label", localizer.Keys["NavMenu:Attachments"]);
             builder.AddComponentParameter(44, "Class", "mainMenuSelect");
-            // The menu opens on hover, and on a click, like the buyer's menus.
-            builder.AddComponentParameter(45, "ActivationEvent", MouseEvent.MouseOver);
+            // The menu opens on a left click on the label.
+            builder.AddComponentParameter(45, "ActivationEvent", MouseEvent.LeftClick);
             builder.AddComponentParameter(46, "AnchorOrigin", Origin.BottomCenter);
             builder.AddComponentParameter(47, "TransformOrigin", Origin.TopCenter);
             builder.AddComponentParameter(48, "EndIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 10l5 5 5-5z\"/>");
