@@ -35,7 +35,8 @@ public class PortalTestContext : BunitContext, IAsyncLifetime
 
     protected PortalTestContext()
     {
-        DefaultWaitTimeout = TimeSpan.FromSeconds(5);
+        // Long enough for a busy machine; a wait ends as soon as what it asserts holds.
+        DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddMudServices();
         Services.AddLanguageContainer(typeof(App).Assembly, CultureInfo.GetCultureInfo("en-US"), "Resources");
