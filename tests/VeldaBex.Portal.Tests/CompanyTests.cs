@@ -92,6 +92,37 @@ public class CompanyTests : PortalTestContext
     }
 
     [Fact]
+    public void Without_a_customer_language_of_the_UI_culture_a_company_is_invited_and_then_re_invited()
+    {
+        Store.Languages.RemoveAll(l => l.Code == "en");
+        SignIn(1, "Anna Papadopoulou");
+        JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
+        var layout = RenderPage<GlobalDirectory>();
+        layout.WaitForAssertion(() => layout.FindComponent<GlobalDirectoryCompanyTableCompnent>());
+        layout.Find(".mud-grid input").Input("rhodes");
+        Search(layout);
+        layout.WaitForAssertion(() => Assert.Equal(new[] { "Rhodes Freight Services" }, Rows(layout)));
+
+        layout.Find("tbody input[type=checkbox]").Change(true);
+        layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
+        layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
+        // The e-mail dialog opens with the template, one recipient and the two keywords.
+        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(3, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
+        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+        var table = layout.FindComponent<GlobalDirectoryCompanyTableCompnent>();
+        layout.WaitForAssertion(() => Assert.Single(table.FindComponents<MudTooltip>()));
+        Assert.Equal("103", Assert.Single(Store.Invitations).OrganizationIdentifier);
+
+        // Re-invite is on once the row is no longer selected.
+        layout.Find("tbody input[type=checkbox]").Change(false);
+        layout.WaitForAssertion(() => Assert.False(table.FindComponent<MudTooltip>().Find("button").HasAttribute("disabled")));
+        table.FindComponent<MudTooltip>().Find("button").Click();
+        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(3, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
+        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+        layout.WaitForAssertion(() => Assert.Equal(new[] { "103", "103" }, Store.Invitations.Select(i => i.OrganizationIdentifier)));
+    }
+
+    [Fact]
     public void The_export_holds_the_rows_of_the_selected_registered_suppliers()
     {
         SignIn(1, "Anna Papadopoulou");

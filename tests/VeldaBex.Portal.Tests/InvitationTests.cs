@@ -1,6 +1,7 @@
 using Bunit;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation;
@@ -69,7 +70,7 @@ public class InvitationTests : PortalTestContext
     }
 
     [Fact]
-    public async Task Sign_up_with_a_required_field_empty_shows_the_forms_message_and_stores_nothing()
+    public async Task Sign_up_with_a_required_field_empty_or_an_invalid_administrator_email_shows_the_forms_message_and_stores_nothing()
     {
         var cut = RenderInvitation(Code);
         await AcceptAndFill(cut);
@@ -80,5 +81,18 @@ public class InvitationTests : PortalTestContext
         cut.WaitForAssertion(() => Assert.Contains("Trading name is required", cut.Markup));
         Assert.DoesNotContain(Store.Organizations, o => o.RegistrationNumber == "997766554");
         Assert.False(Store.InvitedOrganization(Code).IsRegistered);
+
+        // Every required field filled, but the administrator's e-mail is not an address.
+        cut.FindComponent<SummarizeInvitation>().FindAll("input")[0].Input("Ionian Marble");
+        cut.FindComponent<SummarizeInvitation>().FindAll("input")[13].Input("spyros.kouris");
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Trading name is required", cut.Markup));
+
+        // Awaiting the click waits for the whole sign-up, registration included when it goes on.
+        await cut.Find("button:contains('Sign up')").ClickAsync(new MouseEventArgs());
+
+        cut.WaitForAssertion(() => Assert.Contains("The administrator's email is required", cut.Markup));
+        Assert.DoesNotContain(Store.Organizations, o => o.RegistrationNumber == "997766554");
+        Assert.False(Store.InvitedOrganization(Code).IsRegistered);
+        Assert.DoesNotContain("successinvite", Services.GetRequiredService<NavigationManager>().Uri);
     }
 }

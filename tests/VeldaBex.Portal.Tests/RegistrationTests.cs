@@ -15,6 +15,7 @@ using VeldaBex.Portal.Components.Buttons;
 using VeldaBex.Portal.Components.PopUp;
 using VeldaBex.Portal.Pages.Registration;
 using VeldaBex.Portal.Pages.Registration.Registration_Components.NewOrganization;
+using VeldaBex.PortalService.Dtos;
 using Xunit;
 
 namespace VeldaBex.Portal.Tests;
@@ -144,5 +145,32 @@ public class RegistrationTests : PortalTestContext
         cut.Find("button:contains('Add')").Click();
         step.FindComponent<PrimaryButton>().Find("button").Click();
         cut.WaitForAssertion(() => Assert.Equal(3, model.WizardStep));
+    }
+
+    [Fact]
+    public async Task Step_3_opens_without_the_VAT_countrys_country_or_the_cultures_language_and_goes_on_once_they_are_chosen()
+    {
+        Store.Countries.RemoveAll(c => c.Code == "GR");
+        Store.Languages.RemoveAll(l => l.Code == "en");
+        var model = NewModel();
+        model.SelectedVatCountry = (await model.GetVatCountriesAsync()).Single(c => c.Alpha2 == "GR");
+        (model.Address, model.ZipCode, model.City) = ("Ermou 10", "10563", "Athens");
+        model.WizardStep = 3;
+        var cut = RenderWithProviders(b => { b.OpenComponent<OrganizationRegistration>(0); b.AddAttribute(1, "RegistrationViewModel", model); b.CloseComponent(); });
+
+        cut.WaitForAssertion(() => Assert.Equal("10563", cut.Find("#streetPostalCode input, input#streetPostalCode").GetAttribute("value")));
+        cut.WaitForAssertion(() => Assert.Equal("(UTC+02:00) Athens", model.SelectedTimeZone?.Name));
+        Assert.Null(model.SelectedLanguage);
+        Assert.Null(model.SelectedCurrency);
+
+        var step = cut.FindComponent<WizardStep3Address>();
+        var (greek, euro) = ((await model.GetLanguagesAsync()).Single(l => l.Code == "el"), (await model.GetCurrencyAsync()).Single(c => c.Code == "EUR"));
+        await cut.InvokeAsync(() => step.FindComponent<MudAutocomplete<CountryDto>>().Instance.ValueChanged.InvokeAsync(model.CountryList.Single(c => c.Code == "CY")));
+        await cut.InvokeAsync(() => step.FindComponent<MudAutocomplete<LanguageDto>>().Instance.ValueChanged.InvokeAsync(greek));
+        await cut.InvokeAsync(() => step.FindComponent<MudAutocomplete<CurrencyDto>>().Instance.ValueChanged.InvokeAsync(euro));
+        step.FindComponent<PrimaryButton>().Find("button").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(4, model.WizardStep));
+        Assert.Equal(("Cyprus", "Greek", "Euro"), (model.SelectedCountry.Name, model.SelectedLanguage.Name, model.SelectedCurrency.Name));
     }
 }

@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using SDK.Interfaces.User;
 using VeldaBex.Common.Utilities.Enums;
+using VeldaBex.Portal.Components.Buttons;
 using VeldaBex.Portal.Components.PopUp;
 using VeldaBex.Portal.Pages;
 using VeldaBex.Portal.Pages.Supplier;
@@ -102,6 +103,37 @@ public class UserManagementTests : PortalTestContext
         page.WaitForAssertion(() => Assert.Contains("The action failed. Please try again.", page.Markup));
         Assert.Single(page.FindComponents<UserEditComponent>());
         Assert.Equal(("Katerina", "katerina.ioannou@aegeansupplies.example"), (Store.User(17).FirstName, Store.User(17).Email));
+    }
+
+    [Fact]
+    public async Task Making_a_colleague_administrator_signs_out_only_once_saved_and_a_retry_as_a_user_does_not()
+    {
+        SignIn(1, "Anna Papadopoulou");
+        var page = RenderPage<UsersPage>();
+        var navigation = Services.GetRequiredService<NavigationManager>();
+
+        EditAndUpdate(page, "kostas", dialog =>
+        {
+            dialog.FindAll("input")[3].Change("");
+            dialog.InvokeAsync(() => dialog.FindComponent<MudSelect<CustomerUserGroupDto>>().Instance.ValueChanged.InvokeAsync(new CustomerUserGroupDto { SystemCode = "AccessAdmin" }));
+        });
+        page.WaitForAssertion(() => Assert.Contains("you will lose your administrator rights", page.FindComponent<WarningPopUpComponent>().Markup));
+        page.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click();
+
+        // The refused update keeps the dialog open and Anna signed in.
+        page.WaitForAssertion(() => Assert.Contains("The action failed. Please try again.", page.Markup));
+        Assert.DoesNotContain("logout", navigation.Uri);
+
+        var dialog = page.FindComponent<UserEditComponent>();
+        dialog.FindAll("input")[3].Change("kostas@veldabex.example");
+        await dialog.InvokeAsync(() => dialog.FindComponent<MudSelect<CustomerUserGroupDto>>().Instance.ValueChanged.InvokeAsync(new CustomerUserGroupDto { SystemCode = "AccessUser" }));
+        dialog.FindAll("button").Single(b => b.TextContent.Contains("Update")).Click();
+
+        // After the save the dialog closes and the table reads the users again.
+        page.WaitForAssertion(() => { Assert.Empty(page.FindAll(".mud-table-loading")); Assert.Contains(Rows(page), r => r.Contains("kostas@veldabex.example")); });
+        Assert.DoesNotContain("logout", navigation.Uri);
+        Assert.Equal(("kostas@veldabex.example", "AccessUser", false), (Store.User(12).Email, Store.User(12).UserGroup, Store.User(12).IsProfileAdmin));
+        Assert.True(Store.User(1).IsProfileAdmin);
     }
 
     [Fact]
