@@ -90,7 +90,7 @@ public class InvitationTests : PortalTestContext
         // Awaiting the click waits for the whole sign-up, registration included when it goes on.
         await cut.Find("button:contains('Sign up')").ClickAsync(new MouseEventArgs());
 
-        cut.WaitForAssertion(() => Assert.Contains("The administrator's email is required", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("The email address is not valid", cut.Markup));
         Assert.DoesNotContain(Store.Organizations, o => o.RegistrationNumber == "997766554");
         Assert.False(Store.InvitedOrganization(Code).IsRegistered);
         Assert.DoesNotContain("successinvite", Services.GetRequiredService<NavigationManager>().Uri);
