@@ -126,10 +126,6 @@ ci =>
                     _form = new MudForm();
                 }
                 await _form.Validate();
-                if (_form.IsValid)
-                {
-                    _success = true;
-                }
                 _success = _form.IsValid;
             }
             else
