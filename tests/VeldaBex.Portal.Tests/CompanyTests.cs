@@ -40,6 +40,33 @@ public class CompanyTests : PortalTestContext
 
     private static string[] Rows(IRenderedComponent<MainLayout> layout) => layout.FindAll("tbody tr td:nth-child(2)").Select(td => td.TextContent).ToArray();
 
+    /// <summary>Opens the global directory, with the editor's body set, and searches a name.</summary>
+    private IRenderedComponent<MainLayout> SearchDirectory(string name)
+    {
+        JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
+        var layout = RenderPage<GlobalDirectory>();
+        layout.WaitForAssertion(() => layout.FindComponent<GlobalDirectoryCompanyTableCompnent>());
+        layout.Find(".mud-grid input").Input(name);
+        Search(layout);
+        return layout;
+    }
+
+    /// <summary>Sends the invitation e-mail once its dialog shows the template and its keyword chips, the recipients' included.</summary>
+    private static void SendInvitationEmail(IRenderedComponent<MainLayout> layout, int chips)
+    {
+        // Send checks the template's keywords, so it waits for their chips.
+        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(chips, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
+        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+    }
+
+    /// <summary>Invites the selected companies: Send, the prompt confirmed, then the e-mail sent.</summary>
+    private static void InviteSelected(IRenderedComponent<MainLayout> layout, int chips)
+    {
+        layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
+        layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
+        SendInvitationEmail(layout, chips);
+    }
+
     [Fact]
     public async Task The_global_directory_is_searched_by_name_then_by_country_and_cpv_and_a_row_opens_its_company()
     {
@@ -65,19 +92,12 @@ public class CompanyTests : PortalTestContext
     public void Inviting_two_companies_stores_an_invitation_with_its_own_link_for_each()
     {
         SignIn(1, "Anna Papadopoulou");
-        JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
-        var layout = RenderPage<GlobalDirectory>();
-        layout.WaitForAssertion(() => layout.FindComponent<GlobalDirectoryCompanyTableCompnent>());
-        layout.Find(".mud-grid input").Input("s");
-        Search(layout);
+        var layout = SearchDirectory("s");
         layout.WaitForAssertion(() => Assert.Equal(2, Rows(layout).Length));
 
         foreach (var check in layout.FindAll("tbody input[type=checkbox]")) check.Change(true);
-        layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
-        layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
-        // Send checks the template's keywords, so it waits for their two chips beside the two recipients' ones.
-        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(4, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
-        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+        // The template's two keyword chips beside the two recipients' ones.
+        InviteSelected(layout, 4);
 
         layout.WaitForAssertion(() => Assert.Equal(2, Store.Invitations.Count));
         // The store adds each invited company after its invitation; the page marks both once the answer is back.
@@ -96,19 +116,12 @@ public class CompanyTests : PortalTestContext
     {
         Store.Languages.RemoveAll(l => l.Code == "en");
         SignIn(1, "Anna Papadopoulou");
-        JSInterop.Setup<string>("BlazoredTextEditor.getHTML", _ => true).SetResult("<p>Dear %CompanyName%, register at %InvitationLink%</p>");
-        var layout = RenderPage<GlobalDirectory>();
-        layout.WaitForAssertion(() => layout.FindComponent<GlobalDirectoryCompanyTableCompnent>());
-        layout.Find(".mud-grid input").Input("rhodes");
-        Search(layout);
+        var layout = SearchDirectory("rhodes");
         layout.WaitForAssertion(() => Assert.Equal(new[] { "Rhodes Freight Services" }, Rows(layout)));
 
         layout.Find("tbody input[type=checkbox]").Change(true);
-        layout.FindComponent<PrimaryButtonSend>().Find("button").Click();
-        layout.WaitForAssertion(() => layout.FindComponent<WarningPopUpComponent>().FindComponent<PrimaryButton>().Find("button").Click());
         // The e-mail dialog opens with the template, one recipient and the two keywords.
-        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(3, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
-        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+        InviteSelected(layout, 3);
         var table = layout.FindComponent<GlobalDirectoryCompanyTableCompnent>();
         layout.WaitForAssertion(() => Assert.Single(table.FindComponents<MudTooltip>()));
         Assert.Equal("103", Assert.Single(Store.Invitations).OrganizationIdentifier);
@@ -117,8 +130,7 @@ public class CompanyTests : PortalTestContext
         layout.Find("tbody input[type=checkbox]").Change(false);
         layout.WaitForAssertion(() => Assert.False(table.FindComponent<MudTooltip>().Find("button").HasAttribute("disabled")));
         table.FindComponent<MudTooltip>().Find("button").Click();
-        layout.WaitForAssertion(() => { Assert.Contains("is invited to register", layout.FindComponent<EmailTemplateEditComponent>().Markup); Assert.Equal(3, layout.FindComponent<EmailTemplateEditComponent>().FindComponents<MudChip<string>>().Count); });
-        layout.FindComponent<EmailTemplateEditComponent>().FindComponent<PrimaryButtonSend>().Find("button").Click();
+        SendInvitationEmail(layout, 3);
         layout.WaitForAssertion(() => Assert.Equal(new[] { "103", "103" }, Store.Invitations.Select(i => i.OrganizationIdentifier)));
     }
 
