@@ -80,15 +80,15 @@ public class SuccessUser : ComponentBase
     {
         // MudPaper
         __builder.OpenComponent<global::MudBlazor.MudPaper>(0);
-        __builder.AddComponentParameter(1, "Style", (object)"overflow-y: auto; overflow-x:hidden");
-        __builder.AddComponentParameter(2, "Class", (object)"mudPaperShiftManagementProcessStart");
-        __builder.AddComponentParameter(3, "Elevation", (object)0);
+        __builder.AddComponentParameter(1, "Style", "overflow-y: auto; overflow-x:hidden");
+        __builder.AddComponentParameter(2, "Class", "mudPaperShiftManagementProcessStart");
+        __builder.AddComponentParameter(3, "Elevation", 0);
         __builder.AddAttribute(4, "ChildContent", (RenderFragment)((__builder2) =>
         {
             // header container
             __builder2.OpenComponent<global::MudBlazor.MudContainer>(5);
-            __builder2.AddComponentParameter(6, "MaxWidth", (object)global::MudBlazor.MaxWidth.Medium);
-            __builder2.AddComponentParameter(7, "Class", (object)"mudContainerShifts");
+            __builder2.AddComponentParameter(6, "MaxWidth", global::MudBlazor.MaxWidth.Medium);
+            __builder2.AddComponentParameter(7, "Class", "mudContainerShifts");
             __builder2.AddAttribute(8, "ChildContent", (RenderFragment)((__builder3) =>
             {
                 __builder3.OpenElement(9, "div");
@@ -111,8 +111,8 @@ public class SuccessUser : ComponentBase
 
             // details container
             __builder2.OpenComponent<global::MudBlazor.MudContainer>(18);
-            __builder2.AddComponentParameter(19, "MaxWidth", (object)global::MudBlazor.MaxWidth.Medium);
-            __builder2.AddComponentParameter(20, "Class", (object)"mudContainerShifts mt-1");
+            __builder2.AddComponentParameter(19, "MaxWidth", global::MudBlazor.MaxWidth.Medium);
+            __builder2.AddComponentParameter(20, "Class", "mudContainerShifts mt-1");
             __builder2.AddAttribute(21, "ChildContent", (RenderFragment)((__builder3) =>
             {
                 __builder3.OpenElement(22, "div");
@@ -164,10 +164,10 @@ public class SuccessUser : ComponentBase
                 __builder3.AddAttribute(53, "style", "justify-content: center;");
                 __builder3.AddAttribute(54, "class", "row mt-4");
                 __builder3.OpenComponent<global::VeldaBex.Portal.Components.Buttons.NewBackAndCancelButton>(55);
-                __builder3.AddComponentParameter(56, "ButtonText", (object)localizer.Keys["Wizard:BackToHome"]);
+                __builder3.AddComponentParameter(56, "ButtonText", localizer.Keys["Wizard:BackToHome"]);
                 // The callback is created against this component so it re-renders after the click
                 // is handled.
-                __builder3.AddComponentParameter(57, "OnClick", (object)EventCallback.Factory.Create(this, new Func<Task>(ReturnToHomePage)));
+                __builder3.AddComponentParameter(57, "OnClick", EventCallback.Factory.Create(this, new Func<Task>(ReturnToHomePage)));
                 __builder3.CloseComponent();
                 __builder3.CloseElement();
 

@@ -24,12 +24,12 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
             // diff trees between renders, so they must stay unique and in source order rather than
             // being renumbered per branch.
             __builder.OpenComponent<MudBlazor.MudItem>(0);
-            __builder.AddComponentParameter(1, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-            __builder.AddComponentParameter(2, "Class", (object)"mt-6 pt-10");
+            __builder.AddComponentParameter(1, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+            __builder.AddComponentParameter(2, "Class", "mt-6 pt-10");
             __builder.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder2 =>
             {
                 __builder2.OpenComponent<MudBlazor.MudItem>(4);
-                __builder2.AddComponentParameter(5, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                __builder2.AddComponentParameter(5, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
                 __builder2.AddAttribute(6, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 =>
                 {
                     __builder3.OpenElement(7, "div");
@@ -41,12 +41,12 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                     __builder3.CloseElement();
                     __builder3.AddMarkupContent(11, "\r\n        ");
                     __builder3.OpenComponent<MudBlazor.MudSelect<VatCountryDto>>(12);
-                    __builder3.AddComponentParameter(13, "Placeholder", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:SelectCountry"]));
+                    __builder3.AddComponentParameter(13, "Placeholder", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:SelectCountry"]));
                     // Shows each country by its Name; the null-conditional keeps the select from
                     // throwing when no country is chosen yet.
-                    __builder3.AddComponentParameter(14, "ToStringFunc", (object)convertFunc);
-                    __builder3.AddComponentParameter(15, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VatCountryDto>(UserRegistrationViewModel.SelectedVatCountry));
-                    __builder3.AddComponentParameter(16, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<VatCountryDto>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<VatCountryDto>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.SelectedVatCountry = __value, UserRegistrationViewModel.SelectedVatCountry))));
+                    __builder3.AddComponentParameter(14, "ToStringFunc", convertFunc);
+                    __builder3.AddComponentParameter(15, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VatCountryDto>(UserRegistrationViewModel.SelectedVatCountry));
+                    __builder3.AddComponentParameter(16, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<VatCountryDto>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<VatCountryDto>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.SelectedVatCountry = __value, UserRegistrationViewModel.SelectedVatCountry))));
                     __builder3.AddAttribute(17, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
                         // Countries are listed alphabetically by Name at render time, so the order
@@ -55,7 +55,7 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                         foreach (var item in _vatCountryDtoList.OrderBy(c => c.Name))
                         {
                             __builder4.OpenComponent<MudBlazor.MudSelectItem<VatCountryDto>>(18);
-                            __builder4.AddComponentParameter(19, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VatCountryDto>(item));
+                            __builder4.AddComponentParameter(19, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<VatCountryDto>(item));
                             __builder4.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                             {
                                 __builder5.AddContent(21, item.Name);
@@ -68,8 +68,8 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(22, "\r\n    ");
                 __builder2.OpenComponent<MudBlazor.MudItem>(23);
-                __builder2.AddComponentParameter(24, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                __builder2.AddComponentParameter(25, "Class", (object)"pt-10");
+                __builder2.AddComponentParameter(24, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                __builder2.AddComponentParameter(25, "Class", "pt-10");
                 __builder2.AddAttribute(26, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 =>
                 {
                     __builder3.OpenElement(27, "div");
@@ -82,11 +82,11 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                     // so SelectedVatCountry is read on every render and must not be null, even
                     // before any choice is made.
                     __builder3.OpenComponent<MudBlazor.MudTextField<string>>(32);
-                    __builder3.AddComponentParameter(33, "Adornment", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Adornment>(MudBlazor.Adornment.Start));
-                    __builder3.AddComponentParameter(34, "AdornmentText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.SelectedVatCountry.Code));
-                    __builder3.AddComponentParameter(35, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder3.AddComponentParameter(36, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.OrgVATNumber));
-                    __builder3.AddComponentParameter(37, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.OrgVATNumber = __value, UserRegistrationViewModel.OrgVATNumber))));
+                    __builder3.AddComponentParameter(33, "Adornment", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Adornment>(MudBlazor.Adornment.Start));
+                    __builder3.AddComponentParameter(34, "AdornmentText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.SelectedVatCountry.Code));
+                    __builder3.AddComponentParameter(35, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(36, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.OrgVATNumber));
+                    __builder3.AddComponentParameter(37, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.OrgVATNumber = __value, UserRegistrationViewModel.OrgVATNumber))));
                     __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();
@@ -95,18 +95,18 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                 if (!string.IsNullOrEmpty(UserRegistrationViewModel.OrgVATNumber) && UserRegistrationViewModel.SelectedVatCountry.Id != 0)
                 {
                     __builder2.OpenComponent<MudBlazor.MudStack>(38);
-                    __builder2.AddComponentParameter(39, "Class", (object)"pt-10");
-                    __builder2.AddComponentParameter(40, "Row", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder2.AddComponentParameter(41, "Justify", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify?>(MudBlazor.Justify.FlexEnd));
+                    __builder2.AddComponentParameter(39, "Class", "pt-10");
+                    __builder2.AddComponentParameter(40, "Row", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder2.AddComponentParameter(41, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify?>(MudBlazor.Justify.FlexEnd));
                     __builder2.AddAttribute(42, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 =>
                     {
                         __builder3.OpenComponent<MudBlazor.MudItem>(43);
-                        __builder3.AddComponentParameter(44, "Style", (object)"min-width:200px;");
+                        __builder3.AddComponentParameter(44, "Style", "min-width:200px;");
                         __builder3.AddAttribute(45, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                         {
                             __builder4.OpenComponent<VeldaBex.Portal.Components.Buttons.PrimaryButton>(46);
-                            __builder4.AddComponentParameter(47, "ButtonText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Next"]));
-                            __builder4.AddComponentParameter(48, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, CheckVatEndContinue)));
+                            __builder4.AddComponentParameter(47, "ButtonText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Next"]));
+                            __builder4.AddComponentParameter(48, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, CheckVatEndContinue)));
                             __builder4.CloseComponent();
                         }));
                         __builder3.CloseComponent();

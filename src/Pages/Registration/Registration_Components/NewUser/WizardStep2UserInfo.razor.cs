@@ -18,26 +18,26 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<MudBlazor.MudItem>(0);
-            __builder.AddComponentParameter(1, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-            __builder.AddComponentParameter(2, "Class", (object)"mt-6 pt-10");
+            __builder.AddComponentParameter(1, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+            __builder.AddComponentParameter(2, "Class", "mt-6 pt-10");
             __builder.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder2 =>
             {
                 __builder2.OpenComponent<MudBlazor.MudForm>(4);
                 // _success and _errors are two-way bound to the form, so MudForm writes its
                 // validity and messages back into them and the page re-renders when they change.
-                __builder2.AddComponentParameter(5, "IsValid", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(_success));
-                __builder2.AddComponentParameter(6, "IsValidChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _success = __value, _success))));
-                __builder2.AddComponentParameter(7, "Errors", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string[]>(_errors));
-                __builder2.AddComponentParameter(8, "ErrorsChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string[]>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string[]>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _errors = __value, _errors))));
+                __builder2.AddComponentParameter(5, "IsValid", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(_success));
+                __builder2.AddComponentParameter(6, "IsValidChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _success = __value, _success))));
+                __builder2.AddComponentParameter(7, "Errors", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string[]>(_errors));
+                __builder2.AddComponentParameter(8, "ErrorsChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string[]>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string[]>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _errors = __value, _errors))));
                 __builder2.AddAttribute(9, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 =>
         {
                     __builder3.OpenComponent<MudBlazor.MudGrid>(10);
                     __builder3.AddAttribute(11, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
                         __builder4.OpenComponent<MudBlazor.MudItem>(12);
-                        __builder4.AddComponentParameter(13, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                        __builder4.AddComponentParameter(14, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-                        __builder4.AddComponentParameter(15, "Class", (object)"mt-6");
+                        __builder4.AddComponentParameter(13, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(14, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(15, "Class", "mt-6");
                         __builder4.AddAttribute(16, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenElement(17, "div");
@@ -49,19 +49,19 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             // The field validates as it is typed and is required; the localized text is
                             // the error shown when it is left empty.
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(22);
-                            __builder5.AddComponentParameter(23, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(24, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(25, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:FirstNameRequired"]));
-                            __builder5.AddComponentParameter(26, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Firstname));
-                            __builder5.AddComponentParameter(27, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Firstname = __value, UserRegistrationViewModel.Firstname))));
+                            __builder5.AddComponentParameter(23, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(24, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(25, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:FirstNameRequired"]));
+                            __builder5.AddComponentParameter(26, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Firstname));
+                            __builder5.AddComponentParameter(27, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Firstname = __value, UserRegistrationViewModel.Firstname))));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(28, "\r\n        ");
                         __builder4.OpenComponent<MudBlazor.MudItem>(29);
-                        __builder4.AddComponentParameter(30, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                        __builder4.AddComponentParameter(31, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-                        __builder4.AddComponentParameter(32, "Class", (object)"mt-6");
+                        __builder4.AddComponentParameter(30, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(31, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(32, "Class", "mt-6");
                         __builder4.AddAttribute(33, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenElement(34, "div");
@@ -71,19 +71,19 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(38, "\r\n            ");
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(39);
-                            __builder5.AddComponentParameter(40, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(41, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(42, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:LastNameRequired"]));
-                            __builder5.AddComponentParameter(43, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Lastname));
-                            __builder5.AddComponentParameter(44, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Lastname = __value, UserRegistrationViewModel.Lastname))));
+                            __builder5.AddComponentParameter(40, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(41, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(42, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:LastNameRequired"]));
+                            __builder5.AddComponentParameter(43, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Lastname));
+                            __builder5.AddComponentParameter(44, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Lastname = __value, UserRegistrationViewModel.Lastname))));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(45, "\r\n        ");
                         __builder4.OpenComponent<MudBlazor.MudItem>(46);
-                        __builder4.AddComponentParameter(47, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                        __builder4.AddComponentParameter(48, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-                        __builder4.AddComponentParameter(49, "Class", (object)"mt-6");
+                        __builder4.AddComponentParameter(47, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(48, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(49, "Class", "mt-6");
                         __builder4.AddAttribute(50, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenElement(51, "div");
@@ -93,19 +93,19 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(55, "\r\n            ");
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(56);
-                            __builder5.AddComponentParameter(57, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(58, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(59, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:TelephoneRequired"]));
-                            __builder5.AddComponentParameter(60, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Telephone));
-                            __builder5.AddComponentParameter(61, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Telephone = __value, UserRegistrationViewModel.Telephone))));
+                            __builder5.AddComponentParameter(57, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(58, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(59, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:TelephoneRequired"]));
+                            __builder5.AddComponentParameter(60, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Telephone));
+                            __builder5.AddComponentParameter(61, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Telephone = __value, UserRegistrationViewModel.Telephone))));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(62, "\r\n        ");
                         __builder4.OpenComponent<MudBlazor.MudItem>(63);
-                        __builder4.AddComponentParameter(64, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                        __builder4.AddComponentParameter(65, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-                        __builder4.AddComponentParameter(66, "Class", (object)"mt-6");
+                        __builder4.AddComponentParameter(64, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(65, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(66, "Class", "mt-6");
                         __builder4.AddAttribute(67, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenElement(68, "div");
@@ -118,20 +118,20 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             // EmailAddressAttribute format check, which shows the
                             // AdminEmailRequired text instead.
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(73);
-                            __builder5.AddComponentParameter(74, "Validation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(new EmailAddressAttribute() { ErrorMessage = localizer.Keys["Wizard:AdminEmailRequired"] }));
-                            __builder5.AddComponentParameter(75, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(76, "Required", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(77, "RequiredError", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:EmailRequired"]));
-                            __builder5.AddComponentParameter(78, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Email));
-                            __builder5.AddComponentParameter(79, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Email = __value, UserRegistrationViewModel.Email))));
+                            __builder5.AddComponentParameter(74, "Validation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(new EmailAddressAttribute() { ErrorMessage = localizer.Keys["Wizard:AdminEmailRequired"] }));
+                            __builder5.AddComponentParameter(75, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(76, "Required", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(77, "RequiredError", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Wizard:EmailRequired"]));
+                            __builder5.AddComponentParameter(78, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.Email));
+                            __builder5.AddComponentParameter(79, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.Email = __value, UserRegistrationViewModel.Email))));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(80, "\r\n        ");
                         __builder4.OpenComponent<MudBlazor.MudItem>(81);
-                        __builder4.AddComponentParameter(82, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-                        __builder4.AddComponentParameter(83, "sm", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-                        __builder4.AddComponentParameter(84, "Class", (object)"mt-6");
+                        __builder4.AddComponentParameter(82, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
+                        __builder4.AddComponentParameter(83, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddComponentParameter(84, "Class", "mt-6");
                         __builder4.AddAttribute(85, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenElement(86, "div");
@@ -142,9 +142,9 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(89, "\r\n            ");
                             __builder5.OpenComponent<MudBlazor.MudTextField<string>>(90);
-                            __builder5.AddComponentParameter(91, "Immediate", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                            __builder5.AddComponentParameter(92, "Value", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.CompanyDepartment));
-                            __builder5.AddComponentParameter(93, "ValueChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.CompanyDepartment = __value, UserRegistrationViewModel.CompanyDepartment))));
+                            __builder5.AddComponentParameter(91, "Immediate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                            __builder5.AddComponentParameter(92, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(UserRegistrationViewModel.CompanyDepartment));
+                            __builder5.AddComponentParameter(93, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => UserRegistrationViewModel.CompanyDepartment = __value, UserRegistrationViewModel.CompanyDepartment))));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
@@ -152,18 +152,18 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(94, "\r\n\r\n\r\n    ");
                     __builder3.OpenComponent<MudBlazor.MudStack>(95);
-                    __builder3.AddComponentParameter(96, "Class", (object)"pt-10");
-                    __builder3.AddComponentParameter(97, "Row", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder3.AddComponentParameter(98, "Justify", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify?>(MudBlazor.Justify.SpaceBetween));
+                    __builder3.AddComponentParameter(96, "Class", "pt-10");
+                    __builder3.AddComponentParameter(97, "Row", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(98, "Justify", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Justify?>(MudBlazor.Justify.SpaceBetween));
                     __builder3.AddAttribute(99, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
                         __builder4.OpenComponent<MudBlazor.MudItem>(100);
-                        __builder4.AddComponentParameter(101, "Style", (object)"min-width:200px;");
+                        __builder4.AddComponentParameter(101, "Style", "min-width:200px;");
                         __builder4.AddAttribute(102, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder5 =>
                         {
                             __builder5.OpenComponent<VeldaBex.Portal.Components.Buttons.NewBackAndCancelButton>(103);
-                            __builder5.AddComponentParameter(104, "ButtonText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Back"]));
-                            __builder5.AddComponentParameter(105, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, Back)));
+                            __builder5.AddComponentParameter(104, "ButtonText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Back"]));
+                            __builder5.AddComponentParameter(105, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, Back)));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();
@@ -177,12 +177,12 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                             if (_success)
                             {
                                 __builder5.OpenComponent<MudBlazor.MudItem>(109);
-                                __builder5.AddComponentParameter(110, "Style", (object)"min-width:200px;");
+                                __builder5.AddComponentParameter(110, "Style", "min-width:200px;");
                                 __builder5.AddAttribute(111, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder6 =>
                                 {
                                     __builder6.OpenComponent<VeldaBex.Portal.Components.Buttons.PrimaryButton>(112);
-                                    __builder6.AddComponentParameter(113, "ButtonText", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Next"]));
-                                    __builder6.AddComponentParameter(114, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, NextPage)));
+                                    __builder6.AddComponentParameter(113, "ButtonText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(localizer.Keys["Common:Next"]));
+                                    __builder6.AddComponentParameter(114, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, NextPage)));
                                     __builder6.CloseComponent();
                                 }));
                                 __builder5.CloseComponent();

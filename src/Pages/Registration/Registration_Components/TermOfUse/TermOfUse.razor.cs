@@ -61,27 +61,27 @@ public class TermOfUse : ComponentBase
             __builder.OpenComponent<global::MudBlazor.MudItem>(0);
             // Sequence numbers are fixed per call site so the diff algorithm can match frames
             // across renders; keep them unique and increasing when adding calls.
-            __builder.AddComponentParameter(1, "xs", (object)(int)12);
+            __builder.AddComponentParameter(1, "xs", 12);
             __builder.AddAttribute(2, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 // 2) MudExpansionPanels
                 __builder2.OpenComponent<global::MudBlazor.MudExpansionPanels>(3);
-                __builder2.AddComponentParameter(4, "Elevation", (object)0);
-                __builder2.AddComponentParameter(5, "MultiExpansion", (object)true);
+                __builder2.AddComponentParameter(4, "Elevation", 0);
+                __builder2.AddComponentParameter(5, "MultiExpansion", true);
                 __builder2.AddAttribute(6, "ChildContent", (RenderFragment)((__builder3) =>
                 {
                     // 3) First MudExpansionPanel
                     __builder3.OpenComponent<global::MudBlazor.MudExpansionPanel>(7);
-                    __builder3.AddComponentParameter(8, "Style", (object)"overflow-y:auto; overflow-x:auto;");
-                    __builder3.AddComponentParameter(9, "MaxHeight", (object)300);
-                    __builder3.AddComponentParameter(10, "Class", (object)"expanpanelCss");
-                    __builder3.AddComponentParameter(11, "HideIcon", (object)false);
+                    __builder3.AddComponentParameter(8, "Style", "overflow-y:auto; overflow-x:auto;");
+                    __builder3.AddComponentParameter(9, "MaxHeight", 300);
+                    __builder3.AddComponentParameter(10, "Class", "expanpanelCss");
+                    __builder3.AddComponentParameter(11, "HideIcon", false);
                     __builder3.AddAttribute(12, "TitleContent", (RenderFragment)((__builder4) =>
                     {
                         __builder4.OpenElement(13, "div");
                         __builder4.AddAttribute(14, "class", "d-flex");
                         __builder4.OpenComponent<global::MudBlazor.MudText>(15);
-                        __builder4.AddComponentParameter(16, "Class", (object)"tamplateExpansionPanelTitle mt-1");
+                        __builder4.AddComponentParameter(16, "Class", "tamplateExpansionPanelTitle mt-1");
                         __builder4.AddAttribute(17, "ChildContent", (RenderFragment)((__builder5) =>
                         {
                             __builder5.AddContent(18, localizer.Keys["TermAndConditions:PrivacyPolicy"]);
@@ -131,16 +131,16 @@ public class TermOfUse : ComponentBase
 
                     // 4) Second MudExpansionPanel
                     __builder3.OpenComponent<global::MudBlazor.MudExpansionPanel>(26);
-                    __builder3.AddComponentParameter(27, "Style", (object)"overflow-y:auto; overflow-x:auto;");
-                    __builder3.AddComponentParameter(28, "MaxHeight", (object)300);
-                    __builder3.AddComponentParameter(29, "Class", (object)"expanpanelCss mt-3");
-                    __builder3.AddComponentParameter(30, "HideIcon", (object)false);
+                    __builder3.AddComponentParameter(27, "Style", "overflow-y:auto; overflow-x:auto;");
+                    __builder3.AddComponentParameter(28, "MaxHeight", 300);
+                    __builder3.AddComponentParameter(29, "Class", "expanpanelCss mt-3");
+                    __builder3.AddComponentParameter(30, "HideIcon", false);
                     __builder3.AddAttribute(31, "TitleContent", (RenderFragment)((__builder4) =>
                     {
                         __builder4.OpenElement(32, "div");
                         __builder4.AddAttribute(33, "class", "d-flex");
                         __builder4.OpenComponent<global::MudBlazor.MudText>(34);
-                        __builder4.AddComponentParameter(35, "Class", (object)"tamplateExpansionPanelTitle mt-1");
+                        __builder4.AddComponentParameter(35, "Class", "tamplateExpansionPanelTitle mt-1");
                         __builder4.AddAttribute(36, "ChildContent", (RenderFragment)((__builder5) =>
                         {
                             __builder5.AddContent(37, localizer.Keys["TermAndConditions:TermsOfUse"]);
