@@ -84,7 +84,7 @@ public class WizardStep4Cpv : ComponentBase
             content.OpenComponent<MudStack>(8);
             content.AddComponentParameter(9, "Class", "pt-10");
             content.AddComponentParameter(10, "Row", true);
-            content.AddComponentParameter(11, "Justify", (Justify?)Justify.SpaceBetween);
+            content.AddComponentParameter(11, "Justify", Justify.SpaceBetween);
             content.AddAttribute(12, "ChildContent", (RenderFragment)(stack =>
             {
                 stack.OpenComponent<MudItem>(13);
