@@ -161,7 +161,7 @@ public partial class WizardStep1Afm
             // Waits until the popup is closed. The dialog result is not read, and the callback
             // then fires without changing WizardStep, so the parent sees the same step number it
             // had before.
-            var result = await dialog.Result;
+            await dialog.Result;
             await ToOrgRegistration.InvokeAsync();
         }              
         else
