@@ -157,17 +157,17 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
             if (!string.IsNullOrEmpty(UserRegistrationViewModel.ErrorMessage))
             {
                 //ShowErrorInfo
-                var parz1 = new DialogParameters();
+                var errorParameters = new DialogParameters();
 
 
-                parz1.Add("ContentText", UserRegistrationViewModel.ErrorMessage);
+                errorParameters.Add("ContentText", UserRegistrationViewModel.ErrorMessage);
 
-                var options1 = new DialogOptions()
+                var errorOptions = new DialogOptions()
                 {
                     MaxWidth = MaxWidth.ExtraSmall,
 
                 };
-                var dialogResult = await DialogService.Show<InfoPopUpComponent>("", parz1, options1).Result;
+                var dialogResult = await DialogService.Show<InfoPopUpComponent>("", errorParameters, errorOptions).Result;
 
 
                 if (dialogResult.Canceled)
@@ -182,17 +182,17 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                 UserRegistrationViewModel.CheckVatListOrgs.Count() == 0)
             {
                 //ShowErrorInfo
-                var parz1 = new DialogParameters();
+                var noCompanyParameters = new DialogParameters();
 
 
-                parz1.Add("ContentText", localizer.Keys["Wizard:NoCompanyFound"]);
+                noCompanyParameters.Add("ContentText", localizer.Keys["Wizard:NoCompanyFound"]);
 
-                var options1 = new DialogOptions()
+                var noCompanyOptions = new DialogOptions()
                 {
                     MaxWidth = MaxWidth.ExtraSmall,
 
                 };
-                await DialogService.Show<InfoPopUpComponent>("", parz1, options1).Result;
+                await DialogService.Show<InfoPopUpComponent>("", noCompanyParameters, noCompanyOptions).Result;
 
                 return;
             }
@@ -207,23 +207,23 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.NewUser
                 return;
             }
 
-            var parz = new DialogParameters();
+            var chooserParameters = new DialogParameters();
 
             // The chooser dialog gets the same view model instance, and the choice is read back
             // from SelectedOrganization after it closes.
-            parz.Add("UserRegistrationViewModel", UserRegistrationViewModel);
+            chooserParameters.Add("UserRegistrationViewModel", UserRegistrationViewModel);
 
             var options = new DialogOptions()
             {
                 MaxWidth = MaxWidth.Medium,
             };
 
-            var dialogResult2 = await DialogService.Show<WizardStep1UserAfmChooseOrgComponent>
-                (localizer.Keys["Wizard:MultipleRegistrationsWithThisVat"] + ":", parz, options).Result;
+            var chooserResult = await DialogService.Show<WizardStep1UserAfmChooseOrgComponent>
+                (localizer.Keys["Wizard:MultipleRegistrationsWithThisVat"] + ":", chooserParameters, options).Result;
 
 
             // Cancelling the chooser keeps the user on step 1.
-            if (dialogResult2.Canceled)
+            if (chooserResult.Canceled)
             {
                 return;
             }
