@@ -42,7 +42,7 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation
 
         [Inject] private IUserService userService { get; set; }
 
-        [Inject] private IOrganizationService IOrganizationService { get; set; }
+        [Inject] private IOrganizationService OrganizationService { get; set; }
 
         [Inject] private ILanguageContainerService localizer { get; set; }
 
@@ -67,7 +67,7 @@ namespace VeldaBex.Portal.Pages.Registration.Registration_Components.Invitation
             // The view model gets the injected services from here, so it must be built before any
             // of its members are called.
             _invitationViewModel = new InvitationViewModel(SettingsService, Mapper, RegistrationService, CpvService, userService,
-                IOrganizationService, CompanyProfilesService, ApiOptions);
+                OrganizationService, CompanyProfilesService, ApiOptions);
             // With no reference code the model is never initialized, and the markup shows the
             // not-found message.
             if (!string.IsNullOrEmpty(ReferenceCode))
