@@ -111,7 +111,7 @@ public partial class QuestionnaireApprove : ComponentBase
         }
     }
 
-    private async Task SetApproval(QuestionnaireReplyQuestionDto _question, string status)
+    private async Task SetApproval(QuestionnaireReplyQuestionDto question, string status)
     {
         if (status == AnswerApprovalStatusType.Rejected.ToString())
         {
@@ -130,15 +130,15 @@ public partial class QuestionnaireApprove : ComponentBase
 
         // The rejection prompt runs before any state change, so cancelling it leaves the answer
         // untouched.
-        var result = await _questionnaireApproveViewModel.SetApproveStatus(_question, status);
+        var result = await _questionnaireApproveViewModel.SetApproveStatus(question, status);
 
         if (result)
         {
             //just to force the input to disable   
-            _question.QuestionnaireReplyAnswer.AnswerApprovalStatus = status;
+            question.QuestionnaireReplyAnswer.AnswerApprovalStatus = status;
 
             // This assumes ReplyCode is set, because the cast throws if it is null.
-            await OnQuestionApproval.InvokeAsync((Guid)_question.ReplyCode);
+            await OnQuestionApproval.InvokeAsync((Guid)question.ReplyCode);
         }
 
         // The reply takes the new status whenever at least one answer holds it. One approval
@@ -188,18 +188,18 @@ public partial class QuestionnaireApprove : ComponentBase
     /// <summary>
     /// PDFs open in the side drawer and all other files are downloaded.
     /// </summary>
-    private async Task ToggleDrawer(int attchIs, bool isPdf, string filename)
+    private async Task ToggleDrawer(int attachmentId, bool isPdf, string filename)
     {
         if (isPdf)
         {
-            await DownloadPDF(attchIs);
+            await DownloadPDF(attachmentId);
             // The drawer flips only after the PDF has loaded, so it never opens while showing the
             // previous document.
             open = !open;
         }
         else
         {
-            await DownloadFile(attchIs, filename);
+            await DownloadFile(attachmentId, filename);
         }
     }
 }
