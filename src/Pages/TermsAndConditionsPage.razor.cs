@@ -28,8 +28,8 @@ public class TermsAndConditionsPage : MyModulesComponentBase
     private bool _isLoading { get; set; } = true;
 
     private List<InfoNewAdminDto> _terms { get; set; } = null!;
-    private InfoNewAdminDto toU { get; set; } = null!;
-    private InfoNewAdminDto pp { get; set; } = null!;
+    private InfoNewAdminDto termsOfUse { get; set; } = null!;
+    private InfoNewAdminDto privacyPolicy { get; set; } = null!;
     private InfoNewAdminDto invitationTerms { get; set; } = null!;
     private InfoNewAdminDto changeService { get; set; } = null!;
 
@@ -56,8 +56,8 @@ public class TermsAndConditionsPage : MyModulesComponentBase
         builder.AddComponentParameter(5, "Border", true);
         builder.AddAttribute(6, "ChildContent", (RenderFragment)(tabs =>
         {
-            AddTermPanel(tabs, 7, localizer.Keys["TermAndConditions:PrivacyPolicy"], TermType.PrivacyPolicy, pp);
-            AddTermPanel(tabs, 8, localizer.Keys["TermAndConditions:TermsOfUse"], TermType.TermsAndConditions, toU);
+            AddTermPanel(tabs, 7, localizer.Keys["TermAndConditions:PrivacyPolicy"], TermType.PrivacyPolicy, privacyPolicy);
+            AddTermPanel(tabs, 8, localizer.Keys["TermAndConditions:TermsOfUse"], TermType.TermsAndConditions, termsOfUse);
             AddTermPanel(tabs, 9, localizer.Keys["TermAndConditions:InvitationTerm"], TermType.InvitationTerm, invitationTerms);
             AddTermPanel(tabs, 10, localizer.Keys["TermAndConditions:ChangeService"], TermType.ChangeService, changeService);
         }));
@@ -99,8 +99,8 @@ public class TermsAndConditionsPage : MyModulesComponentBase
         // Each entry is matched by the Subject of its first localization, so an entry with no
         // localizations throws here. A type with no matching entry gets an empty DTO, so its tab
         // still renders.
-        toU = _terms.Where(x => x.Localizations.First().Subject == TermType.TermsAndConditions.ToString()).FirstOrDefault() ?? new();
-        pp = _terms.Where(x => x.Localizations.First().Subject == TermType.PrivacyPolicy.ToString()).FirstOrDefault() ?? new();
+        termsOfUse = _terms.Where(x => x.Localizations.First().Subject == TermType.TermsAndConditions.ToString()).FirstOrDefault() ?? new();
+        privacyPolicy = _terms.Where(x => x.Localizations.First().Subject == TermType.PrivacyPolicy.ToString()).FirstOrDefault() ?? new();
         invitationTerms = _terms.Where(x => x.Localizations.First().Subject == TermType.InvitationTerm.ToString()).FirstOrDefault() ?? new();
         changeService = _terms.Where(x => x.Localizations.First().Subject == TermType.ChangeService.ToString()).FirstOrDefault() ?? new();
 
