@@ -106,7 +106,7 @@ namespace VeldaBex.Portal.Pages
                 {
                     paper.OpenComponent<MudStack>(148);
                     paper.AddComponentParameter(149, "Row", true);
-                    paper.AddComponentParameter(150, "Justify", (Justify?)Justify.FlexStart);
+                    paper.AddComponentParameter(150, "Justify", Justify.FlexStart);
                     paper.AddAttribute(151, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudItem>(152);
@@ -131,7 +131,7 @@ namespace VeldaBex.Portal.Pages
         {
             content.OpenComponent<MudStack>(10);
             content.AddComponentParameter(11, "Row", true);
-            content.AddComponentParameter(12, "Justify", (Justify?)Justify.SpaceBetween);
+            content.AddComponentParameter(12, "Justify", Justify.SpaceBetween);
             content.AddAttribute(13, "ChildContent", (RenderFragment)(header =>
             {
                 header.OpenComponent<MudItem>(14);
@@ -160,8 +160,8 @@ namespace VeldaBex.Portal.Pages
             {
                 content.OpenComponent<MudStack>(24);
                 content.AddComponentParameter(25, "Row", true);
-                content.AddComponentParameter(26, "AlignItems", (AlignItems?)AlignItems.Center);
-                content.AddComponentParameter(27, "Justify", (Justify?)Justify.FlexStart);
+                content.AddComponentParameter(26, "AlignItems", AlignItems.Center);
+                content.AddComponentParameter(27, "Justify", Justify.FlexStart);
                 content.AddComponentParameter(28, "Spacing", 2);
                 content.AddAttribute(29, "ChildContent", (RenderFragment)(stack =>
                 {
@@ -302,8 +302,8 @@ namespace VeldaBex.Portal.Pages
                 {
                     item.OpenComponent<MudStack>(99);
                     item.AddComponentParameter(100, "Row", true);
-                    item.AddComponentParameter(101, "Justify", (Justify?)Justify.SpaceBetween);
-                    item.AddComponentParameter(102, "AlignItems", (AlignItems?)AlignItems.Center);
+                    item.AddComponentParameter(101, "Justify", Justify.SpaceBetween);
+                    item.AddComponentParameter(102, "AlignItems", AlignItems.Center);
                     item.AddAttribute(103, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudFileUpload<IBrowserFile>>(104);
@@ -376,7 +376,7 @@ namespace VeldaBex.Portal.Pages
                 content.OpenComponent<MudStack>(140);
                 content.AddComponentParameter(141, "Class", "mt-3 pb-4");
                 content.AddComponentParameter(142, "Row", true);
-                content.AddComponentParameter(143, "Justify", (Justify?)Justify.FlexEnd);
+                content.AddComponentParameter(143, "Justify", Justify.FlexEnd);
                 content.AddAttribute(144, "ChildContent", (RenderFragment)(stack =>
                 {
                     stack.OpenComponent<SaveButton>(145);
