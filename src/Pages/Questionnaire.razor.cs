@@ -654,7 +654,7 @@ namespace VeldaBex.Portal.Pages
                 // from going below zero.
                 item.AddAttribute(4, "Format", "n0");
                 item.AddAttribute(5, "Variant", Variant.Text);
-                item.AddAttribute(6, "Min", (decimal?)0m);
+                item.AddAttribute(6, "Min", 0m);
                 item.AddAttribute(7, "Value", _questionnaireViewModel.QuestionToShow.QuestionnaireReplyAnswer.AnswerNumValue);
                 item.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, answer => _questionnaireViewModel.QuestionToShow.QuestionnaireReplyAnswer.AnswerNumValue = answer));
                 item.CloseComponent();

@@ -113,7 +113,7 @@ namespace VeldaBex.Portal.Pages
             {
                 paper.OpenComponent<MudTable<CustomersCategoryDto>>(0);
                 paper.AddAttribute(1, "id", "employeePageTable");
-                paper.AddAttribute(2, "Items", (IEnumerable<CustomersCategoryDto>)_categories);
+                paper.AddAttribute(2, "Items", _categories);
                 paper.AddAttribute(3, "Hover", true);
                 paper.AddAttribute(4, "SortLabel", "Sort By");
                 paper.AddAttribute(5, "Striped", true);
