@@ -86,7 +86,7 @@ namespace VeldaBex.Portal.Pages
             {
                 // A stored value must be a culture name that CultureInfo.GetCultureInfo accepts;
                 // an unknown name throws and the page never leaves the loading state.
-                localizer.SetLanguage(System.Globalization.CultureInfo.GetCultureInfo((language)));
+                localizer.SetLanguage(System.Globalization.CultureInfo.GetCultureInfo(language));
 
 
             }
@@ -226,7 +226,6 @@ namespace VeldaBex.Portal.Pages
         private async Task Save(ScoringCategoryDto toSave)
         {
             bool toCreate = false;
-            var _ = toSave.ScoringCategoryLocalizations;
             // Existence is decided by ScoringCategoryCode, so one Save button serves both new and
             // existing categories.
             if (await _scoringCategoryPageViewModel.CheckScoringCategoryExists(toSave.ScoringCategoryCode))
