@@ -50,7 +50,7 @@ namespace VeldaBex.Portal.Pages
         private string _tableHeight = "calc(100vh - 290px)";
         private MudTextField<string> title;
 
-        private SupplierCategoriesPageViewModel _supplierCateroriesPageViewModel;
+        private SupplierCategoriesPageViewModel _supplierCategoriesPageViewModel;
 
         private List<CustomersCategoryDto> _categories = new List<CustomersCategoryDto>();
 
@@ -210,7 +210,7 @@ namespace VeldaBex.Portal.Pages
                                 .Find(c => c.LanguageCode == localizer.CurrentCulture.Name.ToString().Substring(0, 2));
                             if (selectedCategoryLocalization == null)
                             {
-                                selectedCategoryLocalization = _supplierCateroriesPageViewModel.FillNewSupplierCategoryLocalizationDto(localizer.CurrentCulture.Name.Substring(0, 2));
+                                selectedCategoryLocalization = _supplierCategoriesPageViewModel.FillNewSupplierCategoryLocalizationDto(localizer.CurrentCulture.Name.Substring(0, 2));
                                 _selectedRow.CustomersCategoryLocalizations.Add(selectedCategoryLocalization);
                             }
 
@@ -311,7 +311,7 @@ namespace VeldaBex.Portal.Pages
                                             // this language code. It is then added to the row so
                                             // that edits made in the child component are kept on
                                             // the category.
-                                            translation = _supplierCateroriesPageViewModel.FillNewSupplierCategoryLocalizationDto(language.Code);
+                                            translation = _supplierCategoriesPageViewModel.FillNewSupplierCategoryLocalizationDto(language.Code);
                                             _selectedRow.CustomersCategoryLocalizations.Add(translation);
                                         }
                                         tab.OpenComponent<SupplierCategoriesLocalizationComponent>(0);
@@ -346,11 +346,11 @@ namespace VeldaBex.Portal.Pages
         protected override async Task OnInitializedAsync()
         {
             localizer.InitLocalizedComponent(this);
-            _supplierCateroriesPageViewModel = new SupplierCategoriesPageViewModel(Configuration, SupplierCategoriesService, ApiOptions);
+            _supplierCategoriesPageViewModel = new SupplierCategoriesPageViewModel(Configuration, SupplierCategoriesService, ApiOptions);
             // The view model must finish loading before its category and language lists are read.
-            await _supplierCateroriesPageViewModel.InitializeModel();
-            _categories = _supplierCateroriesPageViewModel.SupplierCategoryDtoList;
-            _languages = _supplierCateroriesPageViewModel.LanguageDtoList;
+            await _supplierCategoriesPageViewModel.InitializeModel();
+            _categories = _supplierCategoriesPageViewModel.SupplierCategoryDtoList;
+            _languages = _supplierCategoriesPageViewModel.LanguageDtoList;
             // The first category is preselected so the details form has data. With no categories,
             // the empty instance set at the field stays selected.
             if (_categories.Any())
@@ -413,7 +413,7 @@ namespace VeldaBex.Portal.Pages
                     var dialog = await DialogService.Show<DeletePopUpComponentVer2>(localizer.Keys["SupplierCategories:DeleteWarningTitle"], parameters, options).Result;
                     if (!dialog.Canceled)
                     {
-                        if (await _supplierCateroriesPageViewModel.DeleteCategory(toDelete.CustomerCategoryCode.ToString()))
+                        if (await _supplierCategoriesPageViewModel.DeleteCategory(toDelete.CustomerCategoryCode.ToString()))
                         {
                             // The removed instance is _selectedRow. The buttons always pass
                             // _selectedRow as toDelete, so both refer to the same item.
@@ -446,11 +446,11 @@ namespace VeldaBex.Portal.Pages
             // "en-US", not the two-letter code.
             if (toEdit?.CustomerCategoryCode == null || toEdit.CustomerCategoryCode == Guid.Empty)
             {
-                await _supplierCateroriesPageViewModel.AddCategory(toEdit, localizer.CurrentCulture.Name);
+                await _supplierCategoriesPageViewModel.AddCategory(toEdit, localizer.CurrentCulture.Name);
             }
             else
             {
-                await _supplierCateroriesPageViewModel.UpdateCategory(toEdit);
+                await _supplierCategoriesPageViewModel.UpdateCategory(toEdit);
             }
 
 
