@@ -40,7 +40,7 @@ public partial class GlobalDirectory
     protected VeldaBex.PortalService.Dtos.UserDto? User { get; set; }
 
     [Parameter]
-    public string? Indentifier { get; set; }
+    public string? Identifier { get; set; }
 
     /// <summary>
     /// Set from the chosen organization just before navigating away; nothing in this class reads it
@@ -56,7 +56,7 @@ public partial class GlobalDirectory
         ScoringCategoryService, Configuration, SupplierCategoriesService, null, null, isFromGlobalDirectory: true);
         // Identifier is forced non-null; with no route value the view model receives null along
         // with the current culture name.
-        await _companyPageViewModel.InitializeModel(Indentifier!, localizer.CurrentCulture.Name);
+        await _companyPageViewModel.InitializeModel(Identifier!, localizer.CurrentCulture.Name);
         // Filter data is loaded only after InitializeModel has completed, so it runs against an
         // initialized model.
         await _companyPageViewModel!.GetFilterData();
