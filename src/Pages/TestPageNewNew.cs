@@ -404,7 +404,7 @@ namespace VeldaBex.Portal.Pages
                  SupplierRegistryPrePageViewModel.Info = SupplierRegistryPrePageViewModel.Terms.FirstOrDefault();
                 await SupplierRegistryPrePageViewModel.GetAttachmentFiles();
             }
-            BlazorExtensions.InitLocalizedComponent(localizer, this);
+            localizer.InitLocalizedComponent(this);
             // The editor starts in the user's current UI culture.
             _selectedLanguageCulture = localizer.CurrentCulture.Name;
             // When no term was loaded, Info must already exist here, since it is read without a
