@@ -9,7 +9,6 @@ using VeldaBex.PortalService.Dtos;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
-using SDK.Dictionaries;
 using SDK.Interfaces.Settings;
 using System;
 using System.Collections.Generic;
