@@ -836,32 +836,32 @@ namespace VeldaBex.Portal.Components.Company
 
             if (_selectedDateRange.Start == null && _selectedDateRange.End == null)
             {
-                List<MessageHeaderDto> _listOfNews = new();
+                List<MessageHeaderDto> matchingMessages = new();
                 if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
                 {
-                    _listOfNews = _allIncomingMessages.Where(messa => messa.Subject != null &&
+                    matchingMessages = _allIncomingMessages.Where(messa => messa.Subject != null &&
                    (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
                    messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
                 else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
                 {
-                    _listOfNews = _allOutgoingMessages.Where(messa => messa.Subject != null &&
+                    matchingMessages = _allOutgoingMessages.Where(messa => messa.Subject != null &&
                     (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
                     messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
 
-                if (_listOfNews is not null)
+                if (matchingMessages is not null)
                 {
-                    _messagesToShow = new List<MessageHeaderDto>(_listOfNews);
+                    _messagesToShow = new List<MessageHeaderDto>(matchingMessages);
                     StateHasChanged();
                     MaintainSortedMessages();
                     return _messagesToShow;
                 }
             }
-            List<MessageHeaderDto> _newsToSearch = new();
+            List<MessageHeaderDto> matchingMessagesInRange = new();
             if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
             {
-                _newsToSearch = _allIncomingMessages.Where(messa => messa.Subject != null &&
+                matchingMessagesInRange = _allIncomingMessages.Where(messa => messa.Subject != null &&
                (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
                messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
                messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
@@ -869,15 +869,15 @@ namespace VeldaBex.Portal.Components.Company
             }
             else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
             {
-                _newsToSearch = _allOutgoingMessages.Where(messa => messa.Subject != null &&
+                matchingMessagesInRange = _allOutgoingMessages.Where(messa => messa.Subject != null &&
                 (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
                 messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
                 messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
                 messa.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
             }
-            if (_newsToSearch is not null)
+            if (matchingMessagesInRange is not null)
             {
-                _messagesToShow = new List<MessageHeaderDto>(_newsToSearch);
+                _messagesToShow = new List<MessageHeaderDto>(matchingMessagesInRange);
                 MaintainSortedMessages();
 
             }
@@ -1019,8 +1019,8 @@ namespace VeldaBex.Portal.Components.Company
                     parameters.Add("ContentText", localizer.Keys["Messages:DeleTeMessagePromptSender"]);
 
                 }
-                var closeOnEscapeKey = new DialogOptions() { MaxWidth = MaxWidth.ExtraSmall };
-                var deletePopUp = DialogService.Show<DeletePopUpComponentVer2>(localizer.Keys["Messages:DeleteMessageTitle"], parameters, closeOnEscapeKey);
+                var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraSmall };
+                var deletePopUp = DialogService.Show<DeletePopUpComponentVer2>(localizer.Keys["Messages:DeleteMessageTitle"], parameters, options);
                 var res = await deletePopUp.Result;
                 if (!res.Canceled)
                 {
@@ -1106,26 +1106,26 @@ namespace VeldaBex.Portal.Components.Company
             }
         }
 
-        private async Task SetButtonText(int id, bool MudMenu)
+        private async Task SetButtonText(int id, bool fromMenu)
         {
             switch (id)
             {
                 case 0:
-                    if (MudMenu && _buttonText != "BySender")
+                    if (fromMenu && _buttonText != "BySender")
                     {
                         await SortMessages(0);
                     }
                     _buttonText = "BySender";
                     break;
                 case 1:
-                    if (MudMenu && _buttonText != "BySubject")
+                    if (fromMenu && _buttonText != "BySubject")
                     {
                         await SortMessages(1);
                     }
                     _buttonText = "BySubject";
                     break;
                 case 2:
-                    if (MudMenu && _buttonText != "ByDate")
+                    if (fromMenu && _buttonText != "ByDate")
                     {
                         await SortMessages(2);
                     }
