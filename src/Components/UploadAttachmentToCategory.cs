@@ -52,7 +52,7 @@ namespace VeldaBex.Portal.Components
             {
                 content.OpenComponent<MudStack>(4);
                 content.AddComponentParameter(5, "Row", true);
-                content.AddComponentParameter(6, "AlignItems", (AlignItems?)AlignItems.End);
+                content.AddComponentParameter(6, "AlignItems", AlignItems.End);
                 content.AddAttribute(7, "ChildContent", (RenderFragment)(question =>
                 {
                     question.AddMarkupContent(8, "<div class=\"question-number\"> 555.\r\n        </div>\r\n        ");
@@ -96,8 +96,8 @@ namespace VeldaBex.Portal.Components
                 {
                     upload.OpenComponent<MudStack>(31);
                     upload.AddComponentParameter(32, "Row", true);
-                    upload.AddComponentParameter(33, "Justify", (Justify?)Justify.SpaceBetween);
-                    upload.AddComponentParameter(34, "AlignItems", (AlignItems?)AlignItems.Center);
+                    upload.AddComponentParameter(33, "Justify", Justify.SpaceBetween);
+                    upload.AddComponentParameter(34, "AlignItems", AlignItems.Center);
                     upload.AddAttribute(35, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudFileUpload<IBrowserFile>>(36);
@@ -137,9 +137,9 @@ namespace VeldaBex.Portal.Components
                         {
                             listItem.OpenComponent<MudStack>(57);
                             listItem.AddComponentParameter(58, "Spacing", 3);
-                            listItem.AddComponentParameter(59, "Justify", (Justify?)Justify.SpaceBetween);
+                            listItem.AddComponentParameter(59, "Justify", Justify.SpaceBetween);
                             listItem.AddComponentParameter(60, "Row", true);
-                            listItem.AddComponentParameter(61, "AlignItems", (AlignItems?)AlignItems.Center);
+                            listItem.AddComponentParameter(61, "AlignItems", AlignItems.Center);
                             listItem.AddAttribute(62, "ChildContent", (RenderFragment)(row =>
                             {
                                 row.OpenElement(63, "div");

@@ -50,7 +50,7 @@ namespace VeldaBex.Portal.Components.Card
         {
             builder.OpenComponent<MudBadge>(0);
             builder.AddComponentParameter(1, "Origin", Origin.TopRight);
-            builder.AddComponentParameter(2, "Content", (object)Count);
+            builder.AddComponentParameter(2, "Content", Count);
             builder.AddComponentParameter(3, "Color", Color.Info);
             builder.AddComponentParameter(4, "Overlap", true);
             // The badge is hidden for zero or negative counts, so Content is still set but not
@@ -67,8 +67,8 @@ namespace VeldaBex.Portal.Components.Card
                     cardBuilder.AddAttribute(12, "ChildContent", (RenderFragment)(contentBuilder =>
                     {
                         contentBuilder.OpenComponent<MudStack>(13);
-                        contentBuilder.AddComponentParameter(14, "AlignItems", (AlignItems?)AlignItems.Center);
-                        contentBuilder.AddComponentParameter(15, "Justify", (Justify?)Justify.Center);
+                        contentBuilder.AddComponentParameter(14, "AlignItems", AlignItems.Center);
+                        contentBuilder.AddComponentParameter(15, "Justify", Justify.Center);
                         contentBuilder.AddAttribute(16, "ChildContent", (RenderFragment)(stackBuilder =>
                         {
                             stackBuilder.OpenComponent<MudIcon>(17);

@@ -57,8 +57,8 @@ namespace VeldaBex.Portal.Components.Card
                             // moving them.
                             contentBuilder.OpenComponent<MudStack>(15);
                             contentBuilder.AddComponentParameter(16, "Spacing", 2);
-                            contentBuilder.AddComponentParameter(17, "Justify", (Justify?)Justify.Center);
-                            contentBuilder.AddComponentParameter(18, "AlignItems", (AlignItems?)AlignItems.Center);
+                            contentBuilder.AddComponentParameter(17, "Justify", Justify.Center);
+                            contentBuilder.AddComponentParameter(18, "AlignItems", AlignItems.Center);
                             contentBuilder.AddAttribute(19, "ChildContent", (RenderFragment)(stackBuilder =>
                             {
                                 // Always true because the prefix is always present, so an img

@@ -123,7 +123,7 @@ namespace VeldaBex.Portal.Components.Card
                         var imageJpgDataURL = $"data:image/jpeg;base64,{item.Image}";
                         contentBuilder.OpenComponent<MudStack>(14);
                         contentBuilder.AddComponentParameter(15, "Spacing", 6);
-                        contentBuilder.AddComponentParameter(16, "Justify", (Justify?)Justify.FlexStart);
+                        contentBuilder.AddComponentParameter(16, "Justify", Justify.FlexStart);
                         contentBuilder.AddComponentParameter(17, "Row", true);
                         contentBuilder.AddComponentParameter(18, "Style", "height:64px;");
                         contentBuilder.AddAttribute(19, "ChildContent", (RenderFragment)(rowBuilder =>
@@ -138,7 +138,7 @@ namespace VeldaBex.Portal.Components.Card
                             }
                             rowBuilder.OpenComponent<MudStack>(24);
                             rowBuilder.AddComponentParameter(25, "Spacing", 1);
-                            rowBuilder.AddComponentParameter(26, "Justify", (Justify?)Justify.FlexStart);
+                            rowBuilder.AddComponentParameter(26, "Justify", Justify.FlexStart);
                             rowBuilder.AddAttribute(27, "ChildContent", (RenderFragment)(textsBuilder =>
                             {
                                 // Uses the two-letter language prefix, e.g. "en-US" gives "en". A

@@ -45,8 +45,8 @@ public class CardCompany : ComponentBase
             {
                 content.OpenComponent<MudStack>(15);
                 content.AddComponentParameter(16, "Spacing", 3);
-                content.AddComponentParameter(17, "Justify", (Justify?)Justify.Center);
-                content.AddComponentParameter(18, "AlignItems", (AlignItems?)AlignItems.Center);
+                content.AddComponentParameter(17, "Justify", Justify.Center);
+                content.AddComponentParameter(18, "AlignItems", AlignItems.Center);
                 content.AddAttribute(19, "ChildContent", (RenderFragment)(stack =>
                 {
                     // asp-append-version is a server tag helper attribute. Here it is emitted as a

@@ -61,7 +61,7 @@ namespace VeldaBex.Portal.Components.Card
                     {
                         contentBuilder.OpenComponent<MudStack>(18);
                         contentBuilder.AddComponentParameter(19, "Spacing", 3);
-                        contentBuilder.AddComponentParameter(20, "Justify", (Justify?)Justify.Center);
+                        contentBuilder.AddComponentParameter(20, "Justify", Justify.Center);
                         contentBuilder.AddAttribute(21, "ChildContent", (RenderFragment)(stackBuilder =>
                         {
                             if (TodoContent != null)

@@ -70,14 +70,14 @@ public class AdminDashboardComponent : ComponentBase
                 paper.AddComponentParameter(10, "Style", "height:100%");
                 // The stack's Justify and AlignItems parameters are nullable, so the value is cast
                 // to the nullable type to match the parameter.
-                paper.AddComponentParameter(11, "Justify", (Justify?)Justify.SpaceBetween);
+                paper.AddComponentParameter(11, "Justify", Justify.SpaceBetween);
                 paper.AddComponentParameter(12, "Spacing", 0);
                 paper.AddComponentParameter(13, "ChildContent", (RenderFragment)(stack =>
                 {
                     stack.OpenComponent<MudStack>(14);
-                    stack.AddComponentParameter(15, "Justify", (Justify?)Justify.FlexStart);
+                    stack.AddComponentParameter(15, "Justify", Justify.FlexStart);
                     stack.AddComponentParameter(16, "Row", true);
-                    stack.AddComponentParameter(17, "AlignItems", (AlignItems?)AlignItems.Center);
+                    stack.AddComponentParameter(17, "AlignItems", AlignItems.Center);
                     stack.AddComponentParameter(18, "ChildContent", (RenderFragment)(labelRow =>
                     {
                         labelRow.OpenComponent<MudPaper>(19);
@@ -102,9 +102,9 @@ public class AdminDashboardComponent : ComponentBase
                     stack.CloseComponent();
 
                     stack.OpenComponent<MudStack>(29);
-                    stack.AddComponentParameter(30, "Justify", (Justify?)Justify.SpaceBetween);
+                    stack.AddComponentParameter(30, "Justify", Justify.SpaceBetween);
                     stack.AddComponentParameter(31, "Row", true);
-                    stack.AddComponentParameter(32, "AlignItems", (AlignItems?)AlignItems.Center);
+                    stack.AddComponentParameter(32, "AlignItems", AlignItems.Center);
                     stack.AddComponentParameter(33, "ChildContent", (RenderFragment)(countRow =>
                     {
                         countRow.OpenComponent<MudText>(34);

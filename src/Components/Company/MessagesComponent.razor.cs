@@ -436,7 +436,7 @@ namespace VeldaBex.Portal.Components.Company
             {
                 builder.OpenComponent<MudTable<MessageHeaderDto>>(0);
                 builder.AddAttribute(1, "id", "messagePageTable");
-                builder.AddAttribute(2, "Items", (IEnumerable<MessageHeaderDto>)_messagesToShow);
+                builder.AddAttribute(2, "Items", _messagesToShow);
                 builder.AddAttribute(3, "Hover", true);
                 builder.AddAttribute(4, "SortLabel", "Sort By");
                 builder.AddAttribute(5, "RowClass", "cursor-pointer");

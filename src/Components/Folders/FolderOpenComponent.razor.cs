@@ -112,8 +112,8 @@ namespace VeldaBex.Portal.Components.Folders
                     item.OpenComponent<MudStack>(4);
                     item.AddComponentParameter(5, "Row", true);
                     item.AddComponentParameter(6, "Style", "width:100%");
-                    item.AddComponentParameter(7, "Justify", (Justify?)Justify.SpaceBetween);
-                    item.AddComponentParameter(8, "AlignItems", (AlignItems?)AlignItems.Start);
+                    item.AddComponentParameter(7, "Justify", Justify.SpaceBetween);
+                    item.AddComponentParameter(8, "AlignItems", AlignItems.Start);
                     // The header and status fragments keep using the 10-74 range, continuing from
                     // the numbers used here.
                     item.AddAttribute(9, "ChildContent", (RenderFragment)RenderCategoryHeader);
@@ -122,8 +122,8 @@ namespace VeldaBex.Portal.Components.Folders
                     item.OpenComponent<MudStack>(44);
                     item.AddComponentParameter(45, "Row", true);
                     item.AddComponentParameter(46, "Style", "width:100%");
-                    item.AddComponentParameter(47, "Justify", (Justify?)Justify.SpaceBetween);
-                    item.AddComponentParameter(48, "AlignItems", (AlignItems?)AlignItems.End);
+                    item.AddComponentParameter(47, "Justify", Justify.SpaceBetween);
+                    item.AddComponentParameter(48, "AlignItems", AlignItems.End);
                     item.AddAttribute(49, "ChildContent", (RenderFragment)RenderCategoryStatus);
                     item.CloseComponent();
                 }));
@@ -141,12 +141,12 @@ namespace VeldaBex.Portal.Components.Folders
                 item.OpenComponent<MudStack>(79);
                 item.AddComponentParameter(80, "Row", true);
                 item.AddComponentParameter(81, "Style", "width:100%");
-                item.AddComponentParameter(82, "Justify", (Justify?)Justify.SpaceBetween);
-                item.AddComponentParameter(83, "AlignItems", (AlignItems?)AlignItems.Start);
+                item.AddComponentParameter(82, "Justify", Justify.SpaceBetween);
+                item.AddComponentParameter(83, "AlignItems", AlignItems.Start);
                 item.AddAttribute(84, "ChildContent", (RenderFragment)(row =>
                 {
                     row.OpenComponent<MudStack>(85);
-                    row.AddComponentParameter(86, "Justify", (Justify?)Justify.FlexStart);
+                    row.AddComponentParameter(86, "Justify", Justify.FlexStart);
                     row.AddComponentParameter(87, "Spacing", 1);
                     row.AddComponentParameter(88, "Style", "height: 70px;");
                     row.AddAttribute(89, "ChildContent", (RenderFragment)(titles =>
@@ -163,8 +163,8 @@ namespace VeldaBex.Portal.Components.Folders
                 item.OpenComponent<MudStack>(95);
                 item.AddComponentParameter(96, "Row", true);
                 item.AddComponentParameter(97, "Style", "width:100%");
-                item.AddComponentParameter(98, "Justify", (Justify?)Justify.FlexEnd);
-                item.AddComponentParameter(99, "AlignItems", (AlignItems?)AlignItems.End);
+                item.AddComponentParameter(98, "Justify", Justify.FlexEnd);
+                item.AddComponentParameter(99, "AlignItems", AlignItems.End);
                 item.AddAttribute(100, "ChildContent", (RenderFragment)(row => row.AddMarkupContent(101, "<img src=\"/Images/user-folder-Addnew.png\">")));
                 item.CloseComponent();
             }));
@@ -174,7 +174,7 @@ namespace VeldaBex.Portal.Components.Folders
         private void RenderCategoryHeader(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudStack>(10);
-            builder.AddComponentParameter(11, "Justify", (Justify?)Justify.FlexStart);
+            builder.AddComponentParameter(11, "Justify", Justify.FlexStart);
             builder.AddComponentParameter(12, "Spacing", 1);
             builder.AddComponentParameter(13, "Style", "height: 70px;");
             builder.AddAttribute(14, "ChildContent", (RenderFragment)(titles =>

@@ -65,13 +65,13 @@ public class QuestionnaireRepliesComponent : ComponentBase
                             titleBuilder.OpenComponent<MudStack>(15);
                             titleBuilder.AddComponentParameter(16, "Style", "padding:3px 10px;");
                             titleBuilder.AddComponentParameter(17, "Row", true);
-                            titleBuilder.AddComponentParameter(18, "Justify", (Justify?)Justify.SpaceBetween);
-                            titleBuilder.AddComponentParameter(19, "AlignItems", (AlignItems?)AlignItems.Center);
+                            titleBuilder.AddComponentParameter(18, "Justify", Justify.SpaceBetween);
+                            titleBuilder.AddComponentParameter(19, "AlignItems", AlignItems.Center);
                             titleBuilder.AddAttribute(20, "ChildContent", (RenderFragment)(rowBuilder =>
                             {
                                 rowBuilder.OpenComponent<MudStack>(21);
                                 rowBuilder.AddComponentParameter(22, "Spacing", 0);
-                                rowBuilder.AddComponentParameter(23, "Justify", (Justify?)Justify.FlexStart);
+                                rowBuilder.AddComponentParameter(23, "Justify", Justify.FlexStart);
                                 rowBuilder.AddAttribute(24, "ChildContent", (RenderFragment)(textBuilder =>
                                 {
                                     textBuilder.OpenComponent<MudText>(25);

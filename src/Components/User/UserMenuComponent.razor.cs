@@ -34,8 +34,8 @@ public class UserMenuComponent : ComponentBase
 
         builder.OpenComponent<MudStack>(2);
         builder.AddComponentParameter(3, "Style", "padding:0.75rem");
-        builder.AddComponentParameter(4, "AlignItems", (AlignItems?)AlignItems.Center);
-        builder.AddComponentParameter(5, "Justify", (Justify?)Justify.FlexEnd);
+        builder.AddComponentParameter(4, "AlignItems", AlignItems.Center);
+        builder.AddComponentParameter(5, "Justify", Justify.FlexEnd);
         builder.AddComponentParameter(6, "Spacing", 2);
         builder.AddComponentParameter(7, "Row", true);
         builder.AddAttribute(8, "ChildContent", (RenderFragment)(outer =>
