@@ -28,7 +28,7 @@ namespace VeldaBex.Portal.Components.Company
     {
         private const string EditIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>";
 
-        private MudTable<ViewOrganizationDto> OrganizarionTable;
+        private MudTable<ViewOrganizationDto> OrganizationTable;
         private bool _loadingCompanies;
 
         string moreFiltersButtonText = "Show more filters";
@@ -48,7 +48,6 @@ namespace VeldaBex.Portal.Components.Company
         [Inject] private IDialogService DialogService { get; set; }
         [Inject] private IOrganizationService OrganizationService { get; set; }
         [Inject] private ILanguageContainerService localizer { get; set; }
-        List<string> _selectedRegistries1 = new List<string>();
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -184,7 +183,7 @@ namespace VeldaBex.Portal.Components.Company
                     item.OpenComponent<MudButton>(0);
                     item.AddAttribute(1, "Color", Color.Primary);
                     item.AddAttribute(2, "Variant", Variant.Text);
-                    item.AddAttribute(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(TogleMoreFilters)));
+                    item.AddAttribute(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ToggleMoreFilters)));
                     item.AddAttribute(4, "DropShadow", false);
                     item.AddAttribute(5, "Style", "text-transform:none");
                     item.AddAttribute(6, "ChildContent", (RenderFragment)(text => text.AddContent(0, moreFiltersButtonText)));
@@ -385,7 +384,7 @@ namespace VeldaBex.Portal.Components.Company
             }));
             // The reference is filled in only after the table has rendered, so it is null during
             // the first render.
-            builder.AddComponentReferenceCapture(22, table => OrganizarionTable = (MudTable<ViewOrganizationDto>)table);
+            builder.AddComponentReferenceCapture(22, table => OrganizationTable = (MudTable<ViewOrganizationDto>)table);
             builder.CloseComponent();
 
             // Export works on the current selection, not on all results.
@@ -516,7 +515,7 @@ namespace VeldaBex.Portal.Components.Company
             StateHasChanged();
         }
 
-        private async Task TogleMoreFilters()
+        private async Task ToggleMoreFilters()
         {
             // The registry flag is copied to the view model before GetFilterData, so the data load
             // can depend on it. The data is fetched again on every toggle, hiding as well as

@@ -55,7 +55,7 @@ namespace VeldaBex.Portal.Components.Company
         public CompanyPageViewModel CompanyPageViewModel { get; set; }
         [Parameter]
         public EventCallback OnEdit { get; set; }
-        private MudTable<ViewOrganizationDto> OrganizarionTable;
+        private MudTable<ViewOrganizationDto> OrganizationTable;
 
         private bool _loadingCompanies;
         private string _emptyTableText = string.Empty;
@@ -348,7 +348,7 @@ namespace VeldaBex.Portal.Components.Company
                 loading.CloseComponent();
             }));
             // The captured reference is replaced on every render of the table.
-            item.AddComponentReferenceCapture(181, value => OrganizarionTable = (MudTable<ViewOrganizationDto>)value);
+            item.AddComponentReferenceCapture(181, value => OrganizationTable = (MudTable<ViewOrganizationDto>)value);
             item.CloseComponent();
         }
 
@@ -387,8 +387,8 @@ namespace VeldaBex.Portal.Components.Company
             parameters.Add("ContentText", localizer.Keys["Company:InviteCompaniesPrompt"]);
 
             var options = new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge };
-            var dialog = await DialogService.Show<WarningPopUpComponent>("", parameters, options).Result;
-            if (dialog.Canceled)
+            var result = await DialogService.Show<WarningPopUpComponent>("", parameters, options).Result;
+            if (result.Canceled)
             {
                 return;
             }
@@ -416,7 +416,7 @@ namespace VeldaBex.Portal.Components.Company
             // Backdrop clicks do not close the editor, so a stray click cannot discard an edited
             // email. Escape still closes it.
             options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
-            dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
+            result = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
         }
 
         private async Task ReInvite(ViewOrganizationDto companyToReInvite)
@@ -445,7 +445,7 @@ namespace VeldaBex.Portal.Components.Company
             // Same dialog options as Invite. The await holds the temporary selection until the
             // dialog returns.
             var options = new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseOnEscapeKey = true };
-            var dialog = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
+            var result = await DialogService.Show<EmailTemplateEditComponent>(localizer.Keys["Company:InviteEmail"], parameters, options).Result;
             // This runs once the dialog closes, whether it was sent or cancelled, so the row does
             // not stay selected afterwards. It is skipped if the dialog call throws, which leaves
             // the company in the selection.
