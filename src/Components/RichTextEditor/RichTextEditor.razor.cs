@@ -87,26 +87,26 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             // Empty Quill document used when the list has no entry for the selected language.
-            var _tempBody = "<p><br></p>";
-            bool _Loading = true;
+            var body = "<p><br></p>";
+            bool loading = true;
             if (localizations == null)
-                _tempBody = BodyContent;
+                body = BodyContent;
             if (localizations != null)
             {
-                var _currentLanguageBody = localizations.Where(l => l.Language.Code == selectedLanguage).FirstOrDefault();
-                if (_currentLanguageBody != null)
-                    _tempBody = _currentLanguageBody.Body ?? "";
+                var localization = localizations.Where(l => l.Language.Code == selectedLanguage).FirstOrDefault();
+                if (localization != null)
+                    body = localization.Body ?? "";
             }
-            _Loading = _tempBody != _loadedBody;
+            loading = body != _loadedBody;
             // Interop calls fail until the editor has set itself up in the browser, so the load is
             // retried every 5 ms until it succeeds or the editor is removed.
-            while (_Loading && !_disposed)
+            while (loading && !_disposed)
             {
                 try
                 {
-                    await _richEditor.LoadHTMLContent(_tempBody);
-                    _Loading = false;
-                    _loadedBody = _tempBody;
+                    await _richEditor.LoadHTMLContent(body);
+                    loading = false;
+                    _loadedBody = body;
                 }
                 catch
                 {

@@ -192,15 +192,15 @@ namespace VeldaBex.Portal.Components.TermsAndConditions
             string lan = _selectedLanguageCulture.Split("-")[0];
             Console.WriteLine("selected lan: " + lan);
 
-            var loca = localizations.Where(l => l.Language.Code == lan).FirstOrDefault();
+            var localization = localizations.Where(l => l.Language.Code == lan).FirstOrDefault();
 
-            if (loca != null)
+            if (localization != null)
             {
-                loca.Body = announcement;
+                localization.Body = announcement;
             }
             else
             {
-                loca = new InfoNewAdminLocalizationDto()
+                localization = new InfoNewAdminLocalizationDto()
                 {
                     Body = announcement,
                     Language = new LanguageDto()
@@ -209,7 +209,7 @@ namespace VeldaBex.Portal.Components.TermsAndConditions
                     }
                 };
 
-                localizations.Add(loca);
+                localizations.Add(localization);
             }
         }
     }
