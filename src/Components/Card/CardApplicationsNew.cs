@@ -50,9 +50,9 @@ namespace VeldaBex.Portal.Components.Card
                 DialogOptions dialogOptions = new DialogOptions()
                 { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false };
 
-                var result = DialogService.Show<PopUp.OpenApplicationComponent>($"{selectedService.Description}", dialogOptions);
-                var confirmres = await result.Result;
-                if (confirmres.Canceled)
+                var dialog = DialogService.Show<PopUp.OpenApplicationComponent>($"{selectedService.Description}", dialogOptions);
+                var result = await dialog.Result;
+                if (result.Canceled)
                     return;
             }
 

@@ -23,15 +23,14 @@ namespace VeldaBex.Portal.Components.Company
         private ILanguageContainerService localizer { get; set; }
         [Parameter]
         public HomePageViewModel HomepageViewModel { get; set; }
-        private string _qans= string.Empty;
 
         protected override async Task OnInitializedAsync()
         {
             this.InitLocalizedComponent(localizer);
-            var cultureInfo = localizer.CurrentCulture.ToString();  
+            var cultureName = localizer.CurrentCulture.ToString();  
             // Only the language part of the culture name is passed on, so "fr-CA" becomes "fr"; a
             // culture name with no hyphen is passed through unchanged.
-            var culture = cultureInfo.Split('-')[0];
+            var culture = cultureName.Split('-')[0];
             await HomepageViewModel.InitializeSupplierComponent(culture);
 
         }
@@ -47,9 +46,9 @@ namespace VeldaBex.Portal.Components.Company
 
                 // Awaiting Result holds navigation until the warning dialog closes; a cancelled
                 // dialog returns without leaving the page.
-                var dialog = await DialogService.Show<WarningPopUpComponent>("", parameters, options).Result;
+                var result = await DialogService.Show<WarningPopUpComponent>("", parameters, options).Result;
 
-                if (dialog.Canceled)
+                if (result.Canceled)
                 {
                     return;
                 }
