@@ -177,10 +177,10 @@ namespace VeldaBex.Portal.Components
         {
             // The category is requested twice, and only the second result is kept.
             await AttachmentService.GetSingleAttachmentCategory(AttachmentCategoryCode);
-            var etxt = await AttachmentService.GetSingleAttachmentCategory(AttachmentCategoryCode);
+            var category = await AttachmentService.GetSingleAttachmentCategory(AttachmentCategoryCode);
             // Assigning the loaded category triggers the re-render after initialization, which can
             // reveal the expiry picker.
-            SellectedAttachmentcategoryDto = etxt;
+            SellectedAttachmentcategoryDto = category;
 
             await base.OnInitializedAsync();
         }

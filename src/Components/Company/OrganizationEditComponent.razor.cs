@@ -159,10 +159,10 @@ namespace VeldaBex.Portal.Components.Company
             // If no enum name matches the selected text, the status id stays 0 while the name is
             // still set to the selected text.
             Status val = 0;
-            foreach (Status foo in Enum.GetValues(typeof(Status)))
+            foreach (Status status in Enum.GetValues(typeof(Status)))
             {
-                if(Enum.GetName(typeof(Status), foo) == selected){
-                    val = foo;
+                if(Enum.GetName(typeof(Status), status) == selected){
+                    val = status;
                     break;
                 }
             }
