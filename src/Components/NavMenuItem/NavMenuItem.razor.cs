@@ -22,8 +22,7 @@ public partial class NavMenuItem
 
     private void NavigateToNewTab()
     {
-        string urlToOpen = GoTo;
-        JSRuntime.InvokeVoidAsync("open", urlToOpen, "_blank");
+        JSRuntime.InvokeVoidAsync("open", GoTo, "_blank");
     }
 
     [Inject]

@@ -74,9 +74,9 @@ public class Tree : ComponentBase
     {
         if (parentNode.Checked)
         {
-            foreach (var f in parentNode.Children)
+            foreach (var child in parentNode.Children)
             {
-                f.Checked = true;
+                child.Checked = true;
             }
         }
 
