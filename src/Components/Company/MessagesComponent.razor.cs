@@ -839,15 +839,15 @@ namespace VeldaBex.Portal.Components.Company
                 List<MessageHeaderDto> matchingMessages = new();
                 if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
                 {
-                    matchingMessages = _allIncomingMessages.Where(messa => messa.Subject != null &&
-                   (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                   messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+                    matchingMessages = _allIncomingMessages.Where(message => message.Subject != null &&
+                   (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                   message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
                 else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
                 {
-                    matchingMessages = _allOutgoingMessages.Where(messa => messa.Subject != null &&
-                    (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                    messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+                    matchingMessages = _allOutgoingMessages.Where(message => message.Subject != null &&
+                    (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                    message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
 
                 if (matchingMessages is not null)
@@ -861,19 +861,19 @@ namespace VeldaBex.Portal.Components.Company
             List<MessageHeaderDto> matchingMessagesInRange = new();
             if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
             {
-                matchingMessagesInRange = _allIncomingMessages.Where(messa => messa.Subject != null &&
-               (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-               messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
-               messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
-               messa.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
+                matchingMessagesInRange = _allIncomingMessages.Where(message => message.Subject != null &&
+               (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+               message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
+               message.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
+               message.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
             }
             else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
             {
-                matchingMessagesInRange = _allOutgoingMessages.Where(messa => messa.Subject != null &&
-                (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
-                messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
-                messa.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
+                matchingMessagesInRange = _allOutgoingMessages.Where(message => message.Subject != null &&
+                (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
+                message.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
+                message.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
             }
             if (matchingMessagesInRange is not null)
             {
