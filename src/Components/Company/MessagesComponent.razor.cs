@@ -1,10 +1,8 @@
 using Application.Services.Common;
 using Application.ViewModels;
-using Application.ViewModels.CompanyProfileVM;
 using Application.ViewModels.MessagesViewModel;
 using Azure.Core;
 using VeldaBex.PortalService.Dtos;
-using VeldaBex.Portal.Components.CompaniesForm;
 using VeldaBex.Portal.Components.PopUp;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -13,9 +11,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
-using SDK.Interfaces.WebAssembly;
 using SDK.Interfaces.Organization;
-using SDK.AuthorizedApiAccess.Services;
 using SDK.Interfaces.Messages;
 using SDK.Interfaces.Settings;
 using System.IO;
@@ -440,7 +436,7 @@ namespace VeldaBex.Portal.Components.Company
             {
                 builder.OpenComponent<MudTable<MessageHeaderDto>>(0);
                 builder.AddAttribute(1, "id", "messagePageTable");
-                builder.AddAttribute(2, "Items", (IEnumerable<MessageHeaderDto>)_messagesToShow);
+                builder.AddAttribute(2, "Items", _messagesToShow);
                 builder.AddAttribute(3, "Hover", true);
                 builder.AddAttribute(4, "SortLabel", "Sort By");
                 builder.AddAttribute(5, "RowClass", "cursor-pointer");
@@ -840,48 +836,48 @@ namespace VeldaBex.Portal.Components.Company
 
             if (_selectedDateRange.Start == null && _selectedDateRange.End == null)
             {
-                List<MessageHeaderDto> _listOfNews = new();
+                List<MessageHeaderDto> matchingMessages = new();
                 if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
                 {
-                    _listOfNews = _allIncomingMessages.Where(messa => messa.Subject != null &&
-                   (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                   messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+                    matchingMessages = _allIncomingMessages.Where(message => message.Subject != null &&
+                   (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                   message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
                 else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
                 {
-                    _listOfNews = _allOutgoingMessages.Where(messa => messa.Subject != null &&
-                    (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                    messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+                    matchingMessages = _allOutgoingMessages.Where(message => message.Subject != null &&
+                    (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                    message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 }
 
-                if (_listOfNews is not null)
+                if (matchingMessages is not null)
                 {
-                    _messagesToShow = new List<MessageHeaderDto>(_listOfNews);
+                    _messagesToShow = new List<MessageHeaderDto>(matchingMessages);
                     StateHasChanged();
                     MaintainSortedMessages();
                     return _messagesToShow;
                 }
             }
-            List<MessageHeaderDto> _newsToSearch = new();
+            List<MessageHeaderDto> matchingMessagesInRange = new();
             if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Incoming)
             {
-                _newsToSearch = _allIncomingMessages.Where(messa => messa.Subject != null &&
-               (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-               messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
-               messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
-               messa.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
+                matchingMessagesInRange = _allIncomingMessages.Where(message => message.Subject != null &&
+               (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+               message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
+               message.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
+               message.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
             }
             else if (currentDisplayMode == MessagesViewModel.MessagesPageViewModel.MessageDisplayMode.Outgoing)
             {
-                _newsToSearch = _allOutgoingMessages.Where(messa => messa.Subject != null &&
-                (messa.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
-                messa.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
-                messa.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
-                messa.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
+                matchingMessagesInRange = _allOutgoingMessages.Where(message => message.Subject != null &&
+                (message.Subject.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0 ||
+                message.CreatedBy.IndexOf(_searchOrgMessages, StringComparison.OrdinalIgnoreCase) >= 0) &&
+                message.DateCreated.Date >= _selectedDateRange.Start.Value.Date &&
+                message.DateCreated.Date <= _selectedDateRange.End.Value.Date).ToList();
             }
-            if (_newsToSearch is not null)
+            if (matchingMessagesInRange is not null)
             {
-                _messagesToShow = new List<MessageHeaderDto>(_newsToSearch);
+                _messagesToShow = new List<MessageHeaderDto>(matchingMessagesInRange);
                 MaintainSortedMessages();
 
             }
@@ -1023,8 +1019,8 @@ namespace VeldaBex.Portal.Components.Company
                     parameters.Add("ContentText", localizer.Keys["Messages:DeleTeMessagePromptSender"]);
 
                 }
-                var closeOnEscapeKey = new DialogOptions() { MaxWidth = MaxWidth.ExtraSmall };
-                var deletePopUp = DialogService.Show<DeletePopUpComponentVer2>(localizer.Keys["Messages:DeleteMessageTitle"], parameters, closeOnEscapeKey);
+                var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraSmall };
+                var deletePopUp = DialogService.Show<DeletePopUpComponentVer2>(localizer.Keys["Messages:DeleteMessageTitle"], parameters, options);
                 var res = await deletePopUp.Result;
                 if (!res.Canceled)
                 {
@@ -1110,26 +1106,26 @@ namespace VeldaBex.Portal.Components.Company
             }
         }
 
-        private async Task SetButtonText(int id, bool MudMenu)
+        private async Task SetButtonText(int id, bool fromMenu)
         {
             switch (id)
             {
                 case 0:
-                    if (MudMenu && _buttonText != "BySender")
+                    if (fromMenu && _buttonText != "BySender")
                     {
                         await SortMessages(0);
                     }
                     _buttonText = "BySender";
                     break;
                 case 1:
-                    if (MudMenu && _buttonText != "BySubject")
+                    if (fromMenu && _buttonText != "BySubject")
                     {
                         await SortMessages(1);
                     }
                     _buttonText = "BySubject";
                     break;
                 case 2:
-                    if (MudMenu && _buttonText != "ByDate")
+                    if (fromMenu && _buttonText != "ByDate")
                     {
                         await SortMessages(2);
                     }
