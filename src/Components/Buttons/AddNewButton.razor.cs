@@ -27,7 +27,7 @@ namespace VeldaBex.Portal.Components.Buttons
         {
             builder.OpenComponent<MudButton>(0);
             builder.AddComponentParameter(1, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
-            builder.AddComponentParameter(2, "IconSize", (Size?)Size.Small);
+            builder.AddComponentParameter(2, "IconSize", Size.Small);
             // The later width:290px overrides the earlier -webkit-fill-available width in the same
             // style string.
             builder.AddComponentParameter(3, "Style", "padding: 12px 16px 12px 16px; width:-webkit-fill-available; text-transform:none; width:290px; height:48.5px; line-height:initial;");

@@ -162,15 +162,15 @@ public class AcceptTermsComponent : ComponentBase
                 stackBuilder.OpenComponent<MudStack>(55);
                 stackBuilder.AddComponentParameter(56, "Style", "padding: 24px 32px;");
                 stackBuilder.AddComponentParameter(57, "Spacing", 3);
-                stackBuilder.AddComponentParameter(58, "Justify", (Justify?)Justify.FlexEnd);
-                stackBuilder.AddComponentParameter(59, "AlignItems", (AlignItems?)AlignItems.Center);
+                stackBuilder.AddComponentParameter(58, "Justify", Justify.FlexEnd);
+                stackBuilder.AddComponentParameter(59, "AlignItems", AlignItems.Center);
                 stackBuilder.AddComponentParameter(60, "Row", true);
                 stackBuilder.AddAttribute(61, "ChildContent", (RenderFragment)(rowBuilder =>
                 {
                     rowBuilder.OpenComponent<MudStack>(62);
                     rowBuilder.AddComponentParameter(63, "Spacing", 3);
-                    rowBuilder.AddComponentParameter(64, "Justify", (Justify?)Justify.FlexEnd);
-                    rowBuilder.AddComponentParameter(65, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(64, "Justify", Justify.FlexEnd);
+                    rowBuilder.AddComponentParameter(65, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(66, "Row", true);
                     rowBuilder.AddAttribute(67, "ChildContent", (RenderFragment)(buttonsBuilder =>
                     {

@@ -185,7 +185,7 @@ namespace VeldaBex.Portal.Components.PopUp
                     itemBuilder.CloseElement();
                     itemBuilder.OpenComponent<MudStack>(41);
                     itemBuilder.AddComponentParameter(42, "Spacing", 1);
-                    itemBuilder.AddComponentParameter(43, "Justify", (Justify?)Justify.FlexStart);
+                    itemBuilder.AddComponentParameter(43, "Justify", Justify.FlexStart);
                     itemBuilder.AddComponentParameter(44, "Row", true);
                     itemBuilder.AddComponentParameter(45, "Style", "overflow:auto");
                     itemBuilder.AddComponentParameter(46, "ChildContent", (RenderFragment)(stackBuilder =>
@@ -308,14 +308,14 @@ namespace VeldaBex.Portal.Components.PopUp
                 outerBuilder.OpenComponent<MudStack>(107);
                 outerBuilder.AddComponentParameter(108, "Style", "padding: 17px 32px;");
                 outerBuilder.AddComponentParameter(109, "Spacing", 3);
-                outerBuilder.AddComponentParameter(110, "Justify", (Justify?)Justify.SpaceBetween);
-                outerBuilder.AddComponentParameter(111, "AlignItems", (AlignItems?)AlignItems.Center);
+                outerBuilder.AddComponentParameter(110, "Justify", Justify.SpaceBetween);
+                outerBuilder.AddComponentParameter(111, "AlignItems", AlignItems.Center);
                 outerBuilder.AddComponentParameter(112, "Row", true);
                 outerBuilder.AddComponentParameter(113, "ChildContent", (RenderFragment)(rowBuilder =>
                 {
                     rowBuilder.OpenComponent<MudStack>(114);
-                    rowBuilder.AddComponentParameter(115, "Justify", (Justify?)Justify.FlexStart);
-                    rowBuilder.AddComponentParameter(116, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(115, "Justify", Justify.FlexStart);
+                    rowBuilder.AddComponentParameter(116, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(117, "Row", true);
                     rowBuilder.AddComponentParameter(118, "Style", "max-width:640px; overflow-x:auto");
                     rowBuilder.AddComponentParameter(119, "ChildContent", (RenderFragment)(keywordsBuilder =>
@@ -345,8 +345,8 @@ namespace VeldaBex.Portal.Components.PopUp
 
                     rowBuilder.OpenComponent<MudStack>(128);
                     rowBuilder.AddComponentParameter(129, "Spacing", 3);
-                    rowBuilder.AddComponentParameter(130, "Justify", (Justify?)Justify.FlexEnd);
-                    rowBuilder.AddComponentParameter(131, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(130, "Justify", Justify.FlexEnd);
+                    rowBuilder.AddComponentParameter(131, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(132, "Row", true);
                     rowBuilder.AddComponentParameter(133, "ChildContent", (RenderFragment)(buttonsBuilder =>
                     {

@@ -249,8 +249,8 @@ public class InfoNewsEditComponent : ComponentBase
             outer.OpenComponent<MudStack>(105);
             outer.AddComponentParameter(106, "Style", "padding: 24px 32px;");
             outer.AddComponentParameter(107, "Spacing", 3);
-            outer.AddComponentParameter(108, "Justify", (Justify?)Justify.SpaceBetween);
-            outer.AddComponentParameter(109, "AlignItems", (AlignItems?)AlignItems.Center);
+            outer.AddComponentParameter(108, "Justify", Justify.SpaceBetween);
+            outer.AddComponentParameter(109, "AlignItems", AlignItems.Center);
             outer.AddComponentParameter(110, "Row", true);
             outer.AddAttribute(111, "ChildContent", (RenderFragment)(buttons =>
             {

@@ -176,8 +176,8 @@ public class OpenApplicationComponent : ComponentBase
             stack.OpenComponent<MudStack>(28);
             stack.AddComponentParameter(29, "Style", "padding: 24px 32px;");
             stack.AddComponentParameter(30, "Spacing", 3);
-            stack.AddComponentParameter(31, "Justify", (Justify?)Justify.SpaceBetween);
-            stack.AddComponentParameter(32, "AlignItems", (AlignItems?)AlignItems.Center);
+            stack.AddComponentParameter(31, "Justify", Justify.SpaceBetween);
+            stack.AddComponentParameter(32, "AlignItems", AlignItems.Center);
             stack.AddComponentParameter(33, "Row", true);
             stack.AddAttribute(34, "ChildContent", (RenderFragment)BuildActionRow);
             stack.CloseComponent();
@@ -196,8 +196,8 @@ public class OpenApplicationComponent : ComponentBase
 
         builder.OpenComponent<MudStack>(41);
         builder.AddComponentParameter(42, "Spacing", 3);
-        builder.AddComponentParameter(43, "Justify", (Justify?)Justify.FlexEnd);
-        builder.AddComponentParameter(44, "AlignItems", (AlignItems?)AlignItems.Center);
+        builder.AddComponentParameter(43, "Justify", Justify.FlexEnd);
+        builder.AddComponentParameter(44, "AlignItems", AlignItems.Center);
         builder.AddComponentParameter(45, "Row", true);
         builder.AddAttribute(46, "ChildContent", (RenderFragment)(buttons =>
         {

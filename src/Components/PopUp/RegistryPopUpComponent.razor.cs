@@ -75,7 +75,7 @@ public class RegistryPopUpComponent : ComponentBase
             actions.OpenComponent<MudStack>(10);
             actions.AddComponentParameter(11, "Style", "padding: 24px 32px;");
             actions.AddComponentParameter(12, "Row", true);
-            actions.AddComponentParameter(13, "Justify", (Justify?)Justify.SpaceBetween);
+            actions.AddComponentParameter(13, "Justify", Justify.SpaceBetween);
             actions.AddAttribute(14, "ChildContent", (RenderFragment)(buttons =>
             {
                 // Both answers use the primary button style, and No comes first.

@@ -208,7 +208,7 @@ public class RegistryStatusUpdatePopUpComponent : ComponentBase
         builder.OpenComponent<MudStack>(54);
         builder.AddComponentParameter(55, "Style", "padding: 24px 32px; width:100%;");
         builder.AddComponentParameter(56, "Row", true);
-        builder.AddComponentParameter(57, "Justify", (Justify?)Justify.SpaceBetween);
+        builder.AddComponentParameter(57, "Justify", Justify.SpaceBetween);
         builder.AddAttribute(58, "ChildContent", (RenderFragment)(buttons =>
         {
             buttons.OpenComponent<NewBackAndCancelButton>(59);

@@ -381,8 +381,8 @@ namespace VeldaBex.Portal.Components.PopUp
                 stackBuilder.OpenComponent<MudStack>(1);
                 stackBuilder.AddAttribute(2, "Style", "padding: 24px 32px; width:100%;");
                 stackBuilder.AddAttribute(3, "Spacing", 3);
-                stackBuilder.AddAttribute(4, "Justify", (Justify?)Justify.SpaceBetween);
-                stackBuilder.AddAttribute(5, "AlignItems", (AlignItems?)AlignItems.Center);
+                stackBuilder.AddAttribute(4, "Justify", Justify.SpaceBetween);
+                stackBuilder.AddAttribute(5, "AlignItems", AlignItems.Center);
                 stackBuilder.AddAttribute(6, "Row", true);
                 stackBuilder.AddAttribute(7, "ChildContent", (RenderFragment)RenderActionButtons);
                 stackBuilder.CloseComponent();

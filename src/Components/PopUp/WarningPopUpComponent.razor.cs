@@ -47,8 +47,8 @@ namespace VeldaBex.Portal.Components.PopUp
                 actions.OpenComponent<MudStack>(10);
                 actions.AddComponentParameter(11, "Style", "padding: 24px 32px; width:100%;");
                 actions.AddComponentParameter(12, "Row", true);
-                actions.AddComponentParameter(13, "AlignItems", (AlignItems?)AlignItems.Center);
-                actions.AddComponentParameter(14, "Justify", (Justify?)Justify.SpaceBetween);
+                actions.AddComponentParameter(13, "AlignItems", AlignItems.Center);
+                actions.AddComponentParameter(14, "Justify", Justify.SpaceBetween);
                 actions.AddAttribute(15, "ChildContent", (RenderFragment)(buttons =>
                 {
                     buttons.OpenComponent<NewBackAndCancelButton>(16);

@@ -67,7 +67,7 @@ namespace VeldaBex.Portal.Components.PopUp
                         foreach (string email in Emails)
                         {
                             list.OpenComponent<MudListItem<string>>(17);
-                            list.AddComponentParameter(18, "Dense", (bool?)true);
+                            list.AddComponentParameter(18, "Dense", true);
                             list.AddComponentParameter(19, "Style", "font-weight:600;");
                             list.AddComponentParameter(20, "Text", email);
                             list.AddComponentParameter(21, "Icon", EmailIcon);
@@ -83,8 +83,8 @@ namespace VeldaBex.Portal.Components.PopUp
                 actions.OpenComponent<MudStack>(23);
                 actions.AddComponentParameter(24, "Style", "padding: 24px 32px; width:100%;");
                 actions.AddComponentParameter(25, "Row", true);
-                actions.AddComponentParameter(26, "AlignItems", (AlignItems?)AlignItems.Center);
-                actions.AddComponentParameter(27, "Justify", (Justify?)Justify.SpaceBetween);
+                actions.AddComponentParameter(26, "AlignItems", AlignItems.Center);
+                actions.AddComponentParameter(27, "Justify", Justify.SpaceBetween);
                 actions.AddAttribute(28, "ChildContent", (RenderFragment)(buttons =>
                 {
                     buttons.OpenComponent<NewBackAndCancelButton>(29);

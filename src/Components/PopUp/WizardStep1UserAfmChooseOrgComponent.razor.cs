@@ -73,8 +73,8 @@ public class WizardStep1UserAfmChooseOrgComponent : ComponentBase
                 outer.OpenComponent<MudStack>(18);
                 outer.AddComponentParameter(19, "Style", "padding: 24px 32px; width:100%;");
                 outer.AddComponentParameter(20, "Spacing", 3);
-                outer.AddComponentParameter(21, "Justify", (Justify?)Justify.SpaceBetween);
-                outer.AddComponentParameter(22, "AlignItems", (AlignItems?)AlignItems.Center);
+                outer.AddComponentParameter(21, "Justify", Justify.SpaceBetween);
+                outer.AddComponentParameter(22, "AlignItems", AlignItems.Center);
                 outer.AddComponentParameter(23, "Row", true);
                 outer.AddAttribute(24, "ChildContent", (RenderFragment)(buttons =>
                 {
