@@ -32,7 +32,7 @@ namespace VeldaBex.Portal.Components.PopUp
         /// Closes with data true, so a caller can tell confirmation from the cancelled result
         /// Cancel produces.
         /// </summary>
-        void Continue() => MudDialog.Close<bool>(true);
+        void Continue() => MudDialog.Close(true);
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {

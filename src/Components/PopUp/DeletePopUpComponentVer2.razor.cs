@@ -30,7 +30,7 @@ public class DeletePopUpComponentVer2 : ComponentBase
     /// <summary>
     /// Result data true marks confirmation; cancelling yields a cancelled result instead.
     /// </summary>
-    void Continue() => MudDialog.Close<bool>(true);
+    void Continue() => MudDialog.Close(true);
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

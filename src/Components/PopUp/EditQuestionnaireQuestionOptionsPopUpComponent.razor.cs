@@ -203,7 +203,7 @@ namespace VeldaBex.Portal.Components.PopUp
 
         protected override void OnInitialized()
         {
-            ((ILanguageContainerService)localizer).InitLocalizedComponent((ComponentBase)this);
+            localizer.InitLocalizedComponent(this);
 
             // Take a field-by-field copy of every option, including soft-deleted ones. The grid
             // edits the caller's option objects directly, so Cancel needs this separate copy to
@@ -296,7 +296,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 SortOrder = lastOption != null ? lastOption.SortOrder + 1 : 1,
 
        IsDeleted = false,
-       QuestionOptionText = ((ILanguageContainerService)localizer).Keys["QuestionnaireSettings:NewOption"],
+       QuestionOptionText = localizer.Keys["QuestionnaireSettings:NewOption"],
        GoToQuestionCode = null,
        QuestionCode = SelectedQuestionCode
    });

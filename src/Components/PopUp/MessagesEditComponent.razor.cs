@@ -164,7 +164,7 @@ public partial class MessagesEditComponent : ComponentBase
         newMessage.MessageBody = tempBody;
         await _messagesPageViewModel.CreateMessage(newMessage);
         // The created message is handed back as the dialog result to the opener.
-        MudDialog.Close<MessageHeaderDto>(newMessage);
+        MudDialog.Close(newMessage);
         StateHasChanged();
 
     }

@@ -116,7 +116,7 @@ namespace VeldaBex.Portal.Components.PopUp
 
         private void Continue()
         {
-            MudDialog.Close<bool>(true);
+            MudDialog.Close(true);
         }
     }
 }

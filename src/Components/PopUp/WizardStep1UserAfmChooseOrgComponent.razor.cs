@@ -103,7 +103,7 @@ public class WizardStep1UserAfmChooseOrgComponent : ComponentBase
     {
         builder.OpenComponent<MudTable<OrganizationDto>>(0);
         builder.AddComponentParameter(1, "id", "employeePageTable");
-        builder.AddComponentParameter(2, "Items", (IEnumerable<OrganizationDto>)UserRegistrationViewModel.CheckVatListOrgs);
+        builder.AddComponentParameter(2, "Items", UserRegistrationViewModel.CheckVatListOrgs);
         builder.AddComponentParameter(3, "Hover", false);
         builder.AddComponentParameter(4, "SortLabel", "Sort By");
         builder.AddComponentParameter(5, "Striped", true);
