@@ -1,3 +1,4 @@
+using VeldaBex.Common.Utilities.Enums;
 using VeldaBex.PortalService.Dtos;
 
 using Microsoft.AspNetCore.Components;
@@ -225,9 +226,8 @@ public class AcceptTermsComponent : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        // CancellationToken.None means the request is not aborted if the dialog closes early. The
-        // value 2 is passed to the service as given.
-        _userTermsToAccept = await SettingService.GetTermsAndConditionsAsync(CancellationToken.None, 2);
+        // CancellationToken.None means the request is not aborted if the dialog closes early.
+        _userTermsToAccept = await SettingService.GetTermsAndConditionsAsync(CancellationToken.None, (int)Enums.Section.RegistrationTerms);
         // Only after the await completes does the content switch from the spinner to the terms.
         _loading = false;
 
