@@ -110,8 +110,8 @@ public class CustomerAttachmentUploadComponent : ComponentBase
                 var options = new DialogOptions { MaxWidth = MaxWidth.ExtraSmall };
                 // The warning dialog's result is read only for cancellation. Cancelling stops the
                 // save, and any other close lets it go on to the file check and upload.
-                var userWantsToSave = (await DialogService.Show<WarningPopUpComponent>("", dialogParams, options).Result).Canceled;
-                if (userWantsToSave)
+                var userCancelled = (await DialogService.Show<WarningPopUpComponent>("", dialogParams, options).Result).Canceled;
+                if (userCancelled)
                 {
                     return;
                 }
@@ -138,7 +138,7 @@ public class CustomerAttachmentUploadComponent : ComponentBase
         MudDialog.Close();
     }
 
-    private async Task<IEnumerable<ViewOrganizationDto>> SearchO(string value, CancellationToken cancellationToken)
+    private async Task<IEnumerable<ViewOrganizationDto>> SearchOrganizations(string value, CancellationToken cancellationToken)
     {
         // An empty or null search term returns the whole list, so opening the dropdown without
         // typing shows every organisation.
@@ -288,7 +288,7 @@ public class CustomerAttachmentUploadComponent : ComponentBase
         // This required message is a fixed string and is not run through the localizer like the
         // other labels.
         builder.AddComponentParameter(42, "RequiredError", "Select an organization");
-        builder.AddComponentParameter(43, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ViewOrganizationDto>>>(SearchO));
+        builder.AddComponentParameter(43, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ViewOrganizationDto>>>(SearchOrganizations));
         // These three flags are passed as stored and start out false, so the autocomplete keeps
         // whatever value and text the user left.
         builder.AddComponentParameter(44, "ResetValueOnEmptyText", resetValueOnEmptyTextO);
