@@ -73,7 +73,7 @@ namespace VeldaBex.Portal.Components.PopUp
         /// Remembers which field last had focus so SelectKeyword knows where to insert; only
         /// "emailSubject" is checked, anything else means the body.
         /// </summary>
-        private string lastSelectedValue = string.Empty;
+        private string lastFocusedField = string.Empty;
 
         public EmailTemplateDto SelectedEmailTemplate { get; set; } = new();
 
@@ -263,7 +263,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 itemBuilder.OpenComponent<MudTextField<string>>(84);
                 // Records focus so a clicked keyword chip goes into the subject rather than the
                 // body.
-                itemBuilder.AddComponentParameter(85, "onfocus", new Action(() => Getlast("emailSubject")));
+                itemBuilder.AddComponentParameter(85, "onfocus", new Action(() => SetLastFocusedField("emailSubject")));
                 itemBuilder.AddComponentParameter(86, "id", "emailSubject");
                 itemBuilder.AddComponentParameter(87, "Immediate", true);
                 itemBuilder.AddComponentParameter(88, "Value", SelectedEmailTemplate.Subject);
@@ -279,7 +279,7 @@ namespace VeldaBex.Portal.Components.PopUp
             builder.AddComponentParameter(92, "xs", 12);
             builder.AddComponentParameter(93, "Style", "height:300px;");
             // Any focus inside the editor item routes keyword inserts to the body.
-            builder.AddComponentParameter(94, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => Getlast("body")));
+            builder.AddComponentParameter(94, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => SetLastFocusedField("body")));
             builder.AddComponentParameter(95, "ChildContent", (RenderFragment)(itemBuilder =>
             {
                 itemBuilder.OpenComponent<VeldaBex.Portal.Components.RichTextEditor.RichTextEditor>(96);
@@ -439,9 +439,9 @@ namespace VeldaBex.Portal.Components.PopUp
             base.OnInitialized();
         }
 
-        private void Getlast(string valueId)
+        private void SetLastFocusedField(string fieldId)
         {
-            lastSelectedValue = valueId;
+            lastFocusedField = fieldId;
         }
 
         /// <summary>
@@ -580,10 +580,10 @@ namespace VeldaBex.Portal.Components.PopUp
         /// </summary>
         private async Task SelectKeyword(string keyWord)
         {
-            if (lastSelectedValue == "emailSubject")
+            if (lastFocusedField == "emailSubject")
             {
                 SelectedEmailTemplate.Subject += keyWord;
-                lastSelectedValue = string.Empty;
+                lastFocusedField = string.Empty;
             }
             else
             {
