@@ -468,9 +468,7 @@ namespace VeldaBex.Portal.Components.PopUp
         /// </summary>
         public async Task UpdateTemplate()
         {
-            string body = "";
-            body = await _textEditor.GetBodyContent();
-            SelectedEmailTemplate.Body = body;
+            SelectedEmailTemplate.Body = await _textEditor.GetBodyContent();
 
             if (!await HasMandatoryKeywordsWarningContinue())
             {
