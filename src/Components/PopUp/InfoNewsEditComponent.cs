@@ -381,9 +381,9 @@ public class InfoNewsEditComponent : ComponentBase
         // Translations are matched on the part of the culture name before the first hyphen, so
         // "de-CH" and "de-DE" both map to the entry whose Language.Code is "de". A culture without
         // a hyphen is used whole.
-        string lan = _selectedLanguageCulture.Split("-")[0];
+        string languageCode = _selectedLanguageCulture.Split("-")[0];
 
-        InfoNewAdminLocalizationDto localizedAnnouncement = localizations.Where(l => l.Language.Code == lan).FirstOrDefault();
+        InfoNewAdminLocalizationDto localizedAnnouncement = localizations.Where(l => l.Language.Code == languageCode).FirstOrDefault();
 
         // When the language has no translation yet, the fields fall back to an empty subject and
         // the editor's blank paragraph.
@@ -420,9 +420,9 @@ public class InfoNewsEditComponent : ComponentBase
             }
         }
 
-        string lan = _selectedLanguageCulture.Split("-")[0]; 
+        string languageCode = _selectedLanguageCulture.Split("-")[0]; 
 
-        InfoNewAdminLocalizationDto localizedAnnouncement = localizations.Where(l => l.Language.Code == lan).FirstOrDefault();
+        InfoNewAdminLocalizationDto localizedAnnouncement = localizations.Where(l => l.Language.Code == languageCode).FirstOrDefault();
 
         if (localizedAnnouncement != null)
         {
@@ -437,7 +437,7 @@ public class InfoNewsEditComponent : ComponentBase
                 Subject = _tempSubject,
                 Language = new LanguageDto
                 {
-                    Code = lan
+                    Code = languageCode
                 }
             });
         }
