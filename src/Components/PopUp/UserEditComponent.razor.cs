@@ -141,8 +141,8 @@ namespace VeldaBex.Portal.Components.PopUp
                     var parameters = new DialogParameters();
                     parameters.Add("ContentText", localizer.Keys["Common:ChangeAdminText"]);
                     var options = new DialogOptions { MaxWidth = MaxWidth.Medium };
-                    var dialogResult = DialogService.Show<WarningPopUpComponent>("", parameters, options);
-                    var confirmResult = await dialogResult.Result;
+                    var warningDialog = DialogService.Show<WarningPopUpComponent>("", parameters, options);
+                    var confirmResult = await warningDialog.Result;
                     if (confirmResult.Canceled)
                     {
                         return;
