@@ -80,8 +80,7 @@ public partial class MessagesEditComponent : ComponentBase
         {
             // A supplier cannot choose recipients; the first visible organisation is the only
             // target, and it is what enables Send.
-            int id = OrgsToSee.FirstOrDefault().Id;
-            orgIdsToSend.Add(id);
+            orgIdsToSend.Add(OrgsToSee.FirstOrDefault().Id);
         }
         StateHasChanged();
 
@@ -113,8 +112,7 @@ public partial class MessagesEditComponent : ComponentBase
         _selectedOrgNames = selectedOrgNames.ToList();
         foreach (var name in _selectedOrgNames)
         {
-            int id = OrgsToSee.Where(c => c.Name == name).FirstOrDefault().Id;
-            orgIdsToSend.Add(id);
+            orgIdsToSend.Add(OrgsToSee.Where(c => c.Name == name).FirstOrDefault().Id);
         }
         StateHasChanged();
     }
