@@ -1,3 +1,4 @@
+using VeldaBex.Common.Utilities.Enums;
 using VeldaBex.PortalService.Dtos;
 
 using Microsoft.AspNetCore.Components;
@@ -162,15 +163,15 @@ public class AcceptTermsComponent : ComponentBase
                 stackBuilder.OpenComponent<MudStack>(55);
                 stackBuilder.AddComponentParameter(56, "Style", "padding: 24px 32px;");
                 stackBuilder.AddComponentParameter(57, "Spacing", 3);
-                stackBuilder.AddComponentParameter(58, "Justify", (Justify?)Justify.FlexEnd);
-                stackBuilder.AddComponentParameter(59, "AlignItems", (AlignItems?)AlignItems.Center);
+                stackBuilder.AddComponentParameter(58, "Justify", Justify.FlexEnd);
+                stackBuilder.AddComponentParameter(59, "AlignItems", AlignItems.Center);
                 stackBuilder.AddComponentParameter(60, "Row", true);
                 stackBuilder.AddAttribute(61, "ChildContent", (RenderFragment)(rowBuilder =>
                 {
                     rowBuilder.OpenComponent<MudStack>(62);
                     rowBuilder.AddComponentParameter(63, "Spacing", 3);
-                    rowBuilder.AddComponentParameter(64, "Justify", (Justify?)Justify.FlexEnd);
-                    rowBuilder.AddComponentParameter(65, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(64, "Justify", Justify.FlexEnd);
+                    rowBuilder.AddComponentParameter(65, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(66, "Row", true);
                     rowBuilder.AddAttribute(67, "ChildContent", (RenderFragment)(buttonsBuilder =>
                     {
@@ -225,9 +226,8 @@ public class AcceptTermsComponent : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        // CancellationToken.None means the request is not aborted if the dialog closes early. The
-        // value 2 is passed to the service as given.
-        _userTermsToAccept = await SettingService.GetTermsAndConditionsAsync(CancellationToken.None, 2);
+        // CancellationToken.None means the request is not aborted if the dialog closes early.
+        _userTermsToAccept = await SettingService.GetTermsAndConditionsAsync(CancellationToken.None, (int)Enums.Section.RegistrationTerms);
         // Only after the await completes does the content switch from the spinner to the terms.
         _loading = false;
 

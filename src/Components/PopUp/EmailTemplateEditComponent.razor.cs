@@ -73,7 +73,7 @@ namespace VeldaBex.Portal.Components.PopUp
         /// Remembers which field last had focus so SelectKeyword knows where to insert; only
         /// "emailSubject" is checked, anything else means the body.
         /// </summary>
-        private string lastSelectedValue = string.Empty;
+        private string lastFocusedField = string.Empty;
 
         public EmailTemplateDto SelectedEmailTemplate { get; set; } = new();
 
@@ -185,7 +185,7 @@ namespace VeldaBex.Portal.Components.PopUp
                     itemBuilder.CloseElement();
                     itemBuilder.OpenComponent<MudStack>(41);
                     itemBuilder.AddComponentParameter(42, "Spacing", 1);
-                    itemBuilder.AddComponentParameter(43, "Justify", (Justify?)Justify.FlexStart);
+                    itemBuilder.AddComponentParameter(43, "Justify", Justify.FlexStart);
                     itemBuilder.AddComponentParameter(44, "Row", true);
                     itemBuilder.AddComponentParameter(45, "Style", "overflow:auto");
                     itemBuilder.AddComponentParameter(46, "ChildContent", (RenderFragment)(stackBuilder =>
@@ -263,7 +263,7 @@ namespace VeldaBex.Portal.Components.PopUp
                 itemBuilder.OpenComponent<MudTextField<string>>(84);
                 // Records focus so a clicked keyword chip goes into the subject rather than the
                 // body.
-                itemBuilder.AddComponentParameter(85, "onfocus", new Action(() => Getlast("emailSubject")));
+                itemBuilder.AddComponentParameter(85, "onfocus", new Action(() => SetLastFocusedField("emailSubject")));
                 itemBuilder.AddComponentParameter(86, "id", "emailSubject");
                 itemBuilder.AddComponentParameter(87, "Immediate", true);
                 itemBuilder.AddComponentParameter(88, "Value", SelectedEmailTemplate.Subject);
@@ -279,7 +279,7 @@ namespace VeldaBex.Portal.Components.PopUp
             builder.AddComponentParameter(92, "xs", 12);
             builder.AddComponentParameter(93, "Style", "height:300px;");
             // Any focus inside the editor item routes keyword inserts to the body.
-            builder.AddComponentParameter(94, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => Getlast("body")));
+            builder.AddComponentParameter(94, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => SetLastFocusedField("body")));
             builder.AddComponentParameter(95, "ChildContent", (RenderFragment)(itemBuilder =>
             {
                 itemBuilder.OpenComponent<VeldaBex.Portal.Components.RichTextEditor.RichTextEditor>(96);
@@ -308,14 +308,14 @@ namespace VeldaBex.Portal.Components.PopUp
                 outerBuilder.OpenComponent<MudStack>(107);
                 outerBuilder.AddComponentParameter(108, "Style", "padding: 17px 32px;");
                 outerBuilder.AddComponentParameter(109, "Spacing", 3);
-                outerBuilder.AddComponentParameter(110, "Justify", (Justify?)Justify.SpaceBetween);
-                outerBuilder.AddComponentParameter(111, "AlignItems", (AlignItems?)AlignItems.Center);
+                outerBuilder.AddComponentParameter(110, "Justify", Justify.SpaceBetween);
+                outerBuilder.AddComponentParameter(111, "AlignItems", AlignItems.Center);
                 outerBuilder.AddComponentParameter(112, "Row", true);
                 outerBuilder.AddComponentParameter(113, "ChildContent", (RenderFragment)(rowBuilder =>
                 {
                     rowBuilder.OpenComponent<MudStack>(114);
-                    rowBuilder.AddComponentParameter(115, "Justify", (Justify?)Justify.FlexStart);
-                    rowBuilder.AddComponentParameter(116, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(115, "Justify", Justify.FlexStart);
+                    rowBuilder.AddComponentParameter(116, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(117, "Row", true);
                     rowBuilder.AddComponentParameter(118, "Style", "max-width:640px; overflow-x:auto");
                     rowBuilder.AddComponentParameter(119, "ChildContent", (RenderFragment)(keywordsBuilder =>
@@ -345,8 +345,8 @@ namespace VeldaBex.Portal.Components.PopUp
 
                     rowBuilder.OpenComponent<MudStack>(128);
                     rowBuilder.AddComponentParameter(129, "Spacing", 3);
-                    rowBuilder.AddComponentParameter(130, "Justify", (Justify?)Justify.FlexEnd);
-                    rowBuilder.AddComponentParameter(131, "AlignItems", (AlignItems?)AlignItems.Center);
+                    rowBuilder.AddComponentParameter(130, "Justify", Justify.FlexEnd);
+                    rowBuilder.AddComponentParameter(131, "AlignItems", AlignItems.Center);
                     rowBuilder.AddComponentParameter(132, "Row", true);
                     rowBuilder.AddComponentParameter(133, "ChildContent", (RenderFragment)(buttonsBuilder =>
                     {
@@ -439,9 +439,9 @@ namespace VeldaBex.Portal.Components.PopUp
             base.OnInitialized();
         }
 
-        private void Getlast(string valueId)
+        private void SetLastFocusedField(string fieldId)
         {
-            lastSelectedValue = valueId;
+            lastFocusedField = fieldId;
         }
 
         /// <summary>
@@ -468,9 +468,7 @@ namespace VeldaBex.Portal.Components.PopUp
         /// </summary>
         public async Task UpdateTemplate()
         {
-            string body = "";
-            body = await _textEditor.GetBodyContent();
-            SelectedEmailTemplate.Body = body;
+            SelectedEmailTemplate.Body = await _textEditor.GetBodyContent();
 
             if (!await HasMandatoryKeywordsWarningContinue())
             {
@@ -580,10 +578,10 @@ namespace VeldaBex.Portal.Components.PopUp
         /// </summary>
         private async Task SelectKeyword(string keyWord)
         {
-            if (lastSelectedValue == "emailSubject")
+            if (lastFocusedField == "emailSubject")
             {
                 SelectedEmailTemplate.Subject += keyWord;
-                lastSelectedValue = string.Empty;
+                lastFocusedField = string.Empty;
             }
             else
             {

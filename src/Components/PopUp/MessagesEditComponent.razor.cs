@@ -79,8 +79,7 @@ public partial class MessagesEditComponent : ComponentBase
         {
             // A supplier cannot choose recipients; the first visible organisation is the only
             // target, and it is what enables Send.
-            int id = OrgsToSee.FirstOrDefault().Id;
-            orgIdsToSend.Add(id);
+            orgIdsToSend.Add(OrgsToSee.FirstOrDefault().Id);
         }
         StateHasChanged();
 
@@ -112,8 +111,7 @@ public partial class MessagesEditComponent : ComponentBase
         _selectedOrgNames = selectedOrgNames.ToList();
         foreach (var name in _selectedOrgNames)
         {
-            int id = OrgsToSee.Where(c => c.Name == name).FirstOrDefault().Id;
-            orgIdsToSend.Add(id);
+            orgIdsToSend.Add(OrgsToSee.Where(c => c.Name == name).FirstOrDefault().Id);
         }
         StateHasChanged();
     }
@@ -163,7 +161,7 @@ public partial class MessagesEditComponent : ComponentBase
         newMessage.MessageBody = tempBody;
         await _messagesPageViewModel.CreateMessage(newMessage);
         // The created message is handed back as the dialog result to the opener.
-        MudDialog.Close<MessageHeaderDto>(newMessage);
+        MudDialog.Close(newMessage);
         StateHasChanged();
 
     }
