@@ -31,7 +31,7 @@ public partial class AddSuppliersToRegistriesComponent : ComponentBase
     #region Parameters
 
     [Parameter]
-    public string Indentifier { get; set; }
+    public string Identifier { get; set; }
 
     [Parameter]
     public SupplierRegistryPageViewModel SupplierRegistryPageViewModel { get; set; }
@@ -97,7 +97,7 @@ public partial class AddSuppliersToRegistriesComponent : ComponentBase
         _companyPageViewModel = new CompanyPageViewModel(OrganizationService, SettingsService, CpvService, AttachmentService, ScoringCategoryService, Configuration, SupplierCategoriesService, SupplierRegistryService, ProfileService, false);
         // The table needs the model loaded before it renders, so the spinner stays up until this
         // finishes. The current culture name is passed so the loaded data matches the UI language.
-        await _companyPageViewModel.InitializeModel(Indentifier, localizer.CurrentCulture.Name);
+        await _companyPageViewModel.InitializeModel(Identifier, localizer.CurrentCulture.Name);
         if (SupplierRegistryPageViewModel != null && SupplierRegistryPageViewModel.SelectedSupplierRegistry != null)
         {
             // The registration start and due dates are cleared whenever a registry is selected, so
