@@ -66,17 +66,21 @@ public class SettingsTests : PortalTestContext
     [Fact]
     public void A_new_anchored_announcement_in_Greek_and_English_replaces_the_landing_title()
     {
+        JSInterop.AddInvocationHandler(new EditorLoad(_editor));
         var layout = RenderPage<InfoNews>();
         layout.WaitForAssertion(() => layout.FindComponent<PrimaryButtonAddNew>().Find("button").Click());
-        var dialog = Wait(layout, () => { var d = layout.FindComponent<InfoNewsEditComponent>(); d.FindComponent<Components.RichTextEditor.RichTextEditor>(); return d; });
+        var dialog = Wait(layout, () => { var d = layout.FindComponent<InfoNewsEditComponent>(); d.FindComponent<Components.RichTextEditor.RichTextEditor>(); Assert.Equal("<p><br></p>", Loaded()); return d; });
 
         dialog.FindComponent<MudTextField<string>>().Find("input").Input("Supplier day 2027");
         _editor.SetResult("<p>Join us in March.</p>");
         var language = dialog.FindComponents<MudSelect<string>>().Single(s => s.Instance.Value == "en-US");
         dialog.InvokeAsync(() => language.Instance.ValueChanged.InvokeAsync("el-GR"));
-        dialog.WaitForAssertion(() => Assert.True(string.IsNullOrEmpty(dialog.FindComponent<MudTextField<string>>().Instance.Value)));
+        // Greek has no text yet, so the editor is emptied of the English typing, and gets it back on the way back.
+        dialog.WaitForAssertion(() => { Assert.True(string.IsNullOrEmpty(dialog.FindComponent<MudTextField<string>>().Instance.Value)); Assert.Equal("<p><br></p>", Loaded()); });
         dialog.FindComponent<MudTextField<string>>().Find("input").Input("Ημέρα προμηθευτών 2027");
         _editor.SetResult("<p>Ελάτε τον Μάρτιο.</p>");
+        dialog.InvokeAsync(() => language.Instance.ValueChanged.InvokeAsync("en-US"));
+        dialog.WaitForAssertion(() => { Assert.Equal("Supplier day 2027", dialog.FindComponent<MudTextField<string>>().Instance.Value); Assert.Equal("<p>Join us in March.</p>", Loaded()); });
         dialog.FindComponent<MudSwitch<bool>>().Find("input").Change(true);
         dialog.FindComponent<PrimaryButtonSave>().Find("button").Click();
 
@@ -160,10 +164,12 @@ public class SettingsTests : PortalTestContext
             SetVoidResult();
         }
 
-        protected override Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
+        protected override async Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
         {
             _editor.SetResult((string)invocation.Arguments[1]);
-            return base.HandleAsync(invocation);
+            // As in the browser, the call returns before the load completes.
+            await Task.Yield();
+            return await base.HandleAsync(invocation);
         }
     }
 

@@ -230,9 +230,11 @@ public class InfoNewsEditComponent : ComponentBase
             builder.OpenComponent<RichTextEditor.RichTextEditor>(94);
             builder.AddComponentParameter(95, "PlaceHolderText", localizer.Keys["RichTextEditor:WriteYourAnnoucement"]);
             builder.AddComponentParameter(96, "BodyContent", _tempBody);
+            // With the language, the editor loads the new language's body even when it equals the last.
+            builder.AddComponentParameter(97, "selectedLanguage", _selectedLanguageCulture);
             // This reference is what TemporarySaveAnnouncement reads the body from. It is replaced
             // whenever the editor instance is recreated.
-            builder.AddComponentReferenceCapture(97, reference => _richEditor = (RichTextEditor.RichTextEditor)reference);
+            builder.AddComponentReferenceCapture(98, reference => _richEditor = (RichTextEditor.RichTextEditor)reference);
             builder.CloseComponent();
         }
     }

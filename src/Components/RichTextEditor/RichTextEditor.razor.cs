@@ -39,8 +39,9 @@ namespace VeldaBex.Portal.Components.RichTextEditor
 
         [Parameter] public string PlaceHolderText { get; set; } = string.Empty;
 
-        /// <summary>The body last loaded into the editor; a render that would load it again leaves the typing alone.</summary>
+        /// <summary>The body and language last loaded into the editor; a render that would load them again leaves the typing alone.</summary>
         private string _loadedBody;
+        private string _loadedLanguage;
         private bool _disposed;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -80,9 +81,10 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         }
 
         /// <summary>
-        /// Runs after every render, not only the first, and loads the body when it differs from the
-        /// one last loaded (another language, or a body changed by the parent, e.g. through
-        /// Refresh); a re-render with the same body keeps unsaved typing.
+        /// Runs after every render, not only the first, and loads the body when it or the selected
+        /// language differs from the one last loaded (another language, even with the same body, or
+        /// a body changed by the parent, e.g. through Refresh); a re-render with the same language
+        /// and body keeps unsaved typing.
         /// </summary>
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
@@ -97,7 +99,7 @@ namespace VeldaBex.Portal.Components.RichTextEditor
                 if (localization != null)
                     body = localization.Body ?? "";
             }
-            loading = body != _loadedBody;
+            loading = body != _loadedBody || selectedLanguage != _loadedLanguage;
             // Interop calls fail until the editor has set itself up in the browser, so the load is
             // retried every 5 ms until it succeeds or the editor is removed.
             while (loading && !_disposed)
@@ -107,6 +109,7 @@ namespace VeldaBex.Portal.Components.RichTextEditor
                     await _richEditor.LoadHTMLContent(body);
                     loading = false;
                     _loadedBody = body;
+                    _loadedLanguage = selectedLanguage;
                 }
                 catch
                 {
