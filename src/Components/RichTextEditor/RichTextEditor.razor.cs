@@ -39,7 +39,11 @@ namespace VeldaBex.Portal.Components.RichTextEditor
 
         [Parameter] public string PlaceHolderText { get; set; } = string.Empty;
 
-        /// <summary>The body and language last loaded into the editor; a render that would load them again leaves the typing alone.</summary>
+        /// <summary>
+        /// The body and language last handed to the editor, set when the load starts: a render while
+        /// that load is still under way compares with them, not with the load before. A render that
+        /// would load them again leaves the typing alone.
+        /// </summary>
         private string _loadedBody;
         private string _loadedLanguage;
         private bool _disposed;
@@ -90,7 +94,6 @@ namespace VeldaBex.Portal.Components.RichTextEditor
         {
             // Empty Quill document used when the list has no entry for the selected language.
             var body = "<p><br></p>";
-            bool loading = true;
             if (localizations == null)
                 body = BodyContent;
             if (localizations != null)
@@ -99,7 +102,9 @@ namespace VeldaBex.Portal.Components.RichTextEditor
                 if (localization != null)
                     body = localization.Body ?? "";
             }
-            loading = body != _loadedBody || selectedLanguage != _loadedLanguage;
+            var loading = body != _loadedBody || selectedLanguage != _loadedLanguage;
+            _loadedBody = body;
+            _loadedLanguage = selectedLanguage;
             // Interop calls fail until the editor has set itself up in the browser, so the load is
             // retried every 5 ms until it succeeds or the editor is removed.
             while (loading && !_disposed)
@@ -108,8 +113,6 @@ namespace VeldaBex.Portal.Components.RichTextEditor
                 {
                     await _richEditor.LoadHTMLContent(body);
                     loading = false;
-                    _loadedBody = body;
-                    _loadedLanguage = selectedLanguage;
                 }
                 catch
                 {
